@@ -1,0 +1,4 @@
+/// <summary>
+/// Builds an empty IJsonWrapper on demand.
+/// </summary>
+public delegate IJsonWrapper WrapperFactory ();
