@@ -423,7 +423,7 @@ public class DataAnalysisManager : MonoBehaviour{
 	/// Battle, PVP, income, gacha, quest, treasure, VIP, transform and invite cases index args and
 	/// need it non-null and long enough.
 	/// </summary>
-	public void CollectData(DataAnalysisType type, string[] args = null)
+	public void CollectData(DataAnalysisType type, params string[] args)
 	{
 		switch(type)
 		{

@@ -627,7 +627,7 @@ public class GUIListener : MonoBehaviour
         }
     }
 
-    public void OnCardBagUIShow(CardBagUI.BagType type, bool bNewGuide)
+    public void OnCardBagUIShow(CardBagUI.BagType type, bool bNewGuide = false)
     {
         StartCoroutine(DoOnCardBagUIShow(type, bNewGuide));
     }

@@ -1,3 +1,5 @@
+using LitJson;
+
 /// <summary>
 /// Builds an empty IJsonWrapper on demand.
 /// </summary>

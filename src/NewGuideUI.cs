@@ -1,5 +1,6 @@
 using UnityEngine;
 using System.Collections;
+using myth;
 
 public class NewGuideUI : MonoBehaviour
 {

@@ -1,0 +1,379 @@
+using UnityEngine;
+using System.IO;
+using System.Collections;
+using System.Collections.Generic;
+using ProtoBuf;
+using myth;
+
+// Decodes each frame the server sent, by message id, updates the main player's data and calls the
+// screen that shows the answer. The battle replay (BattleManager) hands its messages back here.
+public class NetReceiver
+{
+	private static NetReceiver ms_instance = new NetReceiver();
+
+	public static NetReceiver Instance
+	{
+		get { return ms_instance; }
+	}
+
+	public void Receive(int id, byte[] body)
+	{
+		Globals globals = Globals.Instance;
+		if (globals == null)
+		{
+			return;
+		}
+		globals.MsgFromServer();
+		try
+		{
+			switch (id)
+			{
+			case MessageId.CheckSessionIDResponse:
+				OnCheckSession(Decode<CheckSessionIDResponse>(body));
+				break;
+			case MessageId.MailProto:
+				OnMailContent(Decode<MailProto>(body));
+				break;
+			case MessageId.MailGetRewardResponse:
+				OnMailReward(Decode<MailResultResponse>(body));
+				break;
+			case MessageId.MailRemoveResponse:
+				OnMailRemove(Decode<MailResultResponse>(body));
+				break;
+			case MessageId.AccumulateLoginRewardResponse:
+				OnAccumulateLoginReward(Decode<AccumulateLoginRewardResponse>(body));
+				break;
+			case MessageId.StageStateProto:
+				OnStageState(Decode<StageStateProto>(body));
+				break;
+			case MessageId.BattleResultProto:
+				globals.BattleManager.StartBattle(Decode<BattleResultProto>(body), globals.GUIListener.inNewGuide);
+				break;
+			case MessageId.SandboxChangeResponse:
+				OnSandboxChange(Decode<SandboxChangeResponse>(body));
+				break;
+			case MessageId.SellCardResponse:
+				OnSellCard(Decode<SellCardResponse>(body));
+				break;
+			case MessageId.CardTransformResponse:
+				OnCardTransform(Decode<CardTransformResponse>(body));
+				break;
+			case MessageId.NormalActivityItemsProto:
+				globals.GUIListener.SaveTempNormalActivityItemsProto(Decode<NormalActivityItemsProto>(body));
+				globals.GUIListener.OnCallNormalActivityItemListInside();
+				break;
+			case MessageId.ItemComposeResponse:
+				OnItemCompose(Decode<ItemComposeResponse>(body));
+				break;
+			case MessageId.CardDrawedProto:
+				OnCardDrawed(Decode<CardDrawedProto>(body));
+				break;
+			case MessageId.GuideNextResponse:
+				OnGuideNext(Decode<GuideNextResponse>(body));
+				break;
+			case MessageId.CardDrawActivitiesProto:
+				globals.GUIListener.OnDrawCardUIShow(Decode<CardDrawActivitiesProto>(body), globals.GUIListener.inNewGuide);
+				break;
+			default:
+				Debug.LogWarning("Unknown message id: " + id);
+				break;
+			}
+		}
+		catch (ProtoException e)
+		{
+			Debug.LogError("Bad message " + id + ": " + e.Message);
+		}
+	}
+
+	public void ActBattleStartSkill(StartSkillProto info)
+	{
+		BattleSceneUI ui = Globals.Instance.GUIListener.battleSceneUI;
+		if (ui == null || info == null)
+		{
+			Globals.Instance.BattleManager.m_bSkillFinish = true;
+			return;
+		}
+		ui.ActBattleStartSkill(info);
+	}
+
+	public void ActBattleBeAttack(BeEffectProto info)
+	{
+		BattleSceneUI ui = Globals.Instance.GUIListener.battleSceneUI;
+		if (ui == null || info == null)
+		{
+			Globals.Instance.BattleManager.m_bSkillFinish = true;
+			return;
+		}
+		ui.ActBeAttack(info);
+	}
+
+	public void ActBattleBeCure(BeEffectProto info)
+	{
+		BattleSceneUI ui = Globals.Instance.GUIListener.battleSceneUI;
+		if (ui == null || info == null)
+		{
+			Globals.Instance.BattleManager.m_bSkillFinish = true;
+			return;
+		}
+		ui.ActBeCure(info);
+	}
+
+	T Decode<T>(byte[] body)
+	{
+		return Serializer.Deserialize<T>(new MemoryStream(body == null ? new byte[0] : body, false));
+	}
+
+	Actor MainPlayer
+	{
+		get { return Globals.Instance.PlayerManager.GetMainPlayer(); }
+	}
+
+	void OnCheckSession(CheckSessionIDResponse info)
+	{
+		Globals globals = Globals.Instance;
+		GUIListener gl = globals.GUIListener;
+		if (info.result != 0)
+		{
+			NetSender.Instance.Close();
+			globals.ServerIsConnect = -1;
+			gl.OnReconnectUIShow(true);
+			gl.reconnectUI.ServerDisconnect();
+			return;
+		}
+
+		PlayerPropertyMain pm = MainPlayer.m_property.m_mainPro;
+		pm.m_id = info.id;
+		pm.m_level = info.level;
+		pm.m_exp = info.exp;
+		pm.m_energy = info.energy;
+		pm.m_gold = info.gold;
+		pm.m_silver = info.silver;
+		pm.m_NewGuideStep = info.newGuideStep;
+		globals.ServerIsConnect = 2;
+
+		// First entry (the login screen is up): leave it for the main screens.
+		if (gl.loginUI == null || !gl.loginUI.gameObject.active)
+		{
+			return;
+		}
+		gl.loginUI.gameObject.SetActiveRecursively(false);
+		gl.EnterMainUI(true);
+		bool bNewGuide = info.newGuideStep != 0;
+		gl.inNewGuide = bNewGuide;
+		gl.OnFirstMainPageShow(UIMainPage.MainPageType.MPT_MainPage, bNewGuide);
+		if (bNewGuide)
+		{
+			gl.OnNewGuideUIShow(true);
+			if (gl.newGuideUI != null)
+			{
+				gl.newGuideUI.StepChange(info.newGuideStep);
+			}
+		}
+	}
+
+	void OnMailContent(MailProto info)
+	{
+		List<MailProto> mails = MainPlayer.m_property.m_MailPro.m_MailList;
+		for (int i = 0; i < mails.Count; i++)
+		{
+			if (mails[i].mailId == info.mailId)
+			{
+				mails[i] = info;
+			}
+		}
+		MailUI ui = Globals.Instance.GUIListener.mailUI;
+		if (ui != null)
+		{
+			ui.SetContent(info);
+		}
+	}
+
+	void OnMailReward(MailResultResponse info)
+	{
+		if (info.result != 0)
+		{
+			return;
+		}
+		List<MailProto> mails = MainPlayer.m_property.m_MailPro.m_MailList;
+		for (int i = 0; i < mails.Count; i++)
+		{
+			if (mails[i].mailId == info.mailId)
+			{
+				mails[i].status = 2;
+				if (mails[i].content != null)
+				{
+					AddReward(mails[i].content.reward);
+				}
+			}
+		}
+		MailUI ui = Globals.Instance.GUIListener.mailUI;
+		if (ui != null)
+		{
+			ui.MailGotten(info.mailId);
+		}
+	}
+
+	void OnMailRemove(MailResultResponse info)
+	{
+		if (info.result != 0)
+		{
+			return;
+		}
+		List<MailProto> mails = MainPlayer.m_property.m_MailPro.m_MailList;
+		for (int i = mails.Count - 1; i >= 0; i--)
+		{
+			if (mails[i].mailId == info.mailId)
+			{
+				mails.RemoveAt(i);
+			}
+		}
+		MailUI ui = Globals.Instance.GUIListener.mailUI;
+		if (ui != null)
+		{
+			ui.Init(0);
+		}
+	}
+
+	void OnAccumulateLoginReward(AccumulateLoginRewardResponse info)
+	{
+		if (info.result != 0)
+		{
+			return;
+		}
+		PlayerPropertyMain pm = MainPlayer.m_property.m_mainPro;
+		AddReward(info.reward);
+		if (pm.m_ContSign.m_CumulateRewardNum > 0)
+		{
+			pm.m_ContSign.m_CumulateRewardNum--;
+		}
+		AccumulateLoginUI ui = Globals.Instance.GUIListener.accumulateLoginUI;
+		if (ui != null)
+		{
+			ui.AccumulateLoginReward();
+		}
+	}
+
+	void OnStageState(StageStateProto info)
+	{
+		GUIListener gl = Globals.Instance.GUIListener;
+		gl.OnBattleSceneUIShow(true);
+		if (gl.battleSceneUI != null)
+		{
+			gl.battleSceneUI.m_StageID = info.stageId;
+			gl.battleSceneUI.OnShow(info, gl.inNewGuide);
+		}
+	}
+
+	void OnSandboxChange(SandboxChangeResponse info)
+	{
+		if (info.result != 0)
+		{
+			return;
+		}
+		PlayerSandboxInfo sandbox = MainPlayer.m_property.m_mainPro.m_SandboxInfo;
+		sandbox.slots.Clear();
+		foreach (KeyValuePair<int, long> slot in info.slots)
+		{
+			sandbox.slots.Add(slot.Key, slot.Value);
+		}
+		sandbox.leader = info.leader;
+		sandbox.friend = info.friend;
+	}
+
+	void OnSellCard(SellCardResponse info)
+	{
+		if (info.result != 0)
+		{
+			return;
+		}
+		Actor player = MainPlayer;
+		for (int i = 0; i < info.cards.Count; i++)
+		{
+			player.m_property.m_CardPro.m_CardList.Remove(info.cards[i]);
+		}
+		player.m_property.m_mainPro.m_silver += info.silver;
+		player.Notify(ObserverType.OT_CardBagUI, 0);
+	}
+
+	void OnCardTransform(CardTransformResponse info)
+	{
+		if (info.result != 0)
+		{
+			return;
+		}
+		MainPlayer.Notify(ObserverType.OT_CardTransform, info.instId);
+	}
+
+	void OnItemCompose(ItemComposeResponse info)
+	{
+		if (info.result != 0)
+		{
+			return;
+		}
+		PlayerPropertyMain pm = MainPlayer.m_property.m_mainPro;
+		ItemData data = Globals.Instance.ItemManager.GetItemData(info.itemId);
+		if (data != null)
+		{
+			foreach (KeyValuePair<int, int> need in data.m_needItems)
+			{
+				pm.m_ItemList[need.Key] = System.Math.Max(0, pm.GetItemNum(need.Key) - need.Value);
+			}
+		}
+		pm.m_ItemList[info.itemId] = pm.GetItemNum(info.itemId) + 1;
+		MainPlayer.Notify(ObserverType.OT_ItemUI, info.itemId);
+	}
+
+	void OnCardDrawed(CardDrawedProto info)
+	{
+		PlayerPropertyCard pc = MainPlayer.m_property.m_CardPro;
+		for (int i = 0; i < info.cards.Count; i++)
+		{
+			CardInfo card = new CardInfo();
+			card.instId = (int)info.cards[i].value;
+			card.id = info.cards[i].id;
+			card.level = 1;
+			pc.m_CardList[card.instId] = card;
+		}
+		GUIListener gl = Globals.Instance.GUIListener;
+		gl.OnDrawCardScene(info, gl.inNewGuide);
+	}
+
+	void OnGuideNext(GuideNextResponse info)
+	{
+		if (info.result != 0)
+		{
+			return;
+		}
+		MainPlayer.m_property.m_mainPro.m_NewGuideStep = info.step;
+		GUIListener gl = Globals.Instance.GUIListener;
+		gl.inNewGuide = info.step != 0;
+		if (info.step == 0)
+		{
+			gl.OnNewGuideUIShow(false);
+		}
+		else if (gl.newGuideUI != null)
+		{
+			gl.newGuideUI.StepChange(info.step);
+		}
+	}
+
+	void AddReward(RewardProto reward)
+	{
+		if (reward == null)
+		{
+			return;
+		}
+		PlayerPropertyMain pm = MainPlayer.m_property.m_mainPro;
+		pm.m_gold += reward.gold;
+		pm.m_silver += reward.silver;
+		pm.m_exp += reward.experience;
+		for (int i = 0; i < reward.items.Count; i++)
+		{
+			RewardItemProto item = reward.items[i];
+			if (item.type == 1)
+			{
+				pm.m_ItemList[item.id] = pm.GetItemNum(item.id) + item.num;
+			}
+		}
+	}
+}

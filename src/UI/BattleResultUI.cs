@@ -1,0 +1,58 @@
+using UnityEngine;
+
+public class BattleResultUI : MonoBehaviour
+{
+	public GameObject WinWnd;
+	public GameObject LoseWnd;
+	public GameObject ReviveWnd;
+	public UILabel CostLabel;
+	public UILabel SilverLabel;
+	public UILabel ExpLabel;
+
+	public delegate void OnBattleResultShow(bool bShow);
+	public OnBattleResultShow m_BattleResultShow;
+
+	private void ShowResult(bool bWin)
+	{
+		WinWnd.SetActiveRecursively(bWin);
+		LoseWnd.SetActiveRecursively(!bWin);
+	}
+
+	/// <summary>
+	/// Result of a stage battle; a lost battle offers revival at this gold cost.
+	/// </summary>
+	public void OnShow(bool bWin, int cost)
+	{
+		ShowResult(bWin);
+		ReviveWnd.SetActiveRecursively(!bWin && cost > 0);
+		CostLabel.text = cost.ToString();
+		SilverLabel.gameObject.active = false;
+		ExpLabel.gameObject.active = false;
+	}
+
+	/// <summary>
+	/// Result of a PvP battle with its silver and rank experience.
+	/// </summary>
+	public void OnShow(bool bWin, int silver, int exp)
+	{
+		ShowResult(bWin);
+		ReviveWnd.SetActiveRecursively(false);
+		SilverLabel.text = silver.ToString();
+		ExpLabel.text = exp.ToString();
+	}
+
+	public void OnBeachHeadLayout()
+	{
+		ReviveWnd.SetActiveRecursively(false);
+		SilverLabel.gameObject.active = false;
+		ExpLabel.gameObject.active = false;
+	}
+
+	public void OnOkBtnClick()
+	{
+		if(m_BattleResultShow != null)
+		{
+			m_BattleResultShow(false);
+		}
+	}
+}

@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class BeachHeadMainUI : CommonUI
+{
+	public GameObject ParentWnd;
+
+	public void Init()
+	{
+		ParentWnd.transform.localScale = new Vector3(Globals.Instance.WidthScale, 1.0f, 1.0f);
+	}
+}

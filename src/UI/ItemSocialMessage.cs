@@ -1,0 +1,30 @@
+using UnityEngine;
+
+public class ItemSocialMessage : MonoBehaviour
+{
+	public UILabel NameLabel;
+	public UILabel DescLabel;
+
+	public delegate void OnSocialMessageUpdate(int index);
+	public OnSocialMessageUpdate m_SocialMessageUpdate;
+
+	private int m_Index = -1;
+
+	public void SetData(string name, string desc, int instID, int index)
+	{
+		NameLabel.text = name;
+		DescLabel.text = desc;
+		m_Index = index;
+	}
+
+	/// <summary>
+	/// The message is handled: the list drops it by its index.
+	/// </summary>
+	public void OnOkBtnClick()
+	{
+		if(m_SocialMessageUpdate != null)
+		{
+			m_SocialMessageUpdate(m_Index);
+		}
+	}
+}

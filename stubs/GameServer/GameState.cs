@@ -1,0 +1,114 @@
+// Stand-in for the game's servers: accounts, player data and sessions, kept in memory.
+using System;
+using System.IO;
+using System.Text.Json;
+using System.Collections.Generic;
+
+public class Mail
+{
+	public long mailId;
+	public string title = string.Empty;
+	public string description = string.Empty;
+	public int status;
+	public int gold;
+	public int silver;
+}
+
+public class Account
+{
+	public string uid = string.Empty;
+	public string password = string.Empty;
+	public int id;
+	public string name = string.Empty;
+	public int level;
+	public int exp;
+	public int energy;
+	public int gold;
+	public int silver;
+	public int newGuideStep;
+	public Dictionary<int, int> cards = new Dictionary<int, int>();
+	public Dictionary<int, long> sandbox = new Dictionary<int, long>();
+	public int leader;
+	public int friend;
+	public Dictionary<int, int> items = new Dictionary<int, int>();
+	public List<Mail> mails = new List<Mail>();
+	public bool loginRewardTaken;
+	public int currentBattleId;
+}
+
+public class ServerData
+{
+	public List<int> drawCards = new List<int>();
+	public List<int> enemyCards = new List<int>();
+	public List<Account> accounts = new List<Account>();
+}
+
+public class Session
+{
+	public string uid;
+	public long expireTime;
+}
+
+public class GameState
+{
+	public const long SessionLifeMs = 30 * 60 * 1000;
+	public readonly object Lock = new object();
+	public ServerData Data;
+	private Dictionary<string, Session> m_Sessions = new Dictionary<string, Session>();
+	private Random m_Random = new Random();
+
+	public GameState(string path)
+	{
+		JsonSerializerOptions options = new JsonSerializerOptions();
+		options.IncludeFields = true;
+		Data = JsonSerializer.Deserialize<ServerData>(File.ReadAllText(path), options);
+	}
+
+	public static long NowMs()
+	{
+		return DateTimeOffset.UtcNow.ToUnixTimeMilliseconds();
+	}
+
+	public Account Find(string uid)
+	{
+		foreach(Account a in Data.accounts)
+		{
+			if(a.uid == uid)
+				return a;
+		}
+		return null;
+	}
+
+	public string Issue(string uid, out long expireTime)
+	{
+		Session s = new Session();
+		s.uid = uid;
+		s.expireTime = NowMs() + SessionLifeMs;
+		string id = Guid.NewGuid().ToString("N");
+		lock(Lock)
+		{
+			m_Sessions[id] = s;
+		}
+		expireTime = s.expireTime;
+		return id;
+	}
+
+	public Account CheckSession(string sessionId)
+	{
+		lock(Lock)
+		{
+			Session s;
+			if(sessionId == null || !m_Sessions.TryGetValue(sessionId, out s) || s.expireTime < NowMs())
+				return null;
+			return Find(s.uid);
+		}
+	}
+
+	public int NextRandom(int max)
+	{
+		lock(Lock)
+		{
+			return m_Random.Next(max);
+		}
+	}
+}

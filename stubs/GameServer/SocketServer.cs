@@ -1,0 +1,396 @@
+// Stand-in for the game's socket server: frames of body length, message id and a protobuf-net body.
+using System;
+using System.IO;
+using System.Net;
+using System.Threading;
+using System.Net.Sockets;
+using System.Buffers.Binary;
+using System.Collections.Generic;
+using ProtoBuf;
+using myth;
+
+public class Client
+{
+	public NetworkStream Stream;
+	public Account Account;
+}
+
+public class SocketServer
+{
+	private delegate void Handler(Client c, byte[] body);
+
+	private TcpListener m_Listener;
+	private GameState m_State;
+	private Dictionary<int, Handler> m_Handlers = new Dictionary<int, Handler>();
+
+	public SocketServer(GameState state, int port)
+	{
+		m_State = state;
+		m_Listener = new TcpListener(IPAddress.Loopback, port);
+		m_Handlers[MessageId.CheckSessionIDRequest] = OnCheckSession;
+		m_Handlers[MessageId.MailGetInfoRequest] = OnMailGetInfo;
+		m_Handlers[MessageId.MailGetRewardRequest] = OnMailGetReward;
+		m_Handlers[MessageId.MailRemoveRequest] = OnMailRemove;
+		m_Handlers[MessageId.AccumulateLoginRewardRequest] = OnAccumulateLoginReward;
+		m_Handlers[MessageId.StageContinueRequest] = OnStageContinue;
+		m_Handlers[MessageId.StartPveBattleRequest] = OnStartPveBattle;
+		m_Handlers[MessageId.SandboxChangeRequest] = OnSandboxChange;
+		m_Handlers[MessageId.SellCardRequest] = OnSellCard;
+		m_Handlers[MessageId.CardTransformRequest] = OnCardTransform;
+		m_Handlers[MessageId.NormalActGetItemRequest] = OnNormalActGetItem;
+		m_Handlers[MessageId.ItemComposeRequest] = OnItemCompose;
+		m_Handlers[MessageId.DrawCardRequest] = OnDrawCard;
+		m_Handlers[MessageId.GuideNextRequest] = OnGuideNext;
+		m_Handlers[MessageId.CardDrawActivityListRequest] = OnCardDrawActivityList;
+	}
+
+	public void Start()
+	{
+		m_Listener.Start();
+		Thread t = new Thread(Loop);
+		t.IsBackground = true;
+		t.Start();
+	}
+
+	private void Loop()
+	{
+		while(true)
+		{
+			TcpClient tcp = m_Listener.AcceptTcpClient();
+			Thread t = new Thread(Serve);
+			t.IsBackground = true;
+			t.Start(tcp);
+		}
+	}
+
+	private void Serve(object state)
+	{
+		TcpClient tcp = (TcpClient)state;
+		Client c = new Client();
+		c.Stream = tcp.GetStream();
+		byte[] header = new byte[8];
+		try
+		{
+			while(true)
+			{
+				c.Stream.ReadExactly(header, 0, 8);
+				int length = BinaryPrimitives.ReadInt32BigEndian(header);
+				int id = BinaryPrimitives.ReadInt32BigEndian(new ReadOnlySpan<byte>(header, 4, 4));
+				byte[] body = new byte[length];
+				c.Stream.ReadExactly(body, 0, length);
+				Handler h;
+				if(!m_Handlers.TryGetValue(id, out h))
+				{
+					Console.WriteLine("socket: unknown message id " + id);
+					continue;
+				}
+				if(id != MessageId.CheckSessionIDRequest && c.Account == null)
+				{
+					Console.WriteLine("socket: message " + id + " before the session check");
+					continue;
+				}
+				lock(m_State.Lock)
+				{
+					h(c, body);
+				}
+			}
+		}
+		catch(Exception e)
+		{
+			if(!(e is EndOfStreamException))
+				Console.WriteLine("socket: " + e.Message);
+		}
+		tcp.Close();
+	}
+
+	private static T Read<T>(byte[] body)
+	{
+		return Serializer.Deserialize<T>(new MemoryStream(body, false));
+	}
+
+	private static void Answer(Client c, int id, object message)
+	{
+		MemoryStream ms = new MemoryStream();
+		ms.Write(new byte[8], 0, 8);
+		Serializer.NonGeneric.Serialize(ms, message);
+		byte[] frame = ms.ToArray();
+		BinaryPrimitives.WriteInt32BigEndian(new Span<byte>(frame, 0, 4), frame.Length - 8);
+		BinaryPrimitives.WriteInt32BigEndian(new Span<byte>(frame, 4, 4), id);
+		c.Stream.Write(frame, 0, frame.Length);
+	}
+
+	private Mail FindMail(Account a, long mailId)
+	{
+		foreach(Mail m in a.mails)
+		{
+			if(m.mailId == mailId)
+				return m;
+		}
+		return null;
+	}
+
+	private void OnCheckSession(Client c, byte[] body)
+	{
+		CheckSessionIDRequest req = Read<CheckSessionIDRequest>(body);
+		Account a = m_State.CheckSession(req.sessionId);
+		CheckSessionIDResponse res = new CheckSessionIDResponse();
+		res.result = a == null ? 1 : 0;
+		if(a != null)
+		{
+			c.Account = a;
+			res.id = a.id;
+			res.name = a.name;
+			res.level = a.level;
+			res.exp = a.exp;
+			res.energy = a.energy;
+			res.gold = a.gold;
+			res.silver = a.silver;
+			res.newGuideStep = a.newGuideStep;
+		}
+		Console.WriteLine("socket: session check " + (a == null ? "refused" : "accepted for " + a.uid));
+		Answer(c, MessageId.CheckSessionIDResponse, res);
+	}
+
+	private void OnMailGetInfo(Client c, byte[] body)
+	{
+		Mail m = FindMail(c.Account, Read<MailGetInfoRequest>(body).mailId);
+		if(m == null)
+			return;
+		MailProto res = new MailProto();
+		res.mailId = m.mailId;
+		res.status = m.status;
+		res.content = new MailContentProto();
+		res.content.title = m.title;
+		res.content.description = m.description;
+		if(m.gold > 0 || m.silver > 0)
+		{
+			res.content.reward = new RewardProto();
+			res.content.reward.gold = m.gold;
+			res.content.reward.silver = m.silver;
+		}
+		Answer(c, MessageId.MailProto, res);
+	}
+
+	private void OnMailGetReward(Client c, byte[] body)
+	{
+		MailResultResponse res = new MailResultResponse();
+		res.mailId = Read<MailGetRewardRequest>(body).mailId;
+		Mail m = FindMail(c.Account, res.mailId);
+		res.result = 1;
+		if(m != null && m.status == 1)
+		{
+			c.Account.gold += m.gold;
+			c.Account.silver += m.silver;
+			m.status = 2;
+			res.result = 0;
+		}
+		Answer(c, MessageId.MailGetRewardResponse, res);
+	}
+
+	private void OnMailRemove(Client c, byte[] body)
+	{
+		MailResultResponse res = new MailResultResponse();
+		res.mailId = Read<MailRemoveRequest>(body).mailId;
+		Mail m = FindMail(c.Account, res.mailId);
+		res.result = m == null ? 1 : 0;
+		if(m != null)
+			c.Account.mails.Remove(m);
+		Answer(c, MessageId.MailRemoveResponse, res);
+	}
+
+	private void OnAccumulateLoginReward(Client c, byte[] body)
+	{
+		AccumulateLoginRewardResponse res = new AccumulateLoginRewardResponse();
+		res.result = c.Account.loginRewardTaken ? 1 : 0;
+		if(!c.Account.loginRewardTaken)
+		{
+			c.Account.loginRewardTaken = true;
+			c.Account.silver += 1000;
+			res.reward = new RewardProto();
+			res.reward.silver = 1000;
+		}
+		Answer(c, MessageId.AccumulateLoginRewardResponse, res);
+	}
+
+	private StageStateProto StageState(Account a)
+	{
+		StageStateProto res = new StageStateProto();
+		res.currentBattleId = a.currentBattleId;
+		for(int i = 0; i < m_State.Data.enemyCards.Count; i++)
+		{
+			StageBattleEnemyProto e = new StageBattleEnemyProto();
+			e.slotId = 6 + i;
+			e.cardId = m_State.Data.enemyCards[i];
+			e.level = 1 + a.currentBattleId;
+			e.isBoss = a.currentBattleId == 2 && i == 0;
+			res.currentBattleEnemies.Add(e);
+		}
+		return res;
+	}
+
+	private void OnStageContinue(Client c, byte[] body)
+	{
+		c.Account.currentBattleId = (c.Account.currentBattleId + 1) % 3;
+		Answer(c, MessageId.StageStateProto, StageState(c.Account));
+	}
+
+	private static BattleMessageProto BattleMessage(BattleMessageTypeEnum type, object data)
+	{
+		MemoryStream ms = new MemoryStream();
+		Serializer.NonGeneric.Serialize(ms, data);
+		BattleMessageProto msg = new BattleMessageProto();
+		msg.type = (int)type;
+		msg.data = ms.ToArray();
+		return msg;
+	}
+
+	// Every card of the player's sandbox strikes one enemy down; the player wins (winner 0).
+	private void OnStartPveBattle(Client c, byte[] body)
+	{
+		BattleResultProto res = new BattleResultProto();
+		StageStateProto stage = StageState(c.Account);
+		BattleRoundProto round = new BattleRoundProto();
+		int enemy = 0;
+		foreach(KeyValuePair<int, long> slot in c.Account.sandbox)
+		{
+			int cardId;
+			if(!c.Account.cards.TryGetValue((int)slot.Value, out cardId))
+				continue;
+			FighterProto f = new FighterProto();
+			f.id = slot.Key;
+			f.cardId = cardId;
+			f.hp = 100;
+			res.fighters.Add(f);
+			if(enemy >= stage.currentBattleEnemies.Count)
+				continue;
+			StartSkillProto ss = new StartSkillProto();
+			ss.actorId = slot.Key;
+			ss.skillId = 1;
+			BeEffectProto be = new BeEffectProto();
+			be.actorId = stage.currentBattleEnemies[enemy++].slotId;
+			be.casterId = slot.Key;
+			be.skillId = 1;
+			be.changeHp = 100;
+			BattleActionProto action = new BattleActionProto();
+			action.battleMessages.Add(BattleMessage(BattleMessageTypeEnum.START_SKILL, ss));
+			action.battleMessages.Add(BattleMessage(BattleMessageTypeEnum.BE_ATTACK, be));
+			round.battleActions.Add(action);
+		}
+		foreach(StageBattleEnemyProto e in stage.currentBattleEnemies)
+		{
+			FighterProto f = new FighterProto();
+			f.id = e.slotId;
+			f.cardId = e.cardId;
+			f.isBoss = e.isBoss;
+			f.hp = 100;
+			res.fighters.Add(f);
+		}
+		res.battleRounds.Add(round);
+		res.winner = enemy >= stage.currentBattleEnemies.Count ? 0 : 1;
+		Answer(c, MessageId.BattleResultProto, res);
+	}
+
+	private void OnSandboxChange(Client c, byte[] body)
+	{
+		SandboxChangeRequest req = Read<SandboxChangeRequest>(body);
+		SandboxChangeResponse res = new SandboxChangeResponse();
+		res.result = 0;
+		foreach(long inst in req.slots.Values)
+		{
+			if(!c.Account.cards.ContainsKey((int)inst))
+				res.result = 1;
+		}
+		if(res.result == 0)
+		{
+			c.Account.sandbox = new Dictionary<int, long>(req.slots);
+			c.Account.leader = req.leader;
+			c.Account.friend = req.friend;
+		}
+		foreach(KeyValuePair<int, long> slot in c.Account.sandbox)
+			res.slots.Add(slot.Key, slot.Value);
+		res.leader = c.Account.leader;
+		res.friend = c.Account.friend;
+		Answer(c, MessageId.SandboxChangeResponse, res);
+	}
+
+	private void OnSellCard(Client c, byte[] body)
+	{
+		SellCardResponse res = new SellCardResponse();
+		foreach(int inst in Read<SellCardRequest>(body).cards)
+		{
+			if(c.Account.cards.Remove(inst))
+			{
+				res.cards.Add(inst);
+				res.silver += 100;
+			}
+		}
+		c.Account.silver += res.silver;
+		res.result = res.cards.Count > 0 ? 0 : 1;
+		Answer(c, MessageId.SellCardResponse, res);
+	}
+
+	private void OnCardTransform(Client c, byte[] body)
+	{
+		CardTransformRequest req = Read<CardTransformRequest>(body);
+		CardTransformResponse res = new CardTransformResponse();
+		res.instId = req.instId;
+		res.result = c.Account.cards.ContainsKey(req.instId) ? 0 : 1;
+		foreach(int inst in req.materials)
+		{
+			if(inst == req.instId || !c.Account.cards.ContainsKey(inst))
+				res.result = 1;
+		}
+		if(res.result == 0)
+		{
+			foreach(int inst in req.materials)
+				c.Account.cards.Remove(inst);
+		}
+		Answer(c, MessageId.CardTransformResponse, res);
+	}
+
+	private void OnNormalActGetItem(Client c, byte[] body)
+	{
+		Read<NormalActGetItemRequest>(body);
+		Answer(c, MessageId.NormalActivityItemsProto, new NormalActivityItemsProto());
+	}
+
+	private void OnItemCompose(Client c, byte[] body)
+	{
+		ItemComposeResponse res = new ItemComposeResponse();
+		res.itemId = Read<ItemComposeRequest>(body).itemId;
+		int count;
+		c.Account.items.TryGetValue(res.itemId, out count);
+		res.result = count > 0 ? 0 : 1;
+		if(count > 0)
+			c.Account.items[res.itemId] = count - 1;
+		Answer(c, MessageId.ItemComposeResponse, res);
+	}
+
+	private void OnDrawCard(Client c, byte[] body)
+	{
+		Read<DrawCardRequest>(body);
+		int inst = 1;
+		foreach(int k in c.Account.cards.Keys)
+			inst = Math.Max(inst, k + 1);
+		IdValueProto card = new IdValueProto();
+		card.id = m_State.Data.drawCards[m_State.NextRandom(m_State.Data.drawCards.Count)];
+		card.value = inst;
+		c.Account.cards[inst] = card.id;
+		CardDrawedProto res = new CardDrawedProto();
+		res.cards.Add(card);
+		Answer(c, MessageId.CardDrawedProto, res);
+	}
+
+	private void OnGuideNext(Client c, byte[] body)
+	{
+		GuideNextResponse res = new GuideNextResponse();
+		res.step = Read<GuideNextRequest>(body).step;
+		c.Account.newGuideStep = res.step;
+		Answer(c, MessageId.GuideNextResponse, res);
+	}
+
+	private void OnCardDrawActivityList(Client c, byte[] body)
+	{
+		Answer(c, MessageId.CardDrawActivitiesProto, new CardDrawActivitiesProto());
+	}
+}

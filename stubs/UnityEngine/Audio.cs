@@ -1,0 +1,52 @@
+// Stand-in for Unity's AudioClip and AudioSource (UnityEngine engine): no sound is made; a source plays for its clip's length in game time.
+namespace UnityEngine
+{
+	public class AudioClip : Object
+	{
+		float m_Length;
+
+		public float length
+		{
+			get { return m_Length; }
+		}
+
+		public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool _3D, bool stream)
+		{
+			AudioClip clip = new AudioClip();
+			clip.name = name;
+			clip.m_Length = frequency > 0 ? (float)lengthSamples / frequency : 0f;
+			return clip;
+		}
+	}
+
+	public class AudioSource : Behaviour
+	{
+		public AudioClip clip;
+		public bool loop;
+		bool playing;
+		float startTime;
+
+		public bool isPlaying
+		{
+			get
+			{
+				if (!playing || clip == null)
+				{
+					return false;
+				}
+				return loop || Time.time - startTime < clip.length;
+			}
+		}
+
+		public void Play()
+		{
+			playing = true;
+			startTime = Time.time;
+		}
+
+		public void Stop()
+		{
+			playing = false;
+		}
+	}
+}
