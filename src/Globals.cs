@@ -161,6 +161,7 @@ public class Globals : MonoBehaviour
 		m_HelpManager = new HelpManager();
 		m_PvpManager = new PVPManager();
 
+		LoadIconManager();
 		LoadGUIListener();
 	}
 	

@@ -10,7 +10,7 @@ namespace UnityEngine
 	{
 		internal readonly List<Component> components = new List<Component>();
 		Transform m_transform;
-		bool m_activeSelf;
+		internal bool m_activeSelf;
 		public string tag = "Untagged";
 		public bool isStatic;
 
@@ -82,6 +82,24 @@ namespace UnityEngine
 			for (int i = 0; i < m_transform.GetChildCount(); i++)
 			{
 				m_transform.GetChild(i).gameObject.SetFlagRecursively(state);
+			}
+		}
+
+		// A prefab handed to Resources by the host leaves the scene: it is neither found nor updated.
+		internal void MakeAsset()
+		{
+			Player.Unregister(this);
+			foreach (Component c in components)
+			{
+				MonoBehaviour mb = c as MonoBehaviour;
+				if (mb != null)
+				{
+					Player.Unregister(mb);
+				}
+			}
+			for (int i = 0; i < m_transform.GetChildCount(); i++)
+			{
+				m_transform.GetChild(i).gameObject.MakeAsset();
 			}
 		}
 

@@ -197,6 +197,7 @@ namespace UnityEngine
 			coroutines.Clear();
 			destroys.Clear();
 			scenes.Clear();
+			Resources.prefabs.Clear();
 			screenshots.Clear();
 			Errors.Clear();
 			loading = null;

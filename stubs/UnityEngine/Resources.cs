@@ -1,5 +1,6 @@
 // Stand-in for Unity's Resources and TextAsset (UnityEngine engine): reads the files shipped in a Resources/ folder next to the program.
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Text;
 
@@ -28,6 +29,15 @@ namespace UnityEngine
 	public static class Resources
 	{
 		static readonly string[] textExtensions = { ".txt", ".json", ".bytes", ".xml" };
+		internal static readonly Dictionary<string, GameObject> prefabs = new Dictionary<string, GameObject>();
+
+		// For the host and tests: the objects a prefab (an engine scene, not shipped) would hold; its clones start active.
+		public static void AddPrefab(string path, GameObject prefab)
+		{
+			prefab.MakeAsset();
+			prefab.m_activeSelf = true;
+			prefabs[path] = prefab;
+		}
 
 		public static Object Load(string path)
 		{
@@ -37,6 +47,11 @@ namespace UnityEngine
 		// Text files load as TextAsset and .png as Texture2D; prefabs are engine scenes and are not here, so they load as null.
 		public static Object Load(string path, Type systemTypeInstance)
 		{
+			GameObject prefab;
+			if (prefabs.TryGetValue(path, out prefab) && systemTypeInstance.IsInstanceOfType(prefab))
+			{
+				return prefab;
+			}
 			string root = Path.Combine(AppContext.BaseDirectory, "Resources");
 			string full = Path.Combine(root, path);
 			Object asset = null;
