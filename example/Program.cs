@@ -29,7 +29,8 @@ public static class Program
 			double now = clock.Elapsed.TotalSeconds;
 			Player.Step((float)(now - last));
 			last = now;
-			while (now >= waitUntil)
+			// Host events reach the game once the loader has brought up the start scene.
+			while (now >= waitUntil && GameObject.Find("LoadGame") == null)
 			{
 				string line = NextLine();
 				if (line == null)
