@@ -1701,8 +1701,8 @@ public class BattleSceneUI : MonoBehaviour
 	{
 		int slot = ss.actorId;
 		Actor actor = null;
-		// Slot ids 0–5 map to bottleSlots and 6–11 to topSlots[id - 6]. Any other id leaves the
-		// actor null and the call returns.
+		// Slot ids 0–5 map to bottleSlots and 6–11 to topSlots[id - 6]. An empty slot has nothing
+		// to play, so the message ends at once.
 		if ( slot <= 5)
 		{
 			actor = bottleSlots[slot].GetComponentInChildren<Actor>();
@@ -1714,6 +1714,7 @@ public class BattleSceneUI : MonoBehaviour
 
 		if (actor == null)
 		{
+			Globals.Instance.BattleManager.m_bSkillFinish = true;
 			return ;
 		}
 
@@ -1767,9 +1768,10 @@ public class BattleSceneUI : MonoBehaviour
 		}
 		
 		// The effect is played by the caster's skill system, so both the target and the caster
-		// must exist.
+		// must exist; otherwise the message ends at once.
 		if (actorCaster == null || actor == null)
 		{
+			Globals.Instance.BattleManager.m_bSkillFinish = true;
 			return;
 		}
 

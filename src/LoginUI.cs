@@ -68,6 +68,7 @@ public class LoginUI : MonoBehaviour
 	public GameObject LoginButtons;
 	public string url = "203.0.113.10:8083";
 	private GameObject m_Flower_Effect;
+	private GameObject m_EnterGameBtn;
     public static LoginUI Instance;
     private string UserID = "示例用户";
 	
@@ -151,7 +152,10 @@ public class LoginUI : MonoBehaviour
 	
 	public void SetEnterButtonState(bool flag)
 	{
-		GameObject obj = GameObject.Find("EnterGameBtn");
+		// Find skips inactive objects: keep the button found while shown, to show it again
+		if(m_EnterGameBtn == null)
+			m_EnterGameBtn = GameObject.Find("EnterGameBtn");
+		GameObject obj = m_EnterGameBtn;
 		if(obj)
 			obj.SetActive(flag);
 	}

@@ -456,6 +456,7 @@ public class MailUI : CommonUI
 	{
 		if(m_MailID == mailID)
 		{
+			m_Status = 2;
 			BtnSprite.spriteName = MailAtlas.spriteList[6].name;
 			UIButton btn = BtnSprite.transform.parent.GetComponent<UIButton>();
 			if(btn)

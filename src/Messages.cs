@@ -157,7 +157,13 @@ namespace myth
 	public class CardDrawedProto : ExtensibleProto
 	{
 		private List<IdValueProto> _cards = new List<IdValueProto>();
+		private List<int> _instIds = new List<int>();
+		// card id and level of each drawn card, and its instance id at the same index
 		[ProtoMember(1)] public List<IdValueProto> cards { get { return _cards; } }
+		// the player's money after paying for the draw
+		[ProtoMember(2)] public int silver;
+		[ProtoMember(3)] public int gold;
+		[ProtoMember(4)] public List<int> instIds { get { return _instIds; } }
 	}
 
 	[ProtoContract]
@@ -259,6 +265,9 @@ namespace myth
 	[ProtoContract]
 	public class CheckSessionIDResponse : ExtensibleProto
 	{
+		private List<MailProto> _mails = new List<MailProto>();
+		private List<IdValueProto> _items = new List<IdValueProto>();
+		private List<NoteProto> _notes = new List<NoteProto>();
 		[ProtoMember(1)] public int result;
 		[ProtoMember(2)] public int id;
 		[ProtoMember(3)] public string name = string.Empty;
@@ -268,6 +277,27 @@ namespace myth
 		[ProtoMember(7)] public int gold;
 		[ProtoMember(8)] public int silver;
 		[ProtoMember(9)] public int newGuideStep;
+		[ProtoMember(10)] public List<MailProto> mails { get { return _mails; } }
+		// item id -> count
+		[ProtoMember(11)] public List<IdValueProto> items { get { return _items; } }
+		[ProtoMember(12)] public List<NoteProto> notes { get { return _notes; } }
+		[ProtoMember(13)] public int cumulateNum;
+		[ProtoMember(14)] public int cumulateRewardNum;
+		// the player's cards and battle team
+		private List<CardProto> _cards = new List<CardProto>();
+		private Dictionary<int, long> _slots = new Dictionary<int, long>();
+		[ProtoMember(15)] public List<CardProto> cards { get { return _cards; } }
+		[ProtoMember(16)] public Dictionary<int, long> slots { get { return _slots; } }
+		[ProtoMember(17)] public int leader;
+		[ProtoMember(18)] public int friend;
+	}
+
+	[ProtoContract]
+	public class CardProto : ExtensibleProto
+	{
+		[ProtoMember(1)] public int instId;
+		[ProtoMember(2)] public int cardId;
+		[ProtoMember(3)] public int level;
 	}
 
 	[ProtoContract]
@@ -365,8 +395,12 @@ namespace myth
 	[ProtoContract]
 	public class CardTransformResponse : ExtensibleProto
 	{
+		private List<int> _materials = new List<int>();
 		[ProtoMember(1)] public int result;
 		[ProtoMember(2)] public int instId;
+		// the card it became and the material cards used up
+		[ProtoMember(3)] public int cardId;
+		[ProtoMember(4)] public List<int> materials { get { return _materials; } }
 	}
 
 	[ProtoContract]

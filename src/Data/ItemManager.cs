@@ -25,6 +25,19 @@ public class ItemManager
 		}
 	}
 
+	// The items that can be composed, by id.
+	public List<ItemData> GetRecipes()
+	{
+		List<ItemData> list = new List<ItemData>();
+		foreach(ItemData item in m_Items.Values)
+		{
+			if(item.m_needItems.Count > 0)
+				list.Add(item);
+		}
+		list.Sort(delegate(ItemData a, ItemData b) { return a.m_itemId.CompareTo(b.m_itemId); });
+		return list;
+	}
+
 	public ItemData GetItemData(int id)
 	{
 		ItemData item = null;

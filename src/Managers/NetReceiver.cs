@@ -149,6 +149,26 @@ public class NetReceiver
 		pm.m_gold = info.gold;
 		pm.m_silver = info.silver;
 		pm.m_NewGuideStep = info.newGuideStep;
+		pm.m_ContSign.m_CumulateNum = info.cumulateNum;
+		pm.m_ContSign.m_CumulateRewardNum = info.cumulateRewardNum;
+		pm.m_ItemList.Clear();
+		for (int i = 0; i < info.items.Count; i++)
+		{
+			pm.m_ItemList[info.items[i].id] = (int)info.items[i].value;
+		}
+		MainPlayer.m_property.m_MailPro.m_MailList = info.mails;
+		MainPlayer.m_property.m_FriendPro.m_MsgList = info.notes;
+		PlayerPropertyCard pc = MainPlayer.m_property.m_CardPro;
+		pc.m_CardList.Clear();
+		for (int i = 0; i < info.cards.Count; i++)
+		{
+			CardInfo card = new CardInfo();
+			card.instId = info.cards[i].instId;
+			card.id = info.cards[i].cardId;
+			card.level = info.cards[i].level;
+			pc.m_CardList[card.instId] = card;
+		}
+		SetSandbox(info.slots, info.leader, info.friend);
 		globals.ServerIsConnect = 2;
 
 		// First entry (the login screen is up): leave it for the main screens.
@@ -256,6 +276,16 @@ public class NetReceiver
 	void OnStageState(StageStateProto info)
 	{
 		GUIListener gl = Globals.Instance.GUIListener;
+		// Entering the stage from the stage list: the menus give way to the battle scene.
+		if (gl.battleSceneUI == null)
+		{
+			gl.EnterBattleScene();
+		}
+		// Battle 3 is the cleared stage: its box is the stage reward.
+		if (info.currentBattleId == 3)
+		{
+			AddReward(info.box);
+		}
 		gl.OnBattleSceneUIShow(true);
 		if (gl.battleSceneUI != null)
 		{
@@ -270,14 +300,20 @@ public class NetReceiver
 		{
 			return;
 		}
+		SetSandbox(info.slots, info.leader, info.friend);
+		MainPlayer.Notify(ObserverType.OT_CardBagUI, 0);
+	}
+
+	void SetSandbox(Dictionary<int, long> slots, int leader, int friend)
+	{
 		PlayerSandboxInfo sandbox = MainPlayer.m_property.m_mainPro.m_SandboxInfo;
 		sandbox.slots.Clear();
-		foreach (KeyValuePair<int, long> slot in info.slots)
+		foreach (KeyValuePair<int, long> slot in slots)
 		{
 			sandbox.slots.Add(slot.Key, slot.Value);
 		}
-		sandbox.leader = info.leader;
-		sandbox.friend = info.friend;
+		sandbox.leader = leader;
+		sandbox.friend = friend;
 	}
 
 	void OnSellCard(SellCardResponse info)
@@ -300,6 +336,16 @@ public class NetReceiver
 		if (info.result != 0)
 		{
 			return;
+		}
+		PlayerPropertyCard pc = MainPlayer.m_property.m_CardPro;
+		CardInfo card = pc.GetCard(info.instId);
+		if (card != null)
+		{
+			card.id = info.cardId;
+		}
+		for (int i = 0; i < info.materials.Count; i++)
+		{
+			pc.m_CardList.Remove(info.materials[i]);
 		}
 		MainPlayer.Notify(ObserverType.OT_CardTransform, info.instId);
 	}
@@ -325,13 +371,20 @@ public class NetReceiver
 
 	void OnCardDrawed(CardDrawedProto info)
 	{
+		PlayerPropertyMain pm = MainPlayer.m_property.m_mainPro;
+		pm.m_silver = info.silver;
+		pm.m_gold = info.gold;
+		if (info.cards.Count == 0)
+		{
+			return;
+		}
 		PlayerPropertyCard pc = MainPlayer.m_property.m_CardPro;
 		for (int i = 0; i < info.cards.Count; i++)
 		{
 			CardInfo card = new CardInfo();
-			card.instId = (int)info.cards[i].value;
+			card.instId = info.instIds[i];
 			card.id = info.cards[i].id;
-			card.level = 1;
+			card.level = (int)info.cards[i].value;
 			pc.m_CardList[card.instId] = card;
 		}
 		GUIListener gl = Globals.Instance.GUIListener;

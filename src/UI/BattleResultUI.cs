@@ -12,6 +12,8 @@ public class BattleResultUI : MonoBehaviour
 	public delegate void OnBattleResultShow(bool bShow);
 	public OnBattleResultShow m_BattleResultShow;
 
+	private bool m_bPvp = false;
+
 	private void ShowResult(bool bWin)
 	{
 		WinWnd.SetActiveRecursively(bWin);
@@ -23,6 +25,7 @@ public class BattleResultUI : MonoBehaviour
 	/// </summary>
 	public void OnShow(bool bWin, int cost)
 	{
+		m_bPvp = false;
 		ShowResult(bWin);
 		ReviveWnd.SetActiveRecursively(!bWin && cost > 0);
 		CostLabel.text = cost.ToString();
@@ -35,6 +38,7 @@ public class BattleResultUI : MonoBehaviour
 	/// </summary>
 	public void OnShow(bool bWin, int silver, int exp)
 	{
+		m_bPvp = true;
 		ShowResult(bWin);
 		ReviveWnd.SetActiveRecursively(false);
 		SilverLabel.text = silver.ToString();
@@ -48,11 +52,32 @@ public class BattleResultUI : MonoBehaviour
 		ExpLabel.gameObject.active = false;
 	}
 
+	public void OnReviveBtnClick()
+	{
+		BattleSceneUI battleSceneUI = Globals.Instance.GUIListener.battleSceneUI;
+		if(battleSceneUI != null)
+		{
+			battleSceneUI.StageRevive();
+		}
+	}
+
 	public void OnOkBtnClick()
 	{
 		if(m_BattleResultShow != null)
 		{
 			m_BattleResultShow(false);
+			return;
+		}
+		// Nothing waits for this result: the battle is left for the PvP screen or the stage list.
+		GUIListener gl = Globals.Instance.GUIListener;
+		gl.EnterMainUI();
+		if(m_bPvp)
+		{
+			gl.OnPvpUIShow(true);
+		}
+		else
+		{
+			gl.OnBattleUIShow(true);
 		}
 	}
 }

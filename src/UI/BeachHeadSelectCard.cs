@@ -9,7 +9,7 @@ public class BeachHeadSelectCard : CommonUI
 	public GameObject ItemSelectCardPrefab;
 
 	/// <summary>
-	/// Lists the cards that may staff a building; team cards (2) and cards in a build (3) are greyed.
+	/// Lists the cards that may staff a building; cards in another build (2) and team cards (3) are greyed.
 	/// </summary>
 	public void Init(BeachHeadBuildUI.BuildType type, int page)
 	{
@@ -30,11 +30,11 @@ public class BeachHeadSelectCard : CommonUI
 				continue;
 			}
 			int state = 0;
-			if(pm.HasCard(card.Value.instId))
+			if(pbh.HasCardInBuild(card.Key))
 			{
 				state = 2;
 			}
-			else if(pbh.HasCardInBuild(card.Key))
+			else if(pm.HasCard(card.Value.instId))
 			{
 				state = 3;
 			}

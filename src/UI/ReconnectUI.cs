@@ -31,6 +31,6 @@ public class ReconnectUI : MonoBehaviour
 	public void OnReconnectBtnClick()
 	{
 		ShowWnd(ConnectingWnd);
-		Globals.Instance.ReconnectServer();
+		Globals.Instance.CheckServerConnect();
 	}
 }

@@ -14,6 +14,13 @@ public class Mail
 	public int silver;
 }
 
+// A friend request waiting in the player's messages.
+public class Note
+{
+	public int fromId;
+	public string fromName = string.Empty;
+}
+
 public class Account
 {
 	public string uid = string.Empty;
@@ -27,12 +34,17 @@ public class Account
 	public int silver;
 	public int newGuideStep;
 	public Dictionary<int, int> cards = new Dictionary<int, int>();
+	// card instance -> level, 1 where not listed
+	public Dictionary<int, int> cardLevels = new Dictionary<int, int>();
 	public Dictionary<int, long> sandbox = new Dictionary<int, long>();
 	public int leader;
 	public int friend;
 	public Dictionary<int, int> items = new Dictionary<int, int>();
 	public List<Mail> mails = new List<Mail>();
-	public bool loginRewardTaken;
+	public List<Note> notes = new List<Note>();
+	// days logged in, and how many of those days' rewards are not collected yet
+	public int cumulateNum;
+	public int cumulateRewardNum;
 	public int currentBattleId;
 }
 
@@ -54,6 +66,10 @@ public class GameState
 	public const long SessionLifeMs = 30 * 60 * 1000;
 	public readonly object Lock = new object();
 	public ServerData Data;
+	// the game's own tables: the day gifts and the compose recipes
+	public AccumulateLoginGiftData[] LoginGifts = new ActiveManager().m_AccuLoginGiftData;
+	public ItemManager Items = new ItemManager();
+	public CardManager Cards = new CardManager();
 	private Dictionary<string, Session> m_Sessions = new Dictionary<string, Session>();
 	private Random m_Random = new Random();
 

@@ -18,6 +18,7 @@ public class Client
 public class SocketServer
 {
 	private delegate void Handler(Client c, byte[] body);
+	private const int LastGuideStep = 63;
 
 	private TcpListener m_Listener;
 	private GameState m_State;
@@ -146,9 +147,50 @@ public class SocketServer
 			res.gold = a.gold;
 			res.silver = a.silver;
 			res.newGuideStep = a.newGuideStep;
+			res.cumulateNum = a.cumulateNum;
+			res.cumulateRewardNum = a.cumulateRewardNum;
+			foreach(Mail m in a.mails)
+				res.mails.Add(MailInfo(m));
+			foreach(KeyValuePair<int, int> item in a.items)
+			{
+				IdValueProto iv = new IdValueProto();
+				iv.id = item.Key;
+				iv.value = item.Value;
+				res.items.Add(iv);
+			}
+			foreach(Note n in a.notes)
+			{
+				BeAddFriendNoteProto note = new BeAddFriendNoteProto();
+				note.id = n.fromId;
+				note.name = n.fromName;
+				MemoryStream ms = new MemoryStream();
+				Serializer.Serialize(ms, note);
+				NoteProto np = new NoteProto();
+				np.type = (int)ENUM_NoteType.NoteType_BeAddFriend;
+				np.data = ms.ToArray();
+				res.notes.Add(np);
+			}
+			foreach(KeyValuePair<int, int> card in a.cards)
+			{
+				CardProto cp = new CardProto();
+				cp.instId = card.Key;
+				cp.cardId = card.Value;
+				cp.level = CardLevel(a, card.Key);
+				res.cards.Add(cp);
+			}
+			foreach(KeyValuePair<int, long> slot in a.sandbox)
+				res.slots.Add(slot.Key, slot.Value);
+			res.leader = a.leader;
+			res.friend = a.friend;
 		}
 		Console.WriteLine("socket: session check " + (a == null ? "refused" : "accepted for " + a.uid));
 		Answer(c, MessageId.CheckSessionIDResponse, res);
+	}
+
+	private static int CardLevel(Account a, int inst)
+	{
+		int level;
+		return a.cardLevels.TryGetValue(inst, out level) ? level : 1;
 	}
 
 	private void OnMailGetInfo(Client c, byte[] body)
@@ -156,6 +198,11 @@ public class SocketServer
 		Mail m = FindMail(c.Account, Read<MailGetInfoRequest>(body).mailId);
 		if(m == null)
 			return;
+		Answer(c, MessageId.MailProto, MailInfo(m));
+	}
+
+	private static MailProto MailInfo(Mail m)
+	{
 		MailProto res = new MailProto();
 		res.mailId = m.mailId;
 		res.status = m.status;
@@ -168,7 +215,7 @@ public class SocketServer
 			res.content.reward.gold = m.gold;
 			res.content.reward.silver = m.silver;
 		}
-		Answer(c, MessageId.MailProto, res);
+		return res;
 	}
 
 	private void OnMailGetReward(Client c, byte[] body)
@@ -200,14 +247,19 @@ public class SocketServer
 
 	private void OnAccumulateLoginReward(Client c, byte[] body)
 	{
+		Account a = c.Account;
 		AccumulateLoginRewardResponse res = new AccumulateLoginRewardResponse();
-		res.result = c.Account.loginRewardTaken ? 1 : 0;
-		if(!c.Account.loginRewardTaken)
+		AccumulateLoginGiftData[] days = m_State.LoginGifts;
+		int day = a.cumulateNum - a.cumulateRewardNum;
+		res.result = a.cumulateRewardNum > 0 && day >= 0 && day < days.Length ? 0 : 1;
+		if(res.result == 0)
 		{
-			c.Account.loginRewardTaken = true;
-			c.Account.silver += 1000;
+			a.cumulateRewardNum--;
+			a.gold += days[day].gold;
+			a.silver += days[day].silver;
 			res.reward = new RewardProto();
-			res.reward.silver = 1000;
+			res.reward.gold = days[day].gold;
+			res.reward.silver = days[day].silver;
 		}
 		Answer(c, MessageId.AccumulateLoginRewardResponse, res);
 	}
@@ -216,6 +268,14 @@ public class SocketServer
 	{
 		StageStateProto res = new StageStateProto();
 		res.currentBattleId = a.currentBattleId;
+		res.box = new RewardProto();
+		// battle 3 is the cleared stage: no enemies, the stage reward in the box
+		if(a.currentBattleId == 3)
+		{
+			res.box.silver = 300;
+			res.box.experience = 30;
+			return res;
+		}
 		for(int i = 0; i < m_State.Data.enemyCards.Count; i++)
 		{
 			StageBattleEnemyProto e = new StageBattleEnemyProto();
@@ -230,7 +290,12 @@ public class SocketServer
 
 	private void OnStageContinue(Client c, byte[] body)
 	{
-		c.Account.currentBattleId = (c.Account.currentBattleId + 1) % 3;
+		c.Account.currentBattleId = (c.Account.currentBattleId + 1) % 4;
+		if(c.Account.currentBattleId == 3)
+		{
+			c.Account.silver += 300;
+			c.Account.exp += 30;
+		}
 		Answer(c, MessageId.StageStateProto, StageState(c.Account));
 	}
 
@@ -318,10 +383,13 @@ public class SocketServer
 		SellCardResponse res = new SellCardResponse();
 		foreach(int inst in Read<SellCardRequest>(body).cards)
 		{
-			if(c.Account.cards.Remove(inst))
+			int cardId;
+			CardData cd = c.Account.cards.TryGetValue(inst, out cardId) ? m_State.Cards.GetCardData(cardId) : null;
+			if(cd != null && !c.Account.sandbox.ContainsValue(inst))
 			{
+				res.silver += cd.m_BasePrice + CardLevel(c.Account, inst) * cd.m_PriceFactor;
+				c.Account.cards.Remove(inst);
 				res.cards.Add(inst);
-				res.silver += 100;
 			}
 		}
 		c.Account.silver += res.silver;
@@ -334,7 +402,10 @@ public class SocketServer
 		CardTransformRequest req = Read<CardTransformRequest>(body);
 		CardTransformResponse res = new CardTransformResponse();
 		res.instId = req.instId;
-		res.result = c.Account.cards.ContainsKey(req.instId) ? 0 : 1;
+		int cardId;
+		CardData cd = c.Account.cards.TryGetValue(req.instId, out cardId) ? m_State.Cards.GetCardData(cardId) : null;
+		res.cardId = cd == null ? -1 : cd.m_ZhuanTargetID;
+		res.result = res.cardId != -1 && CardLevel(c.Account, req.instId) >= cd.m_MaxLevel ? 0 : 1;
 		foreach(int inst in req.materials)
 		{
 			if(inst == req.instId || !c.Account.cards.ContainsKey(inst))
@@ -342,8 +413,12 @@ public class SocketServer
 		}
 		if(res.result == 0)
 		{
+			c.Account.cards[req.instId] = res.cardId;
 			foreach(int inst in req.materials)
+			{
 				c.Account.cards.Remove(inst);
+				res.materials.Add(inst);
+			}
 		}
 		Answer(c, MessageId.CardTransformResponse, res);
 	}
@@ -358,33 +433,70 @@ public class SocketServer
 	{
 		ItemComposeResponse res = new ItemComposeResponse();
 		res.itemId = Read<ItemComposeRequest>(body).itemId;
+		Dictionary<int, int> items = c.Account.items;
+		ItemData recipe = m_State.Items.GetItemData(res.itemId);
+		res.result = recipe != null && recipe.m_needItems.Count > 0 ? 0 : 1;
 		int count;
-		c.Account.items.TryGetValue(res.itemId, out count);
-		res.result = count > 0 ? 0 : 1;
-		if(count > 0)
-			c.Account.items[res.itemId] = count - 1;
+		if(res.result == 0)
+		{
+			foreach(KeyValuePair<int, int> need in recipe.m_needItems)
+			{
+				if(!items.TryGetValue(need.Key, out count) || count < need.Value)
+					res.result = 1;
+			}
+		}
+		if(res.result == 0)
+		{
+			foreach(KeyValuePair<int, int> need in recipe.m_needItems)
+				items[need.Key] -= need.Value;
+			items.TryGetValue(res.itemId, out count);
+			items[res.itemId] = count + 1;
+		}
 		Answer(c, MessageId.ItemComposeResponse, res);
 	}
 
 	private void OnDrawCard(Client c, byte[] body)
 	{
-		Read<DrawCardRequest>(body);
-		int inst = 1;
-		foreach(int k in c.Account.cards.Keys)
-			inst = Math.Max(inst, k + 1);
-		IdValueProto card = new IdValueProto();
-		card.id = m_State.Data.drawCards[m_State.NextRandom(m_State.Data.drawCards.Count)];
-		card.value = inst;
-		c.Account.cards[inst] = card.id;
+		// draw types: 0 one for silver, 1 one for gold, 2 six for silver, 3 six for gold
+		DrawCardRequest req = Read<DrawCardRequest>(body);
+		Account a = c.Account;
+		CardBagData bag = m_State.Cards.GetCardBagData(req.cardBagId);
+		int price = 0;
+		if(bag != null)
+			price = req.drawType == 0 ? bag.m_Silver : req.drawType == 1 ? bag.m_Gold : req.drawType == 2 ? bag.m_SixContSilver : bag.m_SixContGold;
+		bool silver = req.drawType % 2 == 0;
 		CardDrawedProto res = new CardDrawedProto();
-		res.cards.Add(card);
+		if(price > 0 && (silver ? a.silver : a.gold) >= price)
+		{
+			if(silver)
+				a.silver -= price;
+			else
+				a.gold -= price;
+			int inst = 1;
+			foreach(int k in a.cards.Keys)
+				inst = Math.Max(inst, k + 1);
+			for(int i = 0; i < (req.drawType >= 2 ? 6 : 1); i++)
+			{
+				IdValueProto card = new IdValueProto();
+				card.id = m_State.Data.drawCards[m_State.NextRandom(m_State.Data.drawCards.Count)];
+				card.value = 1;
+				res.instIds.Add(inst);
+				a.cards[inst++] = card.id;
+				res.cards.Add(card);
+			}
+		}
+		res.silver = a.silver;
+		res.gold = a.gold;
 		Answer(c, MessageId.CardDrawedProto, res);
 	}
 
 	private void OnGuideNext(Client c, byte[] body)
 	{
+		// the client reports the one-based step it finished; the answer is the next one, 0 after the last
 		GuideNextResponse res = new GuideNextResponse();
-		res.step = Read<GuideNextRequest>(body).step;
+		res.step = Read<GuideNextRequest>(body).step + 1;
+		if(res.step > LastGuideStep)
+			res.step = 0;
 		c.Account.newGuideStep = res.step;
 		Answer(c, MessageId.GuideNextResponse, res);
 	}

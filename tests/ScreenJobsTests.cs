@@ -1,0 +1,334 @@
+using System.Collections.Generic;
+using UnityEngine;
+using Xunit;
+using myth;
+
+public class ScreenJobsTests
+{
+	static void Sprites(UIAtlas atlas, int count)
+	{
+		for (int i = 0; i < count; i++)
+		{
+			UIAtlas.Sprite sp = new UIAtlas.Sprite();
+			sp.name = atlas.name + i;
+			atlas.spriteList.Add(sp);
+		}
+	}
+
+	static GameObject[] Slots(GameObject parent, string name, int count)
+	{
+		GameObject[] slots = new GameObject[count];
+		for (int i = 0; i < count; i++)
+		{
+			slots[i] = GameHost.Child(parent, name + i);
+		}
+		return slots;
+	}
+
+	// A list-item prefab: an asset whose clones start active, as a prefab's do.
+	static T Item<T>(string path) where T : Component
+	{
+		T item = Prefabs.Build<T>(typeof(T).Name);
+		Resources.AddPrefab(path, item.gameObject);
+		return item;
+	}
+
+	static bool Shows(Component root, string text)
+	{
+		foreach (UILabel l in root.GetComponentsInChildren<UILabel>())
+		{
+			if (l.text == text)
+			{
+				return true;
+			}
+		}
+		return false;
+	}
+
+	static void AddCardIcons()
+	{
+		foreach (int id in GameHost.Server.Data.drawCards)
+		{
+			GameObject icon = new GameObject("Card_" + id);
+			icon.AddComponent<UISprite>();
+			Resources.AddPrefab("Common/CardIcon/Card_" + id, icon);
+		}
+		Resources.AddPrefab("UIEffect/CardFresh", new GameObject("CardFresh"));
+	}
+
+	[Fact]
+	public void DrawingACardPaysForItAndShowsTheCard()
+	{
+		GameHost.Reset();
+		TipsUI tips = Prefabs.Add<TipsUI>("GUI/TipsUI");
+		tips.TipTexts = new string[16];
+		tips.TipTexts[(int)TipsUI.TipType.DrawCard] = "Draw a card?";
+		DrawCardScene scene = Prefabs.Add<DrawCardScene>("GUI/Shop/DrawCardScene");
+		scene.CardSlots = Slots(scene.gameObject, "CardSlot", 6);
+		SingleCardUI single = Prefabs.Add<SingleCardUI>("GUI/SingleCardUI");
+		single.DraggablePanel.AddComponent<UIPanel>();
+		single.DraggablePanel.AddComponent<UIDraggablePanel>();
+		single.StarSlots = Slots(single.gameObject, "Star", 7);
+		single.m_point = new UISprite[4];
+		for (int i = 0; i < 4; i++)
+		{
+			single.m_point[i] = GameHost.Child(single.gameObject, "point" + i).AddComponent<UISprite>();
+		}
+		Sprites(single.m_Atlas, 20);
+		Sprites(single.AllCardAtlas, 20);
+		Sprites(single.m_MainPageAtlas, 20);
+		ItemDrawCard itemTpl = Item<ItemDrawCard>("GUI/Shop/ItemDrawCardPrefab");
+		itemTpl.IconSlots = Slots(itemTpl.gameObject, "IconSlot", 5);
+		Sprites(itemTpl.DrawCardBagAtlas, 20);
+		AddCardIcons();
+		Account a = GameHost.Server.Find("test1");
+		int silver = a.silver;
+		Dictionary<int, int> cards = new Dictionary<int, int>(a.cards);
+		a.silver = 25000;
+		try
+		{
+			Globals globals = GameHost.LoginAs("test1", "123456");
+			Actor player = globals.PlayerManager.GetMainPlayer();
+			int owned = player.m_property.m_CardPro.m_CardList.Count;
+			GameObject go = Object.Instantiate(Resources.Load("GUI/Shop/ItemDrawCardPrefab")) as GameObject;
+			go.transform.parent = GameObject.Find("Anchor").transform;
+			ItemDrawCard item = go.GetComponent<ItemDrawCard>();
+			item.SetData(globals.CardManager.GetCardBagData(6), null);
+			Assert.Equal("Silver Pack", item.NameLabel.text);
+			Assert.Equal("[fff900]20000 silver per draw", item.CardLabel.text);
+			Assert.Equal("[fff900]100000 silver for six draws", item.ContCardLabel.text);
+
+			// six draws cost more than the player has: only a note, no request
+			item.OnDrawCardContBtnClick();
+			GameHost.Step(2);
+			Assert.Null(globals.GUIListener.tipsUI);
+			Assert.True(Shows(globals.PopupNumberManager, "Not enough silver"));
+
+			item.OnDrawCardBtnClick();
+			Assert.Equal("Draw a card?", globals.GUIListener.tipsUI.DescLabel.text);
+			globals.GUIListener.tipsUI.OnConfirmBtnClick();
+			Assert.True(GameHost.RunUntil(delegate { return globals.GUIListener.singleCardUI != null && globals.GUIListener.singleCardUI.m_NameVal.text != string.Empty; }));
+			Assert.Equal(5000, a.silver);
+			Assert.Equal(5000, player.m_property.m_mainPro.m_silver);
+			Assert.Equal(cards.Count + 1, a.cards.Count);
+			Assert.Equal(owned + 1, player.m_property.m_CardPro.m_CardList.Count);
+			int inst = 0;
+			foreach (int k in a.cards.Keys)
+			{
+				inst = System.Math.Max(inst, k);
+			}
+			CardInfo drawn = player.m_property.m_CardPro.GetCard(inst);
+			Assert.Equal(a.cards[inst], drawn.id);
+			Assert.Equal(1, drawn.level);
+			Assert.Equal(globals.CardManager.GetCardData(drawn.id).m_CardName, globals.GUIListener.singleCardUI.m_NameVal.text);
+			Assert.Equal("1/" + globals.CardManager.GetCardData(drawn.id).m_MaxLevel, globals.GUIListener.singleCardUI.m_MaxLevel.text);
+			Assert.NotNull(globals.GUIListener.drawCardScene.CardSlots[0].transform.Find("Card"));
+			Assert.Empty(Player.Errors);
+		}
+		finally
+		{
+			a.silver = silver;
+			a.cards = cards;
+		}
+	}
+
+	[Fact]
+	public void FriendRequestMessagesListAndClearWhenAnswered()
+	{
+		GameHost.Reset();
+		SocialMessageUI tpl = Prefabs.Add<SocialMessageUI>("GUI/Friend/SocialMessageUI");
+		tpl.DragPanel.AddComponent<UIPanel>();
+		for (int i = 0; i < 3; i++)
+		{
+			tpl.m_BtnGroup.Add(GameHost.Child(tpl.gameObject, "Tab" + i).AddComponent<ImageButtonController>());
+		}
+		tpl.ItemSoicalMsgPrefab = Item<ItemSocialMessage>("tests/ItemSocialMessage").gameObject;
+		Globals globals = GameHost.LoginAs("test1", "123456");
+		globals.GUIListener.OnSoicalMsgUIShow();
+		Assert.True(GameHost.RunUntil(delegate { return globals.GUIListener.socialMsgUI != null && globals.GUIListener.socialMsgUI.PanelScrollList.GetComponentsInChildren<ItemSocialMessage>().Length == 1; }));
+		SocialMessageUI ui = globals.GUIListener.socialMsgUI;
+		ItemSocialMessage row = ui.PanelScrollList.GetComponentInChildren<ItemSocialMessage>();
+		Assert.Equal("Bob", row.NameLabel.text);
+		Assert.Equal("wants to be your friend.", row.DescLabel.text);
+		Assert.Equal("My ID:", ui.m_MyIdStr.text);
+		Assert.Equal("10001", ui.m_MyId.text);
+		Assert.True(ui.m_BtnGroup[2].isPressed);
+
+		row.OnOkBtnClick();
+		GameHost.Step(5);
+		Assert.Empty(ui.PanelScrollList.GetComponentsInChildren<ItemSocialMessage>());
+		Assert.Empty(globals.PlayerManager.GetMainPlayer().m_property.m_FriendPro.m_MsgList);
+		Assert.Empty(Player.Errors);
+
+		// friends in the game come before the others
+		List<BriefPlayersInfo> friends = new List<BriefPlayersInfo>();
+		for (int i = 0; i < 4; i++)
+		{
+			BriefPlayersInfo f = new BriefPlayersInfo();
+			f.id = i;
+			f.inGame = i % 2 == 1;
+			friends.Add(f);
+		}
+		friends.Sort(new ComparePlayerInfo());
+		Assert.True(friends[0].inGame && friends[1].inGame);
+		Assert.False(friends[2].inGame || friends[3].inGame);
+	}
+
+	[Fact]
+	public void BeachHeadListsCardsForABuildAndConquerOpensTheTarget()
+	{
+		GameHost.Reset();
+		BeachHeadSelectCard tpl = Prefabs.Add<BeachHeadSelectCard>("GUI/BeachHead/BeachHeadSelectCard");
+		ItemBeachHeadSelectCard row = Item<ItemBeachHeadSelectCard>("tests/ItemBeachHeadSelectCard");
+		row.Background.gameObject.AddComponent<BoxCollider>();
+		GameHost.Child(row.Background.gameObject, "Background").AddComponent<UISprite>();
+		tpl.ItemSelectCardPrefab = row.gameObject;
+		PVPUI pvp = Prefabs.Add<PVPUI>("GUI/PVP/PVPUI");
+		ItemConquer conquerTpl = Item<ItemConquer>("tests/ItemConquer");
+		Globals globals = GameHost.LoginAs("test1", "123456");
+
+		globals.GUIListener.OnBeachHeadSelectCardUIShow(BeachHeadBuildUI.BuildType.BT_Politics);
+		Assert.True(GameHost.RunUntil(delegate { return globals.GUIListener.beachHeadSelectCard != null; }));
+		ItemBeachHeadSelectCard[] rows = globals.GUIListener.beachHeadSelectCard.ScrollList.GetComponentsInChildren<ItemBeachHeadSelectCard>();
+		Assert.Equal(3, rows.Length);
+		ItemBeachHeadSelectCard team = rows[0];
+		ItemBeachHeadSelectCard free = rows[2];
+		Assert.Equal("Bandit", team.NameLabel.text);
+		Assert.Equal("In the battle team", team.TipsLabel.text);
+		Assert.False(team.checkBox.gameObject.active);
+		Assert.Equal("Forest Ranger", free.NameLabel.text);
+		Assert.Equal("Stamina 55 +0.55%", free.DescLabel.text);
+		Assert.Equal(string.Empty, free.TipsLabel.text);
+
+		List<string> picks = new List<string>();
+		team.m_OnSlotClick = free.m_OnSlotClick = delegate(int inst, int state, float up) { picks.Add(inst + ":" + state + ":" + up.ToString("F2")); };
+		team.OnClick();
+		free.OnClick();
+		Assert.True(free.checkBox.isChecked);
+		free.OnClick();
+		Assert.False(free.checkBox.isChecked);
+		Assert.Equal(new string[] { "3:1:0.55", "3:0:0.55" }, picks.ToArray());
+
+		BeachHeadTargetInfo target = new BeachHeadTargetInfo();
+		target.id = 10002;
+		target.name = "Bob";
+		target.level = 12;
+		target.rank = 2;
+		target.leaderCardID = 40220;
+		target.leaderCardLevel = 10;
+		target.hasKing = true;
+		GameObject go = Object.Instantiate(Resources.Load("tests/ItemConquer")) as GameObject;
+		ItemConquer conquer = go.GetComponent<ItemConquer>();
+		conquer.SetData(0, target);
+		Assert.Equal("Captain Lv12", conquer.DescLabel.text);
+		Assert.Equal("Ruled by a king", conquer.TipLabel.text);
+		go.SendMessage("OnClick", go);
+		Assert.True(GameHost.RunUntil(delegate { return globals.GUIListener.pvpUI != null; }));
+		PVPUI ui = globals.GUIListener.pvpUI;
+		Assert.Equal("Bob", ui.TargetNameLabel.text);
+		Assert.Equal("Lv10", ui.TargetLevelLabel.text);
+		Assert.Equal("2", ui.TargetRankLabel.text);
+		Assert.True(ui.TargetWnd.active);
+		Assert.NotNull(ui.TargetIconSlot.transform.Find("Card_40220"));
+		Assert.Equal(10002, ui.m_TargetInfo.id);
+		Assert.Empty(Player.Errors);
+	}
+
+	[Fact]
+	public void ComposingAnItemUsesItsMaterials()
+	{
+		GameHost.Reset();
+		ItemUI tpl = Prefabs.Add<ItemUI>("GUI/Item/ItemUI");
+		Prefabs.Wire(tpl.CrackInfoWnd);
+		tpl.CrackInfoWnd.m_CrackIconTrans = GameHost.Child(tpl.CrackInfoWnd.gameObject, "Icon").transform;
+		ItemBox box = Item<ItemBox>("tests/ItemBox");
+		box.MatSlots = Slots(box.gameObject, "Mat", 5);
+		GameHost.Child(box.IconSlot, "num").AddComponent<UILabel>();
+		GameHost.Child(box.MatSlots[0], "num").AddComponent<UILabel>();
+		tpl.ItemBoxPrefab = box.gameObject;
+		Account a = GameHost.Server.Find("test1");
+		Dictionary<int, int> items = new Dictionary<int, int>(a.items);
+		try
+		{
+			Globals globals = GameHost.LoginAs("test1", "123456");
+			PlayerPropertyMain pm = globals.PlayerManager.GetMainPlayer().m_property.m_mainPro;
+			globals.GUIListener.OnItemUIShow();
+			Assert.True(GameHost.RunUntil(delegate { return globals.GUIListener.itemUI != null; }));
+			ItemUI ui = globals.GUIListener.itemUI;
+			ItemBox[] rows = ui.ScrollList.GetComponentsInChildren<ItemBox>();
+			Assert.Equal(2, rows.Length);
+			Assert.Equal("[ffff00]Steel Ingot", rows[0].NameLabel.text);
+			Assert.Equal("[ffffff]4", rows[0].MatSlots[0].transform.Find("num").GetComponent<UILabel>().text);
+			Assert.True(rows[0].ComposeBtn.isEnabled);
+			// 2 seal shards of the 5 needed: no request
+			Assert.Equal("[ff0000]0", rows[1].MatSlots[0].transform.Find("num").GetComponent<UILabel>().text);
+			Assert.False(rows[1].ComposeBtn.isEnabled);
+			rows[1].OnComposeBtnClick();
+
+			rows[0].OnComposeBtnClick();
+			Assert.True(GameHost.RunUntil(delegate { return pm.GetItemNum(2) == 1; }));
+			Assert.Equal(1, pm.GetItemNum(1));
+			Assert.Equal(1, a.items[1]);
+			Assert.Equal(1, a.items[2]);
+			Assert.Equal(2, a.items[4]);
+			Assert.False(a.items.ContainsKey(3));
+			rows = ui.ScrollList.GetComponentsInChildren<ItemBox>();
+			Assert.Equal("[fff900]1", rows[0].IconSlot.transform.Find("num").GetComponent<UILabel>().text);
+			Assert.False(rows[0].ComposeBtn.isEnabled);
+
+			// a material's details
+			rows[0].OnSlot0Click();
+			Assert.True(ui.CrackInfoWnd.gameObject.active);
+			Assert.Equal("Iron Ore", ui.CrackInfoWnd.m_CrackName.text);
+			Assert.Equal("Smelted into steel.", ui.CrackInfoWnd.m_CrackDesc.text);
+			ui.CrackInfoWnd.OnReturnBtnClick();
+			GameHost.Step(5);
+			Assert.False(ui.CrackInfoWnd.gameObject.active);
+			Assert.Empty(Player.Errors);
+		}
+		finally
+		{
+			a.items = items;
+		}
+	}
+
+	[Fact]
+	public void HelpListShowsTheChosenTopicAndCountsReads()
+	{
+		GameHost.Reset();
+		HelpUI tpl = Prefabs.Add<HelpUI>("GUI/Help/HelpUI");
+		tpl.ItemHelpPrefab = Item<ItemHelp>("tests/ItemHelp").gameObject;
+		Globals globals = GameHost.LoginAs("test1", "123456");
+		globals.GUIListener.OnHelpUIShow();
+		Assert.True(GameHost.RunUntil(delegate { return globals.GUIListener.helpUI != null; }));
+		HelpUI ui = globals.GUIListener.helpUI;
+		ItemHelp[] rows = ui.ScrollList.GetComponentsInChildren<ItemHelp>();
+		Assert.Equal(4, rows.Length);
+		Assert.Equal("Beach heads", rows[3].NameLabel.text);
+		Assert.False(ui.ContentWnd.active);
+
+		rows[2].gameObject.SendMessage("OnClick", rows[2].gameObject);
+		Assert.True(ui.ContentWnd.active);
+		Assert.Equal("Promotion", ui.TitleLabel.text);
+		Assert.Equal("A card at its top level can be promoted with the cards and items it needs.", ui.ContentLabel.text);
+		rows[0].gameObject.SendMessage("OnClick", rows[0].gameObject);
+		Assert.Equal("Battles", ui.TitleLabel.text);
+
+		// the two reads are reported once, then the count starts again
+		System.IO.TextWriter stdout = System.Console.Out;
+		System.IO.StringWriter log = new System.IO.StringWriter();
+		System.Console.SetOut(log);
+		try
+		{
+			globals.DataAnalysisManager.CollectData(DataAnalysisManager.DataAnalysisType.ReadHelp);
+			globals.DataAnalysisManager.CollectData(DataAnalysisManager.DataAnalysisType.ReadHelp);
+		}
+		finally
+		{
+			System.Console.SetOut(stdout);
+		}
+		Assert.Equal(1, log.ToString().Split("analytics: ID27 2").Length - 1);
+		Assert.DoesNotContain("analytics: ID27 0", log.ToString());
+		Assert.Empty(Player.Errors);
+	}
+}
