@@ -39,6 +39,8 @@ public static class MessageId
 	public const int GuideNextResponse = 28;
 	public const int CardDrawActivityListRequest = 29;
 	public const int CardDrawActivitiesProto = 30;
+	public const int HegemonyBattleResultProto = 32;
+	public const int BaseResistanceBattleResultProto = 34;
 }
 
 public class NetSender

@@ -255,6 +255,14 @@ public class BattleTests
 		return globals;
 	}
 
+	// A battle result as the game server pushes it, through the receive side.
+	static void Deliver(int id, object message)
+	{
+		System.IO.MemoryStream body = new System.IO.MemoryStream();
+		ProtoBuf.Serializer.NonGeneric.Serialize(body, message);
+		NetReceiver.Instance.Receive(id, body.ToArray());
+	}
+
 	[Fact]
 	public void PvpBattleAgainstTheTargetSandboxEndsOnThePvpScreenWithItsBox()
 	{
@@ -269,7 +277,7 @@ public class BattleTests
 		br.rankExp = 8;
 		br.box = new RewardProto();
 		br.box.gold = 5;
-		globals.BattleManager.StartPVPBattle(br);
+		Deliver(MessageId.HegemonyBattleResultProto, br);
 		Assert.True(GameHost.RunUntil(delegate { return gl.battleSceneUI != null && Hp(gl.battleSceneUI.bottleSlots[0]) == 0.5f; }));
 		Assert.NotNull(gl.battleSceneUI.topSlots[0].transform.Find("ActorProto/CardIcon"));
 		Assert.True(GameHost.RunUntil(delegate { return gl.battleResultUI != null; }));
@@ -293,7 +301,7 @@ public class BattleTests
 		GUIListener gl = globals.GUIListener;
 		BaseResistanceBattleResultProto proto = new BaseResistanceBattleResultProto();
 		proto.battleResult = Battle(1, new int[] { 0, 15101, 6, 40220, 7, 15101 }, Hit(0, 6, 1, 0), Hit(7, 0, 3, 0));
-		globals.BattleManager.StartResistBattle(proto);
+		Deliver(MessageId.BaseResistanceBattleResultProto, proto);
 		Assert.True(GameHost.RunUntil(delegate { return gl.battleSceneUI != null && gl.battleSceneUI.topSlots[1].transform.Find("ActorProto") != null; }));
 		Assert.True(GameHost.RunUntil(delegate { return gl.battleResultUI != null; }, 20));
 		Assert.True(gl.battleResultUI.LoseWnd.active);
@@ -376,5 +384,30 @@ public class BattleTests
 			Assert.Equal(1f, Hp(ui.topSlots[1]));
 			Assert.Equal(1, GameHost.Server.Find("test1").currentBattleId);
 		});
+	}
+
+	// The scene's linear runner: three seconds in, a particle flies from source to target in one second and bursts there.
+	[Fact]
+	public void LinearRunnerFliesItsParticleFromSourceToTarget()
+	{
+		GameHost.Reset();
+		GameObject source = new GameObject("Source");
+		source.AddComponent<Actor>();
+		GameObject target = new GameObject("Target");
+		target.AddComponent<Actor>();
+		target.transform.position = new Vector3(100f, 0f, 0f);
+		SkillRunner_Linear runner = new GameObject("Runner").AddComponent<SkillRunner_Linear>();
+		runner.source = source;
+		runner.target = target;
+		runner.particleObject = new GameObject("Flare");
+		runner.particleEnd = new GameObject("Burst");
+		GameHost.Step(62);
+		Transform shot = source.transform.Find("Flare(Clone)");
+		GameHost.Step(10);
+		Assert.InRange(shot.position.x, 30f, 70f);
+		Assert.Null(target.transform.Find("Burst(Clone)"));
+		GameHost.Step(12);
+		Assert.NotNull(target.transform.Find("Burst(Clone)"));
+		Assert.Empty(Player.Errors);
 	}
 }

@@ -80,6 +80,10 @@ public class ScreenJobsTests
 		ItemDrawCard itemTpl = Item<ItemDrawCard>("GUI/Shop/ItemDrawCardPrefab");
 		itemTpl.IconSlots = Slots(itemTpl.gameObject, "IconSlot", 5);
 		Sprites(itemTpl.DrawCardBagAtlas, 20);
+		UIButtonMessage btn = GameHost.Child(itemTpl.gameObject, "DrawCardBtn").AddComponent<UIButtonMessage>();
+		btn.target = itemTpl.gameObject;
+		btn.functionName = "OnDrawCardBtnClick";
+		Prefabs.Add<DrawCardUI>("GUI/Shop/DrawCardUI");
 		AddCardIcons();
 		Account a = GameHost.Server.Find("test1");
 		int silver = a.silver;
@@ -90,10 +94,11 @@ public class ScreenJobsTests
 			Globals globals = GameHost.LoginAs("test1", "123456");
 			Actor player = globals.PlayerManager.GetMainPlayer();
 			int owned = player.m_property.m_CardPro.m_CardList.Count;
-			GameObject go = Object.Instantiate(Resources.Load("GUI/Shop/ItemDrawCardPrefab")) as GameObject;
-			go.transform.parent = GameObject.Find("Anchor").transform;
-			ItemDrawCard item = go.GetComponent<ItemDrawCard>();
-			item.SetData(globals.CardManager.GetCardBagData(6), null);
+			globals.GUIListener.OnDrawCardUIShow(new CardDrawActivitiesProto(), false);
+			Assert.True(GameHost.RunUntil(delegate { return globals.GUIListener.drawCardUI != null; }));
+			ItemDrawCard[] rows = globals.GUIListener.drawCardUI.ScrollList.GetComponentsInChildren<ItemDrawCard>();
+			Assert.Equal(3, rows.Length);
+			ItemDrawCard item = rows[2];
 			Assert.Equal("Silver Pack", item.NameLabel.text);
 			Assert.Equal("[fff900]20000 silver per draw", item.CardLabel.text);
 			Assert.Equal("[fff900]100000 silver for six draws", item.ContCardLabel.text);
@@ -104,10 +109,12 @@ public class ScreenJobsTests
 			Assert.Null(globals.GUIListener.tipsUI);
 			Assert.True(Shows(globals.PopupNumberManager, "Not enough silver"));
 
-			item.OnDrawCardBtnClick();
+			item.transform.Find("DrawCardBtn").gameObject.SendMessage("OnClick", item.gameObject);
 			Assert.Equal("Draw a card?", globals.GUIListener.tipsUI.DescLabel.text);
 			globals.GUIListener.tipsUI.OnConfirmBtnClick();
 			Assert.True(GameHost.RunUntil(delegate { return globals.GUIListener.singleCardUI != null && globals.GUIListener.singleCardUI.m_NameVal.text != string.Empty; }));
+			Assert.Equal(6, player.m_property.m_CardPro.m_CardBagID);
+			Assert.Equal(0, player.m_property.m_CardPro.m_CardType);
 			Assert.Equal(5000, a.silver);
 			Assert.Equal(5000, player.m_property.m_mainPro.m_silver);
 			Assert.Equal(cards.Count + 1, a.cards.Count);

@@ -90,6 +90,11 @@ public class CardManager
 		m_CardBags.TryGetValue(id, out bag);
 		return bag;
 	}
+
+	public ICollection<CardBagData> GetCardBags()
+	{
+		return m_CardBags.Values;
+	}
 }
 
 // Experience needed to reach each card level, from Data/cardexp.

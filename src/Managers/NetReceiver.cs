@@ -49,6 +49,12 @@ public class NetReceiver
 			case MessageId.BattleResultProto:
 				globals.BattleManager.StartBattle(Decode<BattleResultProto>(body), globals.GUIListener.inNewGuide);
 				break;
+			case MessageId.HegemonyBattleResultProto:
+				globals.BattleManager.StartPVPBattle(Decode<HegemonyBattleResultProto>(body));
+				break;
+			case MessageId.BaseResistanceBattleResultProto:
+				globals.BattleManager.StartResistBattle(Decode<BaseResistanceBattleResultProto>(body));
+				break;
 			case MessageId.SandboxChangeResponse:
 				OnSandboxChange(Decode<SandboxChangeResponse>(body));
 				break;

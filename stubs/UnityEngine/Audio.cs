@@ -9,14 +9,6 @@ namespace UnityEngine
 		{
 			get { return m_Length; }
 		}
-
-		public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool _3D, bool stream)
-		{
-			AudioClip clip = new AudioClip();
-			clip.name = name;
-			clip.m_Length = frequency > 0 ? (float)lengthSamples / frequency : 0f;
-			return clip;
-		}
 	}
 
 	public class AudioSource : Behaviour

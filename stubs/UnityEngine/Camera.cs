@@ -44,22 +44,6 @@ namespace UnityEngine
 			}
 		}
 
-		public static Camera main
-		{
-			get
-			{
-				Camera[] all = allCameras;
-				foreach (Camera c in all)
-				{
-					if (c.gameObject.tag == "MainCamera")
-					{
-						return c;
-					}
-				}
-				return all.Length > 0 ? all[0] : null;
-			}
-		}
-
 		public void Render()
 		{
 			if (targetTexture != null)

@@ -69,11 +69,6 @@ namespace UnityEngine
 			Input.axes[axisName] = value;
 		}
 
-		public static void SetDeviceOrientation(DeviceOrientation orientation)
-		{
-			Input.m_orientation = orientation;
-		}
-
 		public static GameObject[] AllObjects()
 		{
 			return objects.ToArray();
