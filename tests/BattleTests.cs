@@ -208,7 +208,7 @@ public class BattleTests
 			GameHost.Step(2);
 
 			// the confirmed stage asks the server for its state: the boss wave (battle 2) comes in
-			NetSender.Instance.SendStageContinueCmd();
+			gl.battleUI.gameObject.SendMessage("OnStartBattleBtnClick", null);
 			Assert.True(GameHost.RunUntil(delegate { return gl.battleSceneUI != null && gl.battleSceneUI.StartBattleBtn.gameObject.active; }));
 			BattleSceneUI ui = gl.battleSceneUI;
 			Assert.True(gl.battleUI == null);

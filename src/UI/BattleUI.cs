@@ -26,8 +26,6 @@ public class BattleUI : CommonUI
 	private int m_StageType = 0;
 	private int m_Act = -1;
 	private int m_ActIndex = -1;
-	private int m_ConfirmType = 0;
-	private BriefPlayersInfo m_Helper;
 
 	private void SetStage(BattleStage stage)
 	{
@@ -159,11 +157,17 @@ public class BattleUI : CommonUI
 
 	public void OnBattleConfirm(int type, BriefPlayersInfo helper)
 	{
-		m_ConfirmType = type;
-		m_Helper = helper;
 		SetStage(BattleStage.BS_Confirm);
 		HelperNameLabel.text = helper.name;
 		HelperLevelLabel.text = "Lv" + helper.leaderCardLevel;
+	}
+
+	/// <summary>
+	/// The confirmed stage asks the server for its state, which opens the battle scene.
+	/// </summary>
+	public void OnStartBattleBtnClick()
+	{
+		NetSender.Instance.SendStageContinueCmd();
 	}
 
 	public void NewGuideSandboxChange()
