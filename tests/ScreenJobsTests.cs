@@ -25,14 +25,6 @@ public class ScreenJobsTests
 		return slots;
 	}
 
-	// A list-item prefab: an asset whose clones start active, as a prefab's do.
-	static T Item<T>(string path) where T : Component
-	{
-		T item = Prefabs.Build<T>(typeof(T).Name);
-		Resources.AddPrefab(path, item.gameObject);
-		return item;
-	}
-
 	static bool Shows(Component root, string text)
 	{
 		foreach (UILabel l in root.GetComponentsInChildren<UILabel>())
@@ -77,7 +69,7 @@ public class ScreenJobsTests
 		Sprites(single.m_Atlas, 20);
 		Sprites(single.AllCardAtlas, 20);
 		Sprites(single.m_MainPageAtlas, 20);
-		ItemDrawCard itemTpl = Item<ItemDrawCard>("GUI/Shop/ItemDrawCardPrefab");
+		ItemDrawCard itemTpl = Prefabs.Add<ItemDrawCard>("GUI/Shop/ItemDrawCardPrefab");
 		itemTpl.IconSlots = Slots(itemTpl.gameObject, "IconSlot", 5);
 		Sprites(itemTpl.DrawCardBagAtlas, 20);
 		UIButtonMessage btn = GameHost.Child(itemTpl.gameObject, "DrawCardBtn").AddComponent<UIButtonMessage>();
@@ -149,7 +141,7 @@ public class ScreenJobsTests
 		{
 			tpl.m_BtnGroup.Add(GameHost.Child(tpl.gameObject, "Tab" + i).AddComponent<ImageButtonController>());
 		}
-		tpl.ItemSoicalMsgPrefab = Item<ItemSocialMessage>("tests/ItemSocialMessage").gameObject;
+		tpl.ItemSoicalMsgPrefab = Prefabs.Add<ItemSocialMessage>("tests/ItemSocialMessage").gameObject;
 		Globals globals = GameHost.LoginAs("test1", "123456");
 		globals.GUIListener.OnSoicalMsgUIShow();
 		Assert.True(GameHost.RunUntil(delegate { return globals.GUIListener.socialMsgUI != null && globals.GUIListener.socialMsgUI.PanelScrollList.GetComponentsInChildren<ItemSocialMessage>().Length == 1; }));
@@ -186,12 +178,12 @@ public class ScreenJobsTests
 	{
 		GameHost.Reset();
 		BeachHeadSelectCard tpl = Prefabs.Add<BeachHeadSelectCard>("GUI/BeachHead/BeachHeadSelectCard");
-		ItemBeachHeadSelectCard row = Item<ItemBeachHeadSelectCard>("tests/ItemBeachHeadSelectCard");
+		ItemBeachHeadSelectCard row = Prefabs.Add<ItemBeachHeadSelectCard>("tests/ItemBeachHeadSelectCard");
 		row.Background.gameObject.AddComponent<BoxCollider>();
 		GameHost.Child(row.Background.gameObject, "Background").AddComponent<UISprite>();
 		tpl.ItemSelectCardPrefab = row.gameObject;
 		PVPUI pvp = Prefabs.Add<PVPUI>("GUI/PVP/PVPUI");
-		ItemConquer conquerTpl = Item<ItemConquer>("tests/ItemConquer");
+		ItemConquer conquerTpl = Prefabs.Add<ItemConquer>("tests/ItemConquer");
 		Globals globals = GameHost.LoginAs("test1", "123456");
 
 		globals.GUIListener.OnBeachHeadSelectCardUIShow(BeachHeadBuildUI.BuildType.BT_Politics);
@@ -248,7 +240,7 @@ public class ScreenJobsTests
 		ItemUI tpl = Prefabs.Add<ItemUI>("GUI/Item/ItemUI");
 		Prefabs.Wire(tpl.CrackInfoWnd);
 		tpl.CrackInfoWnd.m_CrackIconTrans = GameHost.Child(tpl.CrackInfoWnd.gameObject, "Icon").transform;
-		ItemBox box = Item<ItemBox>("tests/ItemBox");
+		ItemBox box = Prefabs.Add<ItemBox>("tests/ItemBox");
 		box.MatSlots = Slots(box.gameObject, "Mat", 5);
 		GameHost.Child(box.IconSlot, "num").AddComponent<UILabel>();
 		GameHost.Child(box.MatSlots[0], "num").AddComponent<UILabel>();
@@ -304,7 +296,7 @@ public class ScreenJobsTests
 	{
 		GameHost.Reset();
 		HelpUI tpl = Prefabs.Add<HelpUI>("GUI/Help/HelpUI");
-		tpl.ItemHelpPrefab = Item<ItemHelp>("tests/ItemHelp").gameObject;
+		tpl.ItemHelpPrefab = Prefabs.Add<ItemHelp>("tests/ItemHelp").gameObject;
 		Globals globals = GameHost.LoginAs("test1", "123456");
 		globals.GUIListener.OnHelpUIShow();
 		Assert.True(GameHost.RunUntil(delegate { return globals.GUIListener.helpUI != null; }));
