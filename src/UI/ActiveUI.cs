@@ -9,8 +9,6 @@ public class ActiveUI : CommonUI
 	public GameObject VipGiftWnd;
 	public UILabel VipLevelLabel;
 
-	private NormalActivitiesProto m_Activities;
-	private NormalActivityItemsProto m_ActivityItems;
 
 	private void ShowWnd(GameObject wnd)
 	{
@@ -22,16 +20,11 @@ public class ActiveUI : CommonUI
 
 	public void Init(NormalActivitiesProto info)
 	{
-		if(info != null)
-		{
-			m_Activities = info;
-		}
 		ShowWnd(ActivityWnd);
 	}
 
 	public void InitActivityItem(NormalActivityItemsProto info)
 	{
-		m_ActivityItems = info;
 		ShowWnd(ActivityItemWnd);
 	}
 

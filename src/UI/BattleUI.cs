@@ -20,16 +20,10 @@ public class BattleUI : CommonUI
 	public UILabel HelperNameLabel;
 	public UILabel HelperLevelLabel;
 
-	private BattleStage m_Stage = BattleStage.BS_FubenList;
 	private int m_Section = 0;
-	private int m_StageID = -1;
-	private int m_StageType = 0;
-	private int m_Act = -1;
-	private int m_ActIndex = -1;
 
 	private void SetStage(BattleStage stage)
 	{
-		m_Stage = stage;
 		ConfirmWnd.SetActiveRecursively(stage == BattleStage.BS_Confirm);
 		ScrollList.SetActiveRecursively(stage != BattleStage.BS_Confirm);
 		for(int i = ScrollList.transform.GetChildCount() - 1; i >= 0; i--)
@@ -123,8 +117,6 @@ public class BattleUI : CommonUI
 
 	public void OnSelectFriendShow(int stageID, bool bBig, bool bNewGuide)
 	{
-		m_StageID = stageID;
-		m_StageType = bBig ? 1 : 0;
 		SetStage(BattleStage.BS_SelectFriend);
 		if(!bNewGuide)
 		{
@@ -148,9 +140,6 @@ public class BattleUI : CommonUI
 
 	public void OnSelectFriendShowFromActive(int act, int index)
 	{
-		m_Act = act;
-		m_ActIndex = index;
-		m_StageType = 2;
 		SetStage(BattleStage.BS_SelectFriend);
 		AddFriendRows();
 	}

@@ -6,13 +6,8 @@ public class DrawCardUI : CommonUI
 	public GameObject ParentWnd;
 	public GameObject ScrollList;
 
-	private CardDrawActivitiesProto m_Activities;
-	private bool m_bNewGuide = false;
-
 	public void Init(CardDrawActivitiesProto info, bool bNewGuide)
 	{
-		m_Activities = info;
-		m_bNewGuide = bNewGuide;
 		ParentWnd.transform.localScale = new Vector3(Globals.Instance.WidthScale, 1.0f, 1.0f);
 		int i = 0;
 		foreach(CardBagData bag in Globals.Instance.CardManager.GetCardBags())

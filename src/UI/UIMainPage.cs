@@ -9,11 +9,9 @@ public class UIMainPage : CommonUI
 
 	public const int SLOT_NUM = 6;
 
-	private MainPageType m_Type;
 
 	public void OnShow(MainPageType type, bool bFirst, bool bNewGuide)
 	{
-		m_Type = type;
 		FillData(bNewGuide);
 		if(bFirst)
 		{
