@@ -48,7 +48,6 @@ public class BasicJobsTests
 	public void PlayerNameChecksAndTheirTipsWindow()
 	{
 		GameHost.Reset();
-		Prefabs.Add<TipsUI>("GUI/TipsUI").TipTexts = new string[0];
 		Globals globals = GameHost.Boot();
 		Worlds worlds = Worlds.Instance;
 

@@ -28,7 +28,7 @@ public static class GameHost
 		Environment.SetEnvironmentVariable("http_proxy", "http://127.0.0.1:" + HttpPort);
 	}
 
-	// A clean engine with fresh player prefs; prefabs are added by the test before it boots.
+	// A clean engine with fresh player prefs.
 	public static void Reset()
 	{
 		StartServer();
@@ -40,7 +40,6 @@ public static class GameHost
 	// Loads the loader scene, which loads the start scene; returns once Globals has booted.
 	public static Globals Boot()
 	{
-		Prefabs.Add<IconManager>("GUI/IconManager");
 		StartScene.Register("127.0.0.1", HttpPort.ToString());
 		Player.LoadScene("loader");
 		RunUntil(delegate { return Globals.Instance != null && GameObject.Find("Globals") != null; });
@@ -48,14 +47,10 @@ public static class GameHost
 		return Globals.Instance;
 	}
 
-	// Logs in with an account of the server stand-in the way Globals.Login does, with the screens the main UI opens.
+	// Logs in with an account of the server stand-in the way Globals.Login does.
 	public static Globals LoginAs(string uid, string password)
 	{
 		Globals globals = Boot();
-		Prefabs.Add<ReconnectUI>("GUI/ReconnectUI");
-		Prefabs.Add<FuncBtn>("GUI/Panel-FuncBtn");
-		Prefabs.Add<UIMainInfo>("GUI/Panel-Maininfo");
-		Prefabs.Add<UIMainPage>("GUI/UI-MainPage");
 		globals.Login(uid, password);
 		RunUntil(delegate { return globals.ServerIsConnect == 2 && globals.GUIListener.mainPageUI != null; });
 		Step(5);

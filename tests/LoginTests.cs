@@ -27,7 +27,6 @@ public class LoginTests
 	{
 		GameHost.Reset();
 		Globals globals = GameHost.Boot();
-		Prefabs.Add<ReconnectUI>("GUI/ReconnectUI");
 		globals.Login("test1", "wrong");
 		Assert.True(globals.GUIListener.reconnectUI.ConnectingWnd.active);
 		string tip = globals.LangManager.GetString(132);
@@ -121,7 +120,6 @@ public class LoginTests
 	{
 		GameHost.Reset();
 		Globals globals = GameHost.Boot();
-		Prefabs.Add<TipsUI>("GUI/TipsUI").TipTexts = new string[] { "Quit the game?" };
 		globals.QuitGame();
 		TipsUI tips = globals.GUIListener.tipsUI;
 		Assert.Equal("Quit the game?", tips.DescLabel.text);

@@ -21,7 +21,7 @@ public class SdkLoginTests : IDisposable
 	[Fact]
 	public void EnterGameThroughTheYiJieSdkReachesTheMainUi()
 	{
-		Globals globals = BootWithMainUi();
+		Globals globals = Boot();
 		GameObject enter = GameHost.Named("EnterGameBtn");
 		enter.SendMessage("OnClick", null);
 		Assert.Contains("android: currentActivity.doSDKLogin", Log());
@@ -57,7 +57,7 @@ public class SdkLoginTests : IDisposable
 	[InlineData("LoginUI", "OnLeGamePaySdkCallback", "{\"callbackType\":\"login\",\"code\":0,\"data\":\"le_77\"}", "le_77")]
 	public void PlatformLoginCallbackEntersWithItsAccount(string listener, string method, string answer, string uid)
 	{
-		Globals globals = BootWithMainUi();
+		Globals globals = Boot();
 		int id = Seed(uid);
 		GameHost.Named(listener).SendMessage(method, answer);
 		Assert.True(GameHost.RunUntil(delegate { return globals.ServerIsConnect == 2 && globals.GUIListener.mainPageUI != null; }));
@@ -69,7 +69,7 @@ public class SdkLoginTests : IDisposable
 	[Fact]
 	public void OtherSdkAnswersStayOnTheLoginScreen()
 	{
-		Globals globals = BootWithMainUi();
+		Globals globals = Boot();
 		Assert.Contains("LandingPage_PP.start", Log());
 
 		GameObject le = GameHost.Named("LeGamePaySdkCallBack");
@@ -110,16 +110,10 @@ public class SdkLoginTests : IDisposable
 		return m_Log.ToString();
 	}
 
-	static Globals BootWithMainUi()
+	static Globals Boot()
 	{
 		GameHost.Reset();
-		Globals globals = GameHost.Boot();
-		Prefabs.Add<ReconnectUI>("GUI/ReconnectUI");
-		Prefabs.Add<FuncBtn>("GUI/Panel-FuncBtn");
-		Prefabs.Add<UIMainInfo>("GUI/Panel-Maininfo");
-		Prefabs.Add<UIMainPage>("GUI/UI-MainPage");
-		Prefabs.Add<TipsUI>("GUI/TipsUI").TipTexts = new string[0];
-		return globals;
+		return GameHost.Boot();
 	}
 
 	// An account of the server stand-in for a platform's user.

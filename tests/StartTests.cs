@@ -13,9 +13,6 @@ public class StartTests
 		Screen.height = 1280;
 		try
 		{
-			Prefabs.Add<IconManager>("GUI/IconManager");
-			GameObject proto = new GameObject("ActorProto");
-			Resources.AddPrefab("GUI/ActorProto", proto);
 			StartScene.Register("127.0.0.1", GameHost.HttpPort.ToString());
 			Player.LoadScene("loader");
 			Transform spinner = GameObject.Find("LoadGame/LoadingImg").transform;
@@ -34,7 +31,7 @@ public class StartTests
 			Assert.Equal(568.89, GameObject.Find("Camera").GetComponent<Camera>().orthographicSize, 2);
 
 			Assert.Equal("http://127.0.0.1:" + GameHost.HttpPort + "/", globals.BundleManager.GetBaseURL());
-			Assert.Same(proto, globals.BundleManager.LoadActorProto());
+			Assert.NotNull(((GameObject)globals.BundleManager.LoadActorProto()).GetComponent<Actor>());
 			Assert.False(globals.BundleManager.CheckBundleExist("TransformEffect"));
 
 			Assert.Same(Worlds.Instance, GameObject.Find("Worlds").GetComponent<Worlds>());

@@ -16,4 +16,71 @@ public class FuncBtn : MonoBehaviour
 			MailNumLabel.gameObject.active = count > 0;
 		}
 	}
+
+	// The panel's buttons lock the function buttons before they open a screen; GUIListener releases the lock.
+	GUIListener Lock()
+	{
+		Globals.Instance.GUIListener.BtnFuncLocked = true;
+		return Globals.Instance.GUIListener;
+	}
+
+	public void OnBattleBtnClick()
+	{
+		Lock().OnBattleUIShow(true);
+	}
+
+	public void OnPvpBtnClick()
+	{
+		Lock().OnPvpUIShow();
+	}
+
+	public void OnSocialBtnClick()
+	{
+		Lock().OnSocialUIShow();
+	}
+
+	public void OnShopBtnClick()
+	{
+		Lock().OnShopUIShow();
+	}
+
+	public void OnHelpBtnClick()
+	{
+		Lock().OnHelpUIShow();
+	}
+
+	public void OnMailBtnClick()
+	{
+		Lock().OnMailUIShow();
+	}
+
+	public void OnItemBtnClick()
+	{
+		Lock().OnItemUIShow();
+	}
+
+	public void OnQuestBtnClick()
+	{
+		Lock().OnQuestUIShow();
+	}
+
+	public void OnSettingsBtnClick()
+	{
+		Lock().OnSettingsShow();
+	}
+
+	public void OnAllCardBtnClick()
+	{
+		Lock().OnAllCardHeadUIShow();
+	}
+
+	public void OnBeachHeadBtnClick()
+	{
+		Lock().OnBeachHeadMainUIShow();
+	}
+
+	public void OnActiveBtnClick()
+	{
+		Lock().OnActiveUIShow(null, true);
+	}
 }

@@ -44,16 +44,21 @@ namespace UnityEngine
 			return Load(path, typeof(Object));
 		}
 
-		// Text files load as TextAsset and .png as Texture2D; prefabs are engine scenes and are not here, so they load as null.
+		// Text files load as TextAsset, .png as Texture2D and .prefab as an inactive GameObject asset, built once.
 		public static Object Load(string path, Type systemTypeInstance)
 		{
 			GameObject prefab;
-			if (prefabs.TryGetValue(path, out prefab) && systemTypeInstance.IsInstanceOfType(prefab))
-			{
-				return prefab;
-			}
 			string root = Path.Combine(AppContext.BaseDirectory, "Resources");
 			string full = Path.Combine(root, path);
+			if (!prefabs.TryGetValue(path, out prefab) && File.Exists(full + ".prefab"))
+			{
+				prefab = Prefab.Build(File.ReadAllLines(full + ".prefab"));
+				prefabs[path] = prefab;
+			}
+			if (prefab != null)
+			{
+				return systemTypeInstance.IsInstanceOfType(prefab) ? prefab : null;
+			}
 			Object asset = null;
 			foreach (string ext in textExtensions)
 			{
