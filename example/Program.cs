@@ -86,6 +86,9 @@ public static class Program
 		case "key":
 			Player.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), words[1]));
 			break;
+		case "scroll":
+			Player.SetAxis("Mouse ScrollWheel", float.Parse(words[1], System.Globalization.CultureInfo.InvariantCulture));
+			break;
 		case "wait":
 			return now + double.Parse(words[1], System.Globalization.CultureInfo.InvariantCulture);
 		case "show":
@@ -141,6 +144,10 @@ public static class Program
 		foreach (string drawn in GUI.Drawn)
 		{
 			Console.WriteLine("gui " + drawn);
+		}
+		foreach (Camera cam in Camera.allCameras)
+		{
+			Console.WriteLine("camera " + cam.name + " renders from " + cam.renderedFrom + " turned " + cam.renderedAngles);
 		}
 	}
 

@@ -28,6 +28,7 @@ public static class StartScene
 		GameObject camera = new GameObject("Camera");
 		camera.tag = "MainCamera";
 		camera.AddComponent<Camera>().orthographic = true;
+		camera.AddComponent<CameraScroll>();
 		new GameObject("Anchor");
 		GameObject background = new GameObject("MainBackground");
 

@@ -198,21 +198,18 @@ public class BasicJobsTests
 	{
 		GameHost.Reset();
 		GameHost.Boot();
-		GameObject cam = GameObject.Find("Camera");
-		cam.AddComponent<CameraScroll>();
-		RenderProbe probe = cam.AddComponent<RenderProbe>();
-		GameHost.Step(1);
+		Camera cam = GameObject.Find("Camera").GetComponent<Camera>();
 
 		Player.SetAxis("Mouse ScrollWheel", 0.2f);
 		GameHost.Step(40);
 		// scrolled 0.3 of the way: down 1.5 and forward 18 at the end
-		Assert.Equal(-0.45, probe.seen.y, 1);
-		Assert.Equal(5.4, probe.seen.z, 1);
+		Assert.Equal(-0.45, cam.renderedFrom.y, 1);
+		Assert.Equal(5.4, cam.renderedFrom.z, 1);
 		Assert.Equal(Vector3.zero, cam.transform.position);
 
 		Player.SetAxis("Mouse ScrollWheel", 5f);
 		GameHost.Step(60);
-		Assert.Equal(18.0, probe.seen.z, 1);
+		Assert.Equal(18.0, cam.renderedFrom.z, 1);
 		Assert.Equal(Vector3.zero, cam.transform.position);
 		Assert.Empty(Player.Errors);
 	}

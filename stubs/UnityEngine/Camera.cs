@@ -1,4 +1,4 @@
-// Stand-in for Unity's Camera (UnityEngine engine): settings and view maths; Render draws nothing but clears its target to blank pixels.
+// Stand-in for Unity's Camera (UnityEngine engine): settings and view maths; Render draws nothing but clears its target to blank pixels; a frame's render keeps where the camera rendered from.
 using System;
 using System.Collections.Generic;
 
@@ -14,6 +14,8 @@ namespace UnityEngine
 		public bool orthographic = false;
 		public int cullingMask = -1;
 		public RenderTexture targetTexture;
+		Vector3 m_RenderedFrom;
+		Vector3 m_RenderedAngles;
 
 		public Camera()
 		{
@@ -68,6 +70,23 @@ namespace UnityEngine
 			float tan = (float)Math.Tan(fieldOfView * Math.PI / 360.0);
 			Vector3 local = new Vector3(nx * tan * w / h, ny * tan, 1f);
 			return new Ray(pos + rot * (local * NearClip), rot * local);
+		}
+
+		// The stand-in's own, for the host: where the camera stood, and how it was turned, when it last rendered.
+		public Vector3 renderedFrom
+		{
+			get { return m_RenderedFrom; }
+		}
+
+		public Vector3 renderedAngles
+		{
+			get { return m_RenderedAngles; }
+		}
+
+		internal void RecordRender()
+		{
+			m_RenderedFrom = transform.position;
+			m_RenderedAngles = transform.rotation.eulerAngles;
 		}
 	}
 }

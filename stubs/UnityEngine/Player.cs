@@ -130,7 +130,7 @@ namespace UnityEngine
 			return loading;
 		}
 
-		// One frame: Start, FixedUpdate, Update, coroutines, LateUpdate, destroys, cameras, OnGUI, end of frame.
+		// One frame: Start, FixedUpdate, Update, coroutines, LateUpdate, destroys, cameras (each renders between OnPreCull and OnPostRender), OnGUI, end of frame.
 		public static void Step(float deltaTime)
 		{
 			Time.Advance(deltaTime);
@@ -156,6 +156,7 @@ namespace UnityEngine
 			foreach (GameObject go in Cameras())
 			{
 				SendAll(go, "OnPreCull");
+				go.GetComponent<Camera>().RecordRender();
 				SendAll(go, "OnPostRender");
 			}
 			GUI.BeginFrame();
