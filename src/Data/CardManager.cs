@@ -97,18 +97,9 @@ public class CardManager
 	}
 }
 
-// Experience needed to reach each card level, from Data/cardexp.
+// The card-experience table's manager: nothing reads it, so it loads no table.
 public class CardExpManager
 {
-	private Dictionary<int, int> m_LevelExp = new Dictionary<int, int>();
-
-	public CardExpManager()
-	{
-		foreach(JsonData row in GameDataFile.Load("cardexp"))
-		{
-			m_LevelExp[(int)row["level"]] = (int)row["exp"];
-		}
-	}
 }
 
 // Sell order: weaker cards (fewer stars, then lower level) first.

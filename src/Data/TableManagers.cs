@@ -159,16 +159,7 @@ public class PVPManager
 	}
 }
 
-// Skill names by skill id.
+// The skill table's manager: nothing reads it, so it loads no table.
 public class SkillManager
 {
-	private Dictionary<int, string> m_SkillNames = new Dictionary<int, string>();
-
-	public SkillManager()
-	{
-		foreach(JsonData row in GameDataFile.Load("skills"))
-		{
-			m_SkillNames[(int)row["id"]] = (string)row["name"];
-		}
-	}
 }

@@ -7,7 +7,6 @@ public abstract class UIWidget : MonoBehaviour
 {
 	public Color color = new Color(1f, 1f, 1f, 1f);
 	public int depth;
-	protected bool mChanged = true;
 
 	public float alpha
 	{
@@ -15,16 +14,15 @@ public abstract class UIWidget : MonoBehaviour
 		set { color = new Color(color.r, color.g, color.b, value); }
 	}
 
+	// Nothing is drawn, so there is nothing to redraw.
 	public void MarkAsChanged()
 	{
-		mChanged = true;
 	}
 
 	public virtual void MakePixelPerfect()
 	{
 		Vector3 pos = transform.localPosition;
 		transform.localPosition = new Vector3((float)Math.Round(pos.x), (float)Math.Round(pos.y), pos.z);
-		mChanged = true;
 	}
 }
 
@@ -105,7 +103,6 @@ public class UILabel : UIWidget
 		set
 		{
 			mText = (value == null) ? string.Empty : value;
-			mChanged = true;
 		}
 	}
 

@@ -1,4 +1,4 @@
-// Stand-in for Unity's AudioClip and AudioSource (UnityEngine engine): no sound is made; a source plays for its clip's length in game time.
+// Stand-in for Unity's AudioClip and AudioSource (UnityEngine engine): no sound is made and no clip has a length, so a source is playing only while it loops.
 namespace UnityEngine
 {
 	public class AudioClip : Object

@@ -1,12 +1,10 @@
-// Stand-in for Unity's Camera (UnityEngine engine): settings and view maths; Render draws nothing but clears its target to blank pixels; a frame's render keeps where the camera rendered from.
-using System;
+// Stand-in for Unity's Camera (UnityEngine engine): settings; Render draws nothing but clears its target to blank pixels; a frame's render keeps where the camera rendered from.
 using System.Collections.Generic;
 
 namespace UnityEngine
 {
 	public class Camera : Behaviour
 	{
-		const float NearClip = 0.3f;
 		static readonly List<Camera> cameras = new List<Camera>();
 
 		public float fieldOfView = 60f;
@@ -54,22 +52,10 @@ namespace UnityEngine
 			}
 		}
 
+		// The stand-in world has no physics, so the ray carries nothing.
 		public Ray ScreenPointToRay(Vector3 position)
 		{
-			float w = targetTexture != null ? targetTexture.width : Screen.width;
-			float h = targetTexture != null ? targetTexture.height : Screen.height;
-			float nx = 2f * position.x / w - 1f;
-			float ny = 2f * position.y / h - 1f;
-			Quaternion rot = transform.rotation;
-			Vector3 pos = transform.position;
-			if (orthographic)
-			{
-				Vector3 offset = new Vector3(nx * orthographicSize * w / h, ny * orthographicSize, NearClip);
-				return new Ray(pos + rot * offset, rot * Vector3.forward);
-			}
-			float tan = (float)Math.Tan(fieldOfView * Math.PI / 360.0);
-			Vector3 local = new Vector3(nx * tan * w / h, ny * tan, 1f);
-			return new Ray(pos + rot * (local * NearClip), rot * local);
+			return new Ray();
 		}
 
 		// The stand-in's own, for the host: where the camera stood, and how it was turned, when it last rendered.

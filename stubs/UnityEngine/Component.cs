@@ -42,11 +42,6 @@ namespace UnityEngine
 			return m_gameObject.GetComponent<T>();
 		}
 
-		public Component GetComponent(Type type)
-		{
-			return m_gameObject.GetComponent(type);
-		}
-
 		public T GetComponentInChildren<T>()
 		{
 			return m_gameObject.GetComponentInChildren<T>();

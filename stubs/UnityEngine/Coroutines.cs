@@ -25,16 +25,10 @@ namespace UnityEngine
 	public class AsyncOperation : YieldInstruction
 	{
 		internal bool m_isDone;
-		internal float m_progress;
 
 		public bool isDone
 		{
 			get { return m_isDone; }
-		}
-
-		public float progress
-		{
-			get { return m_progress; }
 		}
 	}
 

@@ -1,4 +1,4 @@
-// Stand-in for Unity's Input (UnityEngine engine): keys, mouse position, axes and device orientation set by the host through Player.
+// Stand-in for Unity's Input (UnityEngine engine): keys and axes set by the host through Player for one frame; the mouse stays at (0, 0, 0) and the device orientation stays Unknown.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -25,8 +25,6 @@ namespace UnityEngine
 		static readonly List<KeyCode> down = new List<KeyCode>();
 		internal static readonly Dictionary<string, float> axes = new Dictionary<string, float>();
 		static readonly Dictionary<string, float> frameAxes = new Dictionary<string, float>();
-		internal static Vector3 m_mousePosition;
-		internal static DeviceOrientation m_orientation = DeviceOrientation.Unknown;
 
 		public static bool GetKey(KeyCode key)
 		{
@@ -40,7 +38,7 @@ namespace UnityEngine
 
 		public static Vector3 mousePosition
 		{
-			get { return m_mousePosition; }
+			get { return Vector3.zero; }
 		}
 
 		public static float GetAxis(string axisName)
@@ -51,7 +49,7 @@ namespace UnityEngine
 
 		public static DeviceOrientation deviceOrientation
 		{
-			get { return m_orientation; }
+			get { return DeviceOrientation.Unknown; }
 		}
 
 		// A pressed key is down and held for one frame; axis values set by the host last one frame.
@@ -77,8 +75,6 @@ namespace UnityEngine
 			down.Clear();
 			axes.Clear();
 			frameAxes.Clear();
-			m_mousePosition = Vector3.zero;
-			m_orientation = DeviceOrientation.Unknown;
 		}
 	}
 }

@@ -8,11 +8,6 @@ namespace UnityEngine
 		public const float Infinity = float.PositiveInfinity;
 		public const float PI = (float)Math.PI;
 
-		public static float Sin(float f)
-		{
-			return (float)Math.Sin(f);
-		}
-
 		public static float Abs(float f)
 		{
 			return Math.Abs(f);
@@ -54,16 +49,6 @@ namespace UnityEngine
 		public static int Min(int a, int b)
 		{
 			return a < b ? a : b;
-		}
-
-		public static int Max(int a, int b)
-		{
-			return a > b ? a : b;
-		}
-
-		public static float Max(float a, float b)
-		{
-			return a > b ? a : b;
 		}
 	}
 }

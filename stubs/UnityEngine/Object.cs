@@ -77,11 +77,6 @@ namespace UnityEngine
 			}
 		}
 
-		public static void DestroyObject(Object obj)
-		{
-			Destroy(obj, 0f);
-		}
-
 		public static void DestroyObject(Object obj, float t)
 		{
 			Destroy(obj, t);

@@ -21,7 +21,6 @@ namespace UnityEngine
 		static int loadingFrames;
 		static float fixedTime;
 		static bool quitRequested;
-		static bool inOnGUI;
 		internal static bool deferActivation;
 		internal static bool inEndOfFrame;
 		const float FixedDeltaTime = 0.02f;
@@ -32,11 +31,6 @@ namespace UnityEngine
 		public static bool QuitRequested
 		{
 			get { return quitRequested; }
-		}
-
-		public static bool InOnGUI
-		{
-			get { return inOnGUI; }
 		}
 
 		public static void RegisterScene(string name, Action builder)
@@ -57,11 +51,6 @@ namespace UnityEngine
 		public static void PressKey(KeyCode key)
 		{
 			Input.queued.Add(key);
-		}
-
-		public static void SetMouse(Vector3 position)
-		{
-			Input.m_mousePosition = position;
 		}
 
 		public static void SetAxis(string axisName, float value)
@@ -160,9 +149,7 @@ namespace UnityEngine
 				SendAll(go, "OnPostRender");
 			}
 			GUI.BeginFrame();
-			inOnGUI = true;
 			Broadcast("OnGUI");
-			inOnGUI = false;
 			foreach (string path in screenshots.ToArray())
 			{
 				Directory.CreateDirectory(Path.GetDirectoryName(path));
@@ -214,13 +201,11 @@ namespace UnityEngine
 			loadingFrames++;
 			if (loadingFrames < 3)
 			{
-				loading.m_progress = 0.45f * loadingFrames;
 				return;
 			}
 			AsyncOperation op = loading;
 			loading = null;
 			LoadScene(loadingName);
-			op.m_progress = 1f;
 			op.m_isDone = true;
 		}
 

@@ -19,11 +19,6 @@ namespace UnityEngine
 		{
 			get { return Encoding.UTF8.GetString(data); }
 		}
-
-		public byte[] bytes
-		{
-			get { return data; }
-		}
 	}
 
 	public static class Resources

@@ -25,7 +25,6 @@ namespace UnityEngine
 	public class Texture2D : Texture
 	{
 		Color[] pixels;
-		Color[] uploaded;
 		TextureFormat format;
 
 		public Texture2D(int width, int height) : this(width, height, TextureFormat.ARGB32, true)
@@ -84,10 +83,9 @@ namespace UnityEngine
 			}
 		}
 
-		// Hands the pixels to the renderer: the stand-in keeps the uploaded copy.
+		// Hands the pixels to the renderer, which draws nothing in the stand-in.
 		public void Apply()
 		{
-			uploaded = (Color[])pixels.Clone();
 		}
 
 		public byte[] EncodeToPNG()

@@ -13,13 +13,7 @@ namespace UnityEngine
 		{
 			this.x = x;
 			this.y = y;
-		}
-
-		public float magnitude
-		{
-			get { return (float)Math.Sqrt(x * x + y * y); }
-		}
-	}
+		}	}
 
 	public struct Vector3
 	{
