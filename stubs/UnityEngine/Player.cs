@@ -21,7 +21,6 @@ namespace UnityEngine
 		static int loadingFrames;
 		static float fixedTime;
 		static bool quitRequested;
-		static bool inOnGUI;
 		internal static bool deferActivation;
 		internal static bool inEndOfFrame;
 		const float FixedDeltaTime = 0.02f;
@@ -32,11 +31,6 @@ namespace UnityEngine
 		public static bool QuitRequested
 		{
 			get { return quitRequested; }
-		}
-
-		public static bool InOnGUI
-		{
-			get { return inOnGUI; }
 		}
 
 		public static void RegisterScene(string name, Action builder)
@@ -57,11 +51,6 @@ namespace UnityEngine
 		public static void PressKey(KeyCode key)
 		{
 			Input.queued.Add(key);
-		}
-
-		public static void SetMouse(Vector3 position)
-		{
-			Input.m_mousePosition = position;
 		}
 
 		public static void SetAxis(string axisName, float value)
@@ -130,7 +119,7 @@ namespace UnityEngine
 			return loading;
 		}
 
-		// One frame: Start, FixedUpdate, Update, coroutines, LateUpdate, destroys, cameras, OnGUI, end of frame.
+		// One frame: Start, FixedUpdate, Update, coroutines, LateUpdate, destroys, cameras (each renders between OnPreCull and OnPostRender), OnGUI, end of frame.
 		public static void Step(float deltaTime)
 		{
 			Time.Advance(deltaTime);
@@ -156,12 +145,11 @@ namespace UnityEngine
 			foreach (GameObject go in Cameras())
 			{
 				SendAll(go, "OnPreCull");
+				go.GetComponent<Camera>().RecordRender();
 				SendAll(go, "OnPostRender");
 			}
 			GUI.BeginFrame();
-			inOnGUI = true;
 			Broadcast("OnGUI");
-			inOnGUI = false;
 			foreach (string path in screenshots.ToArray())
 			{
 				Directory.CreateDirectory(Path.GetDirectoryName(path));
@@ -213,13 +201,11 @@ namespace UnityEngine
 			loadingFrames++;
 			if (loadingFrames < 3)
 			{
-				loading.m_progress = 0.45f * loadingFrames;
 				return;
 			}
 			AsyncOperation op = loading;
 			loading = null;
 			LoadScene(loadingName);
-			op.m_progress = 1f;
 			op.m_isDone = true;
 		}
 
