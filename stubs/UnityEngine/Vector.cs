@@ -37,19 +37,6 @@ namespace UnityEngine
 			get { return (float)Math.Sqrt(x * x + y * y + z * z); }
 		}
 
-		public Vector3 normalized
-		{
-			get
-			{
-				float m = magnitude;
-				if (m > 1e-5f)
-				{
-					return this / m;
-				}
-				return zero;
-			}
-		}
-
 		public static float Distance(Vector3 a, Vector3 b)
 		{
 			return (a - b).magnitude;
