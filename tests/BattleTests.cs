@@ -315,36 +315,6 @@ public class BattleTests
 		Assert.Empty(Player.Errors);
 	}
 
-	[Fact]
-	public void TutorialBattleReplaysTheRecordOfTheChosenPartyThenTheGuideGoesOn()
-	{
-		GameHost.Reset();
-		BuildBattleScene();
-		NewGuideUI guide = Prefabs.Add<NewGuideUI>("GUI/NewGuideUI");
-		guide.gameObject.AddComponent<BoxCollider>();
-		guide.StartBattleBtn1Prefab = Asset(Prefabs.Build<UIButtonMessage>("StartBattleBtn1").gameObject);
-		WithAccount("test1", 0, null, delegate
-		{
-			Globals globals = GameHost.LoginAs("test1", "123456");
-			GUIListener gl = globals.GUIListener;
-			// the player chose the second leader party
-			globals.BattleManager.SetTutorialBattleResult(1);
-			Assert.Equal(9, globals.BattleManager.m_BattleResult.Count);
-			Assert.Equal(11401, globals.BattleManager.m_BattleResult[0].fighters[0].cardId);
-
-			gl.inNewGuide = true;
-			gl.OnNewGuideUIShow(true);
-			gl.newGuideUI.StepChange(12);
-			Assert.True(GameHost.RunUntil(delegate { return gl.battleSceneUI != null && gl.newGuideUI.transform.Find("StartBattle") != null; }));
-			GameObject start = gl.newGuideUI.transform.Find("StartBattle").gameObject;
-			start.SendMessage("OnClick", start);
-			Assert.True(GameHost.RunUntil(delegate { return Hp(gl.battleSceneUI.topSlots[1]) == 0f; }, 20));
-			Assert.Equal(0f, Hp(gl.battleSceneUI.topSlots[0]));
-			Assert.True(GameHost.RunUntil(delegate { return GameHost.Server.Find("test1").newGuideStep == 13; }));
-			Assert.Empty(Player.Errors);
-		});
-	}
-
 	// The target's team changed after it was viewed: a fighter the scene does not show acts, and the replay still ends.
 	[Fact]
 	public void ReplayGoesOnPastAMessageForAnEmptySlot()

@@ -3,18 +3,43 @@ using Xunit;
 
 public class GuideTests
 {
+	// A new account has not begun the guide: it picks the leader party of the tutorial battles first.
+	[Fact]
+	public void NewPlayerPicksALeaderPartyThenTheGuideBegins()
+	{
+		GameHost.Reset();
+		Globals globals = GameHost.Boot();
+		GUIListener gl = globals.GUIListener;
+		globals.Login("yijie_1002", "ghijkl");
+		Assert.True(GameHost.RunUntil(delegate { return gl.selectRoleUI != null; }));
+		Assert.True(gl.selectRoleUI.SelectCardWnd.active);
+		Assert.Null(gl.newGuideUI);
+		Assert.Empty(globals.BattleManager.m_BattleResult);
+
+		GameObject second = GameHost.Named("RoleBtn1");
+		second.SendMessage("OnClick", second);
+		Assert.True(GameHost.RunUntil(delegate { return gl.newGuideUI != null && gl.newGuideUI.DescLabel.text != string.Empty; }));
+		Assert.Equal("Welcome, commander! The border is under attack and we need your help.", gl.newGuideUI.DescLabel.text);
+		Assert.True(gl.selectRoleUI == null);
+		Assert.True(gl.mainPageUI != null);
+		// the tutorial battles replay the records led by the second party's leader
+		Assert.Equal(9, globals.BattleManager.m_BattleResult.Count);
+		Assert.Equal(11401, globals.BattleManager.m_BattleResult[0].fighters[0].cardId);
+		Assert.Empty(Player.Errors);
+	}
+
 	[Fact]
 	public void GuideResumesAtTheSavedStepAndMovesOnThroughTheServer()
 	{
 		GameHost.Reset();
-		NewGuideUI tpl = Prefabs.Add<NewGuideUI>("GUI/NewGuideUI");
-		tpl.gameObject.AddComponent<BoxCollider>();
 		Account bob = GameHost.Server.Find("test2");
 		try
 		{
 			Globals globals = GameHost.LoginAs("test2", "abcdef");
 			GUIListener gl = globals.GUIListener;
 			Assert.True(gl.inNewGuide);
+			// the guide was begun: no role choice again
+			Assert.Null(gl.selectRoleUI);
 			NewGuideUI guide = gl.newGuideUI;
 			Assert.NotNull(guide);
 			Assert.True(GameHost.RunUntil(delegate { return guide.DescLabel.text != string.Empty; }));

@@ -187,7 +187,12 @@ public class NetReceiver
 		bool bNewGuide = info.newGuideStep != 0;
 		gl.inNewGuide = bNewGuide;
 		gl.OnFirstMainPageShow(UIMainPage.MainPageType.MPT_MainPage, bNewGuide);
-		if (bNewGuide)
+		// A guide not begun yet: the player first picks the leader party of its tutorial battles.
+		if (info.newGuideStep == 1)
+		{
+			gl.OnSelectRoleUIShow(true);
+		}
+		else if (bNewGuide)
 		{
 			gl.OnNewGuideUIShow(true);
 			if (gl.newGuideUI != null)
