@@ -176,15 +176,49 @@ namespace myth
 	[ProtoContract]
 	public class CardDrawActivitiesProto : ExtensibleProto
 	{
+		private List<CardDrawActivityProto> _activities = new List<CardDrawActivityProto>();
+		[ProtoMember(1)] public List<CardDrawActivityProto> activities { get { return _activities; } }
+	}
+
+	// A card pack's activity from startTime to endTime: a price cut (discountId from 0) and extra cards (id card, value type).
+	[ProtoContract]
+	public class CardDrawActivityProto : ExtensibleProto
+	{
+		private List<IdValueProto> _cards = new List<IdValueProto>();
+		[ProtoMember(1)] public int cardBagId;
+		[ProtoMember(2)] public long startTime;
+		[ProtoMember(3)] public long endTime;
+		[ProtoMember(4)] public bool discount;
+		[ProtoMember(5)] public int discountId;
+		[ProtoMember(6)] public List<IdValueProto> cards { get { return _cards; } }
 	}
 
 	[ProtoContract]
 	public class NormalActivitiesProto : ExtensibleProto
 	{
+		private List<NormalActivityProto> _activities = new List<NormalActivityProto>();
+		[ProtoMember(1)] public List<NormalActivityProto> activities { get { return _activities; } }
+	}
+
+	// An activity is played on its activity stage (actstages).
+	[ProtoContract]
+	public class NormalActivityProto : ExtensibleProto
+	{
+		[ProtoMember(1)] public int stageId;
+		[ProtoMember(2)] public string name = string.Empty;
+	}
+
+	// The battles of the activity on stageId, by index.
+	[ProtoContract]
+	public class NormalActivityItemsProto : ExtensibleProto
+	{
+		private List<string> _items = new List<string>();
+		[ProtoMember(1)] public int stageId;
+		[ProtoMember(2)] public List<string> items { get { return _items; } }
 	}
 
 	[ProtoContract]
-	public class NormalActivityItemsProto : ExtensibleProto
+	public class NormalActivityListRequest : ExtensibleProto
 	{
 	}
 
@@ -290,6 +324,9 @@ namespace myth
 		[ProtoMember(16)] public Dictionary<int, long> slots { get { return _slots; } }
 		[ProtoMember(17)] public int leader;
 		[ProtoMember(18)] public int friend;
+		// friends and helper candidates
+		private List<BriefPlayersInfo> _players = new List<BriefPlayersInfo>();
+		[ProtoMember(19)] public List<BriefPlayersInfo> players { get { return _players; } }
 	}
 
 	[ProtoContract]

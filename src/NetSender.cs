@@ -41,6 +41,8 @@ public static class MessageId
 	public const int CardDrawActivitiesProto = 30;
 	public const int HegemonyBattleResultProto = 32;
 	public const int BaseResistanceBattleResultProto = 34;
+	public const int NormalActivityListRequest = 51;
+	public const int NormalActivitiesProto = 52;
 }
 
 public class NetSender
@@ -286,5 +288,10 @@ public class NetSender
 	public void SendCardDrawActivityListCmd()
 	{
 		Send(MessageId.CardDrawActivityListRequest, new CardDrawActivityListRequest());
+	}
+
+	public void SendNormalActivityListCmd()
+	{
+		Send(MessageId.NormalActivityListRequest, new NormalActivityListRequest());
 	}
 }

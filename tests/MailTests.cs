@@ -4,29 +4,9 @@ using Xunit;
 
 public class MailTests
 {
-	static MailUI AddMailUI()
+	static void Click(GameObject go)
 	{
-		MailUI ui = Prefabs.Add<MailUI>("GUI/Mail/MailUI");
-		ui.DragPanel.AddComponent<UIPanel>();
-		ui.DragPanel.AddComponent<UIDraggablePanel>();
-		ui.ItemSlots = new GameObject[4];
-		for (int i = 0; i < 4; i++)
-		{
-			ui.ItemSlots[i] = GameHost.Child(ui.gameObject, "Slot" + i);
-		}
-		GameObject btn = GameHost.Child(ui.MailContentWnd, "GetBtn");
-		btn.AddComponent<UIButton>();
-		ui.BtnSprite.transform.parent = btn.transform;
-		for (int i = 0; i < 10; i++)
-		{
-			UIAtlas.Sprite sp = new UIAtlas.Sprite();
-			sp.name = "mail" + i;
-			ui.MailAtlas.spriteList.Add(sp);
-		}
-		ItemActive item = Prefabs.Build<ItemActive>("ItemMail");
-		Resources.AddPrefab("tests/ItemMail", item.gameObject);
-		ui.ItemMailPrefab = item.gameObject;
-		return ui;
+		go.SendMessage("OnClick", go);
 	}
 
 	static List<ItemActive> Rows(MailUI ui)
@@ -39,11 +19,18 @@ public class MailTests
 		return GameHost.Server.Find("test1");
 	}
 
+	// The mail button opens the list; the rows are in once their titles are set.
+	static MailUI OpenMail(Globals globals, int rows)
+	{
+		Click(GameHost.Named("MailBtn"));
+		Assert.True(GameHost.RunUntil(delegate { return globals.GUIListener.mailUI != null && Rows(globals.GUIListener.mailUI).Count == rows && Rows(globals.GUIListener.mailUI)[rows - 1].TitleLabel.text != string.Empty; }));
+		return globals.GUIListener.mailUI;
+	}
+
 	[Fact]
 	public void ReadMailCollectItsRewardAndRemoveIt()
 	{
 		GameHost.Reset();
-		AddMailUI();
 		Account a = Test1();
 		List<Mail> mails = new List<Mail>(a.mails);
 		int gold = a.gold;
@@ -53,32 +40,29 @@ public class MailTests
 			Globals globals = GameHost.LoginAs("test1", "123456");
 			PlayerPropertyMain pm = globals.PlayerManager.GetMainPlayer().m_property.m_mainPro;
 			int clientGold = pm.m_gold;
-			globals.GUIListener.OnMailUIShow();
-			Assert.True(GameHost.RunUntil(delegate { return globals.GUIListener.mailUI != null && Rows(globals.GUIListener.mailUI).Count == 1 && Rows(globals.GUIListener.mailUI)[0].TitleLabel.text != string.Empty; }));
-			MailUI ui = globals.GUIListener.mailUI;
-			ItemActive row = Rows(ui)[0];
-			Assert.Equal("Welcome", row.TitleLabel.text);
+			MailUI ui = OpenMail(globals, 1);
+			Assert.Equal("Welcome", Rows(ui)[0].TitleLabel.text);
 			Assert.Equal("1/1", ui.PageLabel.text);
 			Assert.Equal("1", ui.TotalMailNumLabel.text);
 
-			row.gameObject.SendMessage("OnClick", row.gameObject);
+			Click(Rows(ui)[0].gameObject);
 			Assert.True(GameHost.RunUntil(delegate { return ui.MailTitle.text == "Welcome"; }));
 			Assert.Equal("A gift for you.", ui.MailDesc.text);
 			Assert.True(ui.MailContentWnd.active);
 			Assert.False(ui.MailListWnd.active);
 			Assert.Equal("Item_gold", ui.ItemSlots[0].transform.Find("Icon").GetComponent<UISprite>().spriteName);
 			Assert.Equal("Item_silver", ui.ItemSlots[1].transform.Find("Icon").GetComponent<UISprite>().spriteName);
-			UIButton getBtn = ui.BtnSprite.transform.parent.GetComponent<UIButton>();
-			Assert.True(getBtn.isEnabled);
+			GameObject getBtn = ui.BtnSprite.transform.parent.gameObject;
+			Assert.True(getBtn.GetComponent<UIButton>().isEnabled);
 
-			ui.OnGetItemsClick();
-			Assert.True(GameHost.RunUntil(delegate { return !getBtn.isEnabled; }));
+			Click(getBtn);
+			Assert.True(GameHost.RunUntil(delegate { return !getBtn.GetComponent<UIButton>().isEnabled; }));
 			Assert.Equal(clientGold + 10, pm.m_gold);
 			Assert.Equal(gold + 10, a.gold);
-			Assert.Equal("mail6", ui.BtnSprite.spriteName);
+			Assert.Equal("mail_gotten", ui.BtnSprite.spriteName);
 
 			// collected: removing it asks nothing
-			ui.OnDeleteClick();
+			Click(GameHost.Named("DeleteBtn"));
 			Assert.True(GameHost.RunUntil(delegate { return ui.TotalMailNumLabel.text == "0"; }));
 			Assert.Null(globals.GUIListener.tipsUI);
 			Assert.Empty(a.mails);
@@ -97,9 +81,6 @@ public class MailTests
 	public void PagesOfTenAndRemovingAnUncollectedRewardAsksFirst()
 	{
 		GameHost.Reset();
-		AddMailUI();
-		TipsUI tips = Prefabs.Add<TipsUI>("GUI/TipsUI");
-		tips.TipTexts = new string[] { string.Empty, string.Empty, "Remove it with its reward?" };
 		Account a = Test1();
 		List<Mail> mails = a.mails;
 		a.mails = new List<Mail>();
@@ -115,9 +96,7 @@ public class MailTests
 		try
 		{
 			Globals globals = GameHost.LoginAs("test1", "123456");
-			globals.GUIListener.OnMailUIShow();
-			Assert.True(GameHost.RunUntil(delegate { return globals.GUIListener.mailUI != null && Rows(globals.GUIListener.mailUI).Count == 10; }));
-			MailUI ui = globals.GUIListener.mailUI;
+			MailUI ui = OpenMail(globals, 10);
 			Assert.Equal("1/2", ui.PageLabel.text);
 			Assert.Equal("12", ui.TotalMailNumLabel.text);
 			Assert.True(ui.RightArrow.active);
@@ -132,14 +111,14 @@ public class MailTests
 
 			ItemActive row = Rows(ui)[1];
 			Assert.Equal("Mail 12", row.TitleLabel.text);
-			row.gameObject.SendMessage("OnClick", row.gameObject);
+			Click(row.gameObject);
 			Assert.True(GameHost.RunUntil(delegate { return ui.MailTitle.text == "Mail 12"; }));
-			ui.OnDeleteClick();
+			Click(GameHost.Named("DeleteBtn"));
 			Assert.True(GameHost.RunUntil(delegate { return globals.GUIListener.tipsUI != null; }));
-			Assert.Equal("Remove it with its reward?", globals.GUIListener.tipsUI.DescLabel.text);
+			Assert.Equal("Remove this mail with its reward?", globals.GUIListener.tipsUI.DescLabel.text);
 			GameHost.Step(5);
 			Assert.Equal(12, a.mails.Count);
-			globals.GUIListener.tipsUI.OnConfirmBtnClick();
+			Click(GameHost.Named("ConfirmBtn"));
 			Assert.True(GameHost.RunUntil(delegate { return ui.TotalMailNumLabel.text == "11"; }));
 			Assert.Equal(11, a.mails.Count);
 			Assert.Equal("1/2", ui.PageLabel.text);
@@ -155,20 +134,6 @@ public class MailTests
 	public void AccumulatedLoginShowsTheDaysAndCollectsThePendingOne()
 	{
 		GameHost.Reset();
-		AccumulateLoginUI tpl = Prefabs.Add<AccumulateLoginUI>("GUI/AccumulateLoginUI");
-		tpl.DraggablePanel.AddComponent<UIPanel>();
-		tpl.DraggablePanel.AddComponent<UIDraggablePanel>();
-		tpl.m_Slots = new GameObject[5];
-		for (int i = 0; i < 5; i++)
-		{
-			tpl.m_Slots[i] = GameHost.Child(tpl.PanelScrollList, "Slot" + i);
-		}
-		for (int i = 0; i < 20; i++)
-		{
-			UIAtlas.Sprite sp = new UIAtlas.Sprite();
-			sp.name = "login" + i;
-			tpl.LoginAtlas.spriteList.Add(sp);
-		}
 		Account a = Test1();
 		int silver = a.silver;
 		try
@@ -178,12 +143,12 @@ public class MailTests
 			int clientSilver = pm.m_silver;
 			Assert.Equal(3, pm.m_ContSign.m_CumulateNum);
 			Assert.Equal(1, pm.m_ContSign.m_CumulateRewardNum);
-			globals.GUIListener.OnAccumulateLoginUIShow();
+			Click(GameHost.Named("AccumulateLoginBtn"));
 			AccumulateLoginUI ui = globals.GUIListener.accumulateLoginUI;
 			GameHost.Step(1);
 			Assert.Equal("Silver 1000", ui.m_Slots[0].transform.Find("text").GetComponent<UILabel>().text);
 			Assert.Equal("Gold 10", ui.m_Slots[1].transform.Find("text").GetComponent<UILabel>().text);
-			Assert.NotNull(ui.m_Slots[1].transform.Find("mark"));
+			Assert.Equal("login_mark", ui.m_Slots[1].transform.Find("mark").GetComponent<UISprite>().spriteName);
 			Assert.Null(ui.m_Slots[2].transform.Find("mark"));
 
 			// day 3 is pending: half a second later its reward (3000 silver) is asked for
@@ -194,6 +159,11 @@ public class MailTests
 			Assert.Equal(0, a.cumulateRewardNum);
 			Assert.NotNull(ui.m_Slots[2].transform.Find("mark"));
 			Assert.Null(ui.m_Slots[3].transform.Find("mark"));
+
+			// nothing left to collect: a click moves on to the sign-in of the activity screen
+			Click(ui.gameObject);
+			Assert.True(GameHost.RunUntil(delegate { return globals.GUIListener.activeUI != null && globals.GUIListener.accumulateLoginUI == null; }));
+			Assert.True(globals.GUIListener.activeUI.ContSignWnd.active);
 			Assert.Empty(Player.Errors);
 		}
 		finally

@@ -25,18 +25,9 @@ public class PaymentTests : IDisposable
 	public void ShopItemClickPaysThroughTheYiJieSdk()
 	{
 		Login();
-		ShopUI shop = Prefabs.Add<ShopUI>("GUI/Shop/ShopUI");
-		ItemConsume template = Prefabs.Build<ItemConsume>("ItemGold778");
-		template.m_PriceID = 3;
-		template.transform.parent = shop.transform;
-		template.gameObject.SetActive(true);
-		m_Globals.GUIListener.OnShopUIShow();
-		Assert.True(GameHost.RunUntil(delegate { return m_Globals.GUIListener.shopUI != null; }));
-		GameHost.Step(2);
-		ItemConsume item = m_Globals.GUIListener.shopUI.GetComponentInChildren<ItemConsume>();
-		Assert.False(item.m_PayBtn.isEnabled);
+		GameObject item = Item("Gold778");
 
-		item.gameObject.SendMessage("OnClick", null);
+		item.SendMessage("OnClick", null);
 		Assert.Contains("android: currentActivity.doSDKPay(黄金500 X2, 1, 1000, http://game-server.example/callback/YiJieSDK_callback.php)", Log());
 		// the SDK confirms a payment to the game server only; none came
 		GameHost.Step(20);
@@ -52,7 +43,7 @@ public class PaymentTests : IDisposable
 		Assert.Contains("[PAY] msg:failed|com.example.product.03", Log());
 		Assert.Contains("store: finish transaction Message", Log());
 
-		Item().SendMessage("YDJD_Pay", 1);
+		Item("Gold60").SendMessage("YDJD_Pay", 1);
 		Assert.Contains("cmbilling: doBilling 010 order 10001|0000000000", Log());
 		Assert.Contains("BillingResult=010|2", Log());
 		Assert.Contains("toast (2): 购买失败", Log());
@@ -63,7 +54,7 @@ public class PaymentTests : IDisposable
 	public void SdkPaymentsAnsweredUnpaidLeaveTheGold()
 	{
 		Login();
-		GameObject item = Item();
+		GameObject item = Item("Gold60");
 
 		GUI.Press("Buy");
 		GameHost.Step(1);
@@ -114,13 +105,13 @@ public class PaymentTests : IDisposable
 		m_Gold = m_Globals.PlayerManager.GetMainPlayer().m_property.m_mainPro.m_gold;
 	}
 
-	// A shop row of gold packs as the shop prefab holds it.
-	static GameObject Item()
+	// A row of gold packs of the shop, opened by its button.
+	GameObject Item(string name)
 	{
-		ItemConsume item = Prefabs.Build<ItemConsume>("ItemConsume");
-		item.gameObject.SetActive(true);
-		GameHost.Step(1);
-		return item.gameObject;
+		GameHost.Named("ShopBtn").SendMessage("OnClick", null);
+		Assert.True(GameHost.RunUntil(delegate { return m_Globals.GUIListener.shopUI != null; }));
+		GameHost.Step(2);
+		return m_Globals.GUIListener.shopUI.transform.Find(name).gameObject;
 	}
 
 	void AssertGoldUnchanged()

@@ -131,21 +131,77 @@ public class ScreenJobsTests
 		}
 	}
 
+	static void Click(GameObject go)
+	{
+		go.SendMessage("OnClick", go);
+	}
+
+	// A player of the server stand-in that no other test logs in, led by a level-1 Forest Ranger.
+	static Account NewPlayer(string name, int level)
+	{
+		Account a = new Account();
+		a.uid = "social_" + System.Guid.NewGuid().ToString("N").Substring(0, 8);
+		a.name = name;
+		a.level = level;
+		a.cards[1] = 40220;
+		a.sandbox[0] = 1;
+		lock (GameHost.Server.Lock)
+		{
+			a.id = 40000 + GameHost.Server.Data.accounts.Count;
+			GameHost.Server.Data.accounts.Add(a);
+		}
+		return a;
+	}
+
+	[Fact]
+	public void FriendsInTheGameComeFirstAndOpenTheirDetails()
+	{
+		GameHost.Reset();
+		Account a = GameHost.Server.Find("test1");
+		List<int> friends = a.friends;
+		Account erin = NewPlayer("Erin", 7);
+		Account finn = NewPlayer("Finn", 9);
+		long expire;
+		GameHost.Server.Issue(finn.uid, out expire);
+		a.friends = new List<int> { erin.id, finn.id };
+		try
+		{
+			Globals globals = GameHost.LoginAs("test1", "123456");
+			GUIListener gl = globals.GUIListener;
+			Click(GameHost.Named("SocialBtn"));
+			Assert.True(GameHost.RunUntil(delegate { return gl.friendUI != null; }));
+			ItemActive[] rows = gl.friendUI.ScrollList.GetComponentsInChildren<ItemActive>();
+			Assert.Equal(2, rows.Length);
+			Assert.Equal("Finn", rows[0].TitleLabel.text);
+			Assert.True(rows[0].ReadFlag.active);
+			Assert.Equal("Erin", rows[1].TitleLabel.text);
+			Assert.False(rows[1].ReadFlag.active);
+
+			Click(rows[1].gameObject);
+			Assert.True(GameHost.RunUntil(delegate { return gl.friendDetailUI != null; }));
+			Assert.Equal("Erin", gl.friendDetailUI.NameLabel.text);
+			Assert.Equal("Lv7", gl.friendDetailUI.LevelLabel.text);
+			Assert.Equal("Lv1", gl.friendDetailUI.CardLevelLabel.text);
+			Assert.NotNull(gl.friendDetailUI.IconSlot.transform.Find("Card_40220"));
+			Assert.Empty(Player.Errors);
+		}
+		finally
+		{
+			a.friends = friends;
+		}
+	}
+
 	[Fact]
 	public void FriendRequestMessagesListAndClearWhenAnswered()
 	{
 		GameHost.Reset();
-		SocialMessageUI tpl = Prefabs.Add<SocialMessageUI>("GUI/Friend/SocialMessageUI");
-		tpl.DragPanel.AddComponent<UIPanel>();
-		for (int i = 0; i < 3; i++)
-		{
-			tpl.m_BtnGroup.Add(GameHost.Child(tpl.gameObject, "Tab" + i).AddComponent<ImageButtonController>());
-		}
-		tpl.ItemSoicalMsgPrefab = Prefabs.Add<ItemSocialMessage>("tests/ItemSocialMessage").gameObject;
 		Globals globals = GameHost.LoginAs("test1", "123456");
-		globals.GUIListener.OnSoicalMsgUIShow();
-		Assert.True(GameHost.RunUntil(delegate { return globals.GUIListener.socialMsgUI != null && globals.GUIListener.socialMsgUI.PanelScrollList.GetComponentsInChildren<ItemSocialMessage>().Length == 1; }));
-		SocialMessageUI ui = globals.GUIListener.socialMsgUI;
+		GUIListener gl = globals.GUIListener;
+		Click(GameHost.Named("SocialBtn"));
+		Assert.True(GameHost.RunUntil(delegate { return gl.friendUI != null; }));
+		Click(GameHost.Named("MessageBtn"));
+		Assert.True(GameHost.RunUntil(delegate { return gl.socialMsgUI != null && gl.socialMsgUI.PanelScrollList.GetComponentsInChildren<ItemSocialMessage>().Length == 1; }));
+		SocialMessageUI ui = gl.socialMsgUI;
 		ItemSocialMessage row = ui.PanelScrollList.GetComponentInChildren<ItemSocialMessage>();
 		Assert.Equal("Bob", row.NameLabel.text);
 		Assert.Equal("wants to be your friend.", row.DescLabel.text);
@@ -153,24 +209,28 @@ public class ScreenJobsTests
 		Assert.Equal("10001", ui.m_MyId.text);
 		Assert.True(ui.m_BtnGroup[2].isPressed);
 
-		row.OnOkBtnClick();
+		Click(row.transform.Find("OkBtn").gameObject);
 		GameHost.Step(5);
 		Assert.Empty(ui.PanelScrollList.GetComponentsInChildren<ItemSocialMessage>());
 		Assert.Empty(globals.PlayerManager.GetMainPlayer().m_property.m_FriendPro.m_MsgList);
-		Assert.Empty(Player.Errors);
 
-		// friends in the game come before the others
-		List<BriefPlayersInfo> friends = new List<BriefPlayersInfo>();
-		for (int i = 0; i < 4; i++)
+		// the add-friend tab lists the players not followed (Dave, not Bob); one of them is offered to follow
+		Click(GameHost.Named("AddFriendBtn"));
+		Assert.True(GameHost.RunUntil(delegate { return gl.friendUI != null; }));
+		Assert.True(gl.friendUI.AddConcernWnd.active);
+		ItemActive dave = null;
+		foreach (ItemActive player in gl.friendUI.ScrollList.GetComponentsInChildren<ItemActive>())
 		{
-			BriefPlayersInfo f = new BriefPlayersInfo();
-			f.id = i;
-			f.inGame = i % 2 == 1;
-			friends.Add(f);
+			Assert.NotEqual("Bob", player.TitleLabel.text);
+			if (player.TitleLabel.text == "Dave")
+			{
+				dave = player;
+			}
 		}
-		friends.Sort(new ComparePlayerInfo());
-		Assert.True(friends[0].inGame && friends[1].inGame);
-		Assert.False(friends[2].inGame || friends[3].inGame);
+		Click(dave.gameObject);
+		Assert.True(GameHost.RunUntil(delegate { return gl.addConcernUI != null; }));
+		Assert.Equal("Lv8", gl.addConcernUI.LevelLabel.text);
+		Assert.Empty(Player.Errors);
 	}
 
 	[Fact]
@@ -237,21 +297,13 @@ public class ScreenJobsTests
 	public void ComposingAnItemUsesItsMaterials()
 	{
 		GameHost.Reset();
-		ItemUI tpl = Prefabs.Add<ItemUI>("GUI/Item/ItemUI");
-		Prefabs.Wire(tpl.CrackInfoWnd);
-		tpl.CrackInfoWnd.m_CrackIconTrans = GameHost.Child(tpl.CrackInfoWnd.gameObject, "Icon").transform;
-		ItemBox box = Prefabs.Add<ItemBox>("tests/ItemBox");
-		box.MatSlots = Slots(box.gameObject, "Mat", 5);
-		GameHost.Child(box.IconSlot, "num").AddComponent<UILabel>();
-		GameHost.Child(box.MatSlots[0], "num").AddComponent<UILabel>();
-		tpl.ItemBoxPrefab = box.gameObject;
 		Account a = GameHost.Server.Find("test1");
 		Dictionary<int, int> items = new Dictionary<int, int>(a.items);
 		try
 		{
 			Globals globals = GameHost.LoginAs("test1", "123456");
 			PlayerPropertyMain pm = globals.PlayerManager.GetMainPlayer().m_property.m_mainPro;
-			globals.GUIListener.OnItemUIShow();
+			Click(GameHost.Named("ItemBtn"));
 			Assert.True(GameHost.RunUntil(delegate { return globals.GUIListener.itemUI != null; }));
 			ItemUI ui = globals.GUIListener.itemUI;
 			ItemBox[] rows = ui.ScrollList.GetComponentsInChildren<ItemBox>();
@@ -259,12 +311,12 @@ public class ScreenJobsTests
 			Assert.Equal("[ffff00]Steel Ingot", rows[0].NameLabel.text);
 			Assert.Equal("[ffffff]4", rows[0].MatSlots[0].transform.Find("num").GetComponent<UILabel>().text);
 			Assert.True(rows[0].ComposeBtn.isEnabled);
-			// 2 seal shards of the 5 needed: no request
+			// 2 seal shards of the 5 needed: the button is off and its click asks nothing
 			Assert.Equal("[ff0000]0", rows[1].MatSlots[0].transform.Find("num").GetComponent<UILabel>().text);
 			Assert.False(rows[1].ComposeBtn.isEnabled);
-			rows[1].OnComposeBtnClick();
+			Click(rows[1].ComposeBtn.gameObject);
 
-			rows[0].OnComposeBtnClick();
+			Click(rows[0].ComposeBtn.gameObject);
 			Assert.True(GameHost.RunUntil(delegate { return pm.GetItemNum(2) == 1; }));
 			Assert.Equal(1, pm.GetItemNum(1));
 			Assert.Equal(1, a.items[1]);
@@ -276,11 +328,11 @@ public class ScreenJobsTests
 			Assert.False(rows[0].ComposeBtn.isEnabled);
 
 			// a material's details
-			rows[0].OnSlot0Click();
+			Click(rows[0].MatSlots[0]);
 			Assert.True(ui.CrackInfoWnd.gameObject.active);
 			Assert.Equal("Iron Ore", ui.CrackInfoWnd.m_CrackName.text);
 			Assert.Equal("Smelted into steel.", ui.CrackInfoWnd.m_CrackDesc.text);
-			ui.CrackInfoWnd.OnReturnBtnClick();
+			Click(ui.CrackInfoWnd.transform.Find("ReturnBtn").gameObject);
 			GameHost.Step(5);
 			Assert.False(ui.CrackInfoWnd.gameObject.active);
 			Assert.Empty(Player.Errors);
@@ -295,10 +347,8 @@ public class ScreenJobsTests
 	public void HelpListShowsTheChosenTopicAndCountsReads()
 	{
 		GameHost.Reset();
-		HelpUI tpl = Prefabs.Add<HelpUI>("GUI/Help/HelpUI");
-		tpl.ItemHelpPrefab = Prefabs.Add<ItemHelp>("tests/ItemHelp").gameObject;
 		Globals globals = GameHost.LoginAs("test1", "123456");
-		globals.GUIListener.OnHelpUIShow();
+		Click(GameHost.Named("HelpBtn"));
 		Assert.True(GameHost.RunUntil(delegate { return globals.GUIListener.helpUI != null; }));
 		HelpUI ui = globals.GUIListener.helpUI;
 		ItemHelp[] rows = ui.ScrollList.GetComponentsInChildren<ItemHelp>();

@@ -64,6 +64,9 @@ public class NetReceiver
 			case MessageId.CardTransformResponse:
 				OnCardTransform(Decode<CardTransformResponse>(body));
 				break;
+			case MessageId.NormalActivitiesProto:
+				globals.GUIListener.OnActiveUIShow(Decode<NormalActivitiesProto>(body), true);
+				break;
 			case MessageId.NormalActivityItemsProto:
 				globals.GUIListener.SaveTempNormalActivityItemsProto(Decode<NormalActivityItemsProto>(body));
 				globals.GUIListener.OnCallNormalActivityItemListInside();
@@ -164,6 +167,7 @@ public class NetReceiver
 		}
 		MainPlayer.m_property.m_MailPro.m_MailList = info.mails;
 		MainPlayer.m_property.m_FriendPro.m_MsgList = info.notes;
+		MainPlayer.m_property.m_FriendPro.m_FriendList = info.players;
 		PlayerPropertyCard pc = MainPlayer.m_property.m_CardPro;
 		pc.m_CardList.Clear();
 		for (int i = 0; i < info.cards.Count; i++)

@@ -4,6 +4,7 @@ public class BulletinUI : MonoBehaviour
 {
 	public enum BulletinType
 	{
+		Notice,
 	}
 
 	// one window per BulletinType

@@ -79,8 +79,20 @@ public class FuncBtn : MonoBehaviour
 		Lock().OnBeachHeadMainUIShow();
 	}
 
+	// The server's list of activities opens the activity screen.
 	public void OnActiveBtnClick()
 	{
-		Lock().OnActiveUIShow(null, true);
+		Lock();
+		NetSender.Instance.SendNormalActivityListCmd();
+	}
+
+	public void OnAccumulateLoginBtnClick()
+	{
+		Globals.Instance.GUIListener.OnAccumulateLoginUIShow();
+	}
+
+	public void OnBulletinBtnClick()
+	{
+		Globals.Instance.GUIListener.OnBulletinUIShow(BulletinUI.BulletinType.Notice);
 	}
 }

@@ -1,6 +1,7 @@
 using UnityEngine;
 using myth;
 
+// A list row with a title and a flag: a mail, an activity, an activity's battle or a player.
 public class ItemActive : MonoBehaviour
 {
 	public UILabel TitleLabel;
@@ -9,20 +10,25 @@ public class ItemActive : MonoBehaviour
 	public delegate void OnItemMailClick(long mailID);
 	public OnItemMailClick m_OnItemMailClick;
 
-	private long m_MailID = 0;
+	private long m_ID = 0;
 
 	public void SetMailData(MailProto mail)
 	{
-		m_MailID = mail.mailId;
-		TitleLabel.text = mail.content != null ? mail.content.title : string.Empty;
-		ReadFlag.SetActiveRecursively(mail.status == 2);
+		SetData(mail.mailId, mail.content != null ? mail.content.title : string.Empty, mail.status == 2);
+	}
+
+	public void SetData(long id, string title, bool bFlag)
+	{
+		m_ID = id;
+		TitleLabel.text = title;
+		ReadFlag.SetActiveRecursively(bFlag);
 	}
 
 	public void OnClick()
 	{
 		if(m_OnItemMailClick != null)
 		{
-			m_OnItemMailClick(m_MailID);
+			m_OnItemMailClick(m_ID);
 		}
 	}
 }

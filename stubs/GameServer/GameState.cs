@@ -21,6 +21,23 @@ public class Note
 	public string fromName = string.Empty;
 }
 
+// An activity played on an activity stage of the game's table, with its battles.
+public class Activity
+{
+	public int stageId;
+	public string name = string.Empty;
+	public List<string> items = new List<string>();
+}
+
+// A card pack's activity, for some hours from the server's start: a price cut (discountId from 0, -1 none) and extra cards (card id -> type).
+public class DrawActivity
+{
+	public int cardBagId;
+	public int discountId = -1;
+	public int hours;
+	public Dictionary<int, int> cards = new Dictionary<int, int>();
+}
+
 public class Account
 {
 	public string uid = string.Empty;
@@ -42,6 +59,8 @@ public class Account
 	public Dictionary<int, int> items = new Dictionary<int, int>();
 	public List<Mail> mails = new List<Mail>();
 	public List<Note> notes = new List<Note>();
+	// ids of the players this one follows; the others are helper candidates
+	public List<int> friends = new List<int>();
 	// days logged in, and how many of those days' rewards are not collected yet
 	public int cumulateNum;
 	public int cumulateRewardNum;
@@ -53,6 +72,8 @@ public class ServerData
 	public List<int> drawCards = new List<int>();
 	public List<int> enemyCards = new List<int>();
 	public List<Account> accounts = new List<Account>();
+	public List<Activity> activities = new List<Activity>();
+	public List<DrawActivity> drawActivities = new List<DrawActivity>();
 }
 
 public class Session
@@ -66,10 +87,12 @@ public class GameState
 	public const long SessionLifeMs = 30 * 60 * 1000;
 	public readonly object Lock = new object();
 	public ServerData Data;
-	// the game's own tables: the day gifts and the compose recipes
+	// the game's own tables: the day gifts, the compose recipes, the cards and the stages
 	public AccumulateLoginGiftData[] LoginGifts = new ActiveManager().m_AccuLoginGiftData;
 	public ItemManager Items = new ItemManager();
 	public CardManager Cards = new CardManager();
+	public StageManager Stages = new StageManager();
+	public readonly long StartTime = NowMs();
 	private Dictionary<string, Session> m_Sessions = new Dictionary<string, Session>();
 	private Random m_Random = new Random();
 
@@ -117,6 +140,20 @@ public class GameState
 			if(sessionId == null || !m_Sessions.TryGetValue(sessionId, out s) || s.expireTime < NowMs())
 				return null;
 			return Find(s.uid);
+		}
+	}
+
+	// A player with a live session is in the game.
+	public bool InGame(string uid)
+	{
+		lock(Lock)
+		{
+			foreach(Session s in m_Sessions.Values)
+			{
+				if(s.uid == uid && s.expireTime >= NowMs())
+					return true;
+			}
+			return false;
 		}
 	}
 

@@ -43,6 +43,7 @@ public class SocketServer
 		m_Handlers[MessageId.DrawCardRequest] = OnDrawCard;
 		m_Handlers[MessageId.GuideNextRequest] = OnGuideNext;
 		m_Handlers[MessageId.CardDrawActivityListRequest] = OnCardDrawActivityList;
+		m_Handlers[MessageId.NormalActivityListRequest] = OnNormalActivityList;
 	}
 
 	public void Start()
@@ -182,9 +183,32 @@ public class SocketServer
 				res.slots.Add(slot.Key, slot.Value);
 			res.leader = a.leader;
 			res.friend = a.friend;
+			foreach(Account other in m_State.Data.accounts)
+			{
+				if(other != a)
+					res.players.Add(PlayerInfo(a, other));
+			}
 		}
 		Console.WriteLine("socket: session check " + (a == null ? "refused" : "accepted for " + a.uid));
 		Answer(c, MessageId.CheckSessionIDResponse, res);
+	}
+
+	private BriefPlayersInfo PlayerInfo(Account a, Account other)
+	{
+		BriefPlayersInfo p = new BriefPlayersInfo();
+		p.id = other.id;
+		p.name = other.name;
+		p.level = other.level;
+		long inst;
+		int cardId;
+		if(other.sandbox.TryGetValue(other.leader, out inst) && other.cards.TryGetValue((int)inst, out cardId))
+		{
+			p.leaderCardID = cardId;
+			p.leaderCardLevel = CardLevel(other, (int)inst);
+		}
+		p.isFriend = a.friends.Contains(other.id);
+		p.inGame = m_State.InGame(other.uid);
+		return p;
 	}
 
 	private static int CardLevel(Account a, int inst)
@@ -423,10 +447,32 @@ public class SocketServer
 		Answer(c, MessageId.CardTransformResponse, res);
 	}
 
+	// The activities whose stage is in the game's activity stage table.
+	private void OnNormalActivityList(Client c, byte[] body)
+	{
+		NormalActivitiesProto res = new NormalActivitiesProto();
+		foreach(Activity act in m_State.Data.activities)
+		{
+			if(m_State.Stages.GetActStageData(act.stageId) == null)
+				continue;
+			NormalActivityProto p = new NormalActivityProto();
+			p.stageId = act.stageId;
+			p.name = act.name;
+			res.activities.Add(p);
+		}
+		Answer(c, MessageId.NormalActivitiesProto, res);
+	}
+
 	private void OnNormalActGetItem(Client c, byte[] body)
 	{
-		Read<NormalActGetItemRequest>(body);
-		Answer(c, MessageId.NormalActivityItemsProto, new NormalActivityItemsProto());
+		NormalActivityItemsProto res = new NormalActivityItemsProto();
+		res.stageId = Read<NormalActGetItemRequest>(body).stageId;
+		foreach(Activity act in m_State.Data.activities)
+		{
+			if(act.stageId == res.stageId)
+				res.items.AddRange(act.items);
+		}
+		Answer(c, MessageId.NormalActivityItemsProto, res);
 	}
 
 	private void OnItemCompose(Client c, byte[] body)
@@ -503,6 +549,26 @@ public class SocketServer
 
 	private void OnCardDrawActivityList(Client c, byte[] body)
 	{
-		Answer(c, MessageId.CardDrawActivitiesProto, new CardDrawActivitiesProto());
+		CardDrawActivitiesProto res = new CardDrawActivitiesProto();
+		foreach(DrawActivity d in m_State.Data.drawActivities)
+		{
+			if(m_State.Cards.GetCardBagData(d.cardBagId) == null)
+				continue;
+			CardDrawActivityProto p = new CardDrawActivityProto();
+			p.cardBagId = d.cardBagId;
+			p.startTime = m_State.StartTime;
+			p.endTime = m_State.StartTime + d.hours * 3600000L;
+			p.discount = d.discountId >= 0;
+			p.discountId = d.discountId;
+			foreach(KeyValuePair<int, int> card in d.cards)
+			{
+				IdValueProto iv = new IdValueProto();
+				iv.id = card.Key;
+				iv.value = card.Value;
+				p.cards.Add(iv);
+			}
+			res.activities.Add(p);
+		}
+		Answer(c, MessageId.CardDrawActivitiesProto, res);
 	}
 }

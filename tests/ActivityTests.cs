@@ -1,0 +1,34 @@
+using UnityEngine;
+using Xunit;
+
+// The activity button asks the server for its activities; a picked one shows its stages.
+public class ActivityTests
+{
+	static ItemActive[] Rows(GameObject list)
+	{
+		return list.GetComponentsInChildren<ItemActive>();
+	}
+
+	[Fact]
+	public void ActivitiesFromTheServerListAndAPickShowsItsStages()
+	{
+		GameHost.Reset();
+		Globals globals = GameHost.LoginAs("test1", "123456");
+		GUIListener gl = globals.GUIListener;
+		GameHost.Named("ActiveBtn").SendMessage("OnClick", null);
+		Assert.True(GameHost.RunUntil(delegate { return gl.activeUI != null && Rows(gl.activeUI.ActivityList).Length == 2; }));
+		ActiveUI ui = gl.activeUI;
+		Assert.Equal("Goblin Raid", Rows(ui.ActivityList)[0].TitleLabel.text);
+		Assert.Equal("Harbour Siege", Rows(ui.ActivityList)[1].TitleLabel.text);
+		Assert.True(ui.ActivityWnd.active);
+
+		Rows(ui.ActivityList)[1].gameObject.SendMessage("OnClick", null);
+		Assert.True(GameHost.RunUntil(delegate { return Rows(ui.ActivityItemList).Length == 2; }));
+		Assert.Equal("Docks", Rows(ui.ActivityItemList)[0].TitleLabel.text);
+		Assert.Equal("Lighthouse", Rows(ui.ActivityItemList)[1].TitleLabel.text);
+		Assert.True(ui.ActivityItemWnd.active);
+		Assert.False(ui.ActivityWnd.active);
+		Assert.Same(ui, gl.activeUI);
+		Assert.Empty(Player.Errors);
+	}
+}
