@@ -293,7 +293,7 @@ namespace UnityEngine
 			quitRequested = true;
 			foreach (MonoBehaviour mb in behaviours.ToArray())
 			{
-				if (Object.IsAlive(mb) && mb.gameObject.activeInHierarchy)
+				if (Object.IsAlive(mb) && mb.m_live)
 				{
 					Send(mb, "OnApplicationQuit");
 				}
