@@ -39,4 +39,16 @@ public class AllCardHeadUI : CommonUI
 			grid.repositionNow = true;
 		}
 	}
+
+	// The card list with its sale.
+	public void OnCardBagBtnClick()
+	{
+		Globals.Instance.GUIListener.OnCardBagUIShow(CardBagUI.BagType.BT_Jiangxin);
+	}
+
+	// The cards to level up; a card at its maximum level goes on to its transform.
+	public void OnLevelupBtnClick()
+	{
+		Globals.Instance.GUIListener.OnSelectCardLevelupUIShow(-1, 0, SelectCardLevelupUI.SelectCardFromType.CardLevelUp);
+	}
 }
