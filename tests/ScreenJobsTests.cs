@@ -5,16 +5,6 @@ using myth;
 
 public class ScreenJobsTests
 {
-	static void Sprites(UIAtlas atlas, int count)
-	{
-		for (int i = 0; i < count; i++)
-		{
-			UIAtlas.Sprite sp = new UIAtlas.Sprite();
-			sp.name = atlas.name + i;
-			atlas.spriteList.Add(sp);
-		}
-	}
-
 	static GameObject[] Slots(GameObject parent, string name, int count)
 	{
 		GameObject[] slots = new GameObject[count];
@@ -37,46 +27,10 @@ public class ScreenJobsTests
 		return false;
 	}
 
-	static void AddCardIcons()
-	{
-		foreach (int id in GameHost.Server.Data.drawCards)
-		{
-			GameObject icon = new GameObject("Card_" + id);
-			icon.AddComponent<UISprite>();
-			Resources.AddPrefab("Common/CardIcon/Card_" + id, icon);
-		}
-		Resources.AddPrefab("UIEffect/CardFresh", new GameObject("CardFresh"));
-	}
-
 	[Fact]
 	public void DrawingACardPaysForItAndShowsTheCard()
 	{
 		GameHost.Reset();
-		TipsUI tips = Prefabs.Add<TipsUI>("GUI/TipsUI");
-		tips.TipTexts = new string[16];
-		tips.TipTexts[(int)TipsUI.TipType.DrawCard] = "Draw a card?";
-		DrawCardScene scene = Prefabs.Add<DrawCardScene>("GUI/Shop/DrawCardScene");
-		scene.CardSlots = Slots(scene.gameObject, "CardSlot", 6);
-		SingleCardUI single = Prefabs.Add<SingleCardUI>("GUI/SingleCardUI");
-		single.DraggablePanel.AddComponent<UIPanel>();
-		single.DraggablePanel.AddComponent<UIDraggablePanel>();
-		single.StarSlots = Slots(single.gameObject, "Star", 7);
-		single.m_point = new UISprite[4];
-		for (int i = 0; i < 4; i++)
-		{
-			single.m_point[i] = GameHost.Child(single.gameObject, "point" + i).AddComponent<UISprite>();
-		}
-		Sprites(single.m_Atlas, 20);
-		Sprites(single.AllCardAtlas, 20);
-		Sprites(single.m_MainPageAtlas, 20);
-		ItemDrawCard itemTpl = Prefabs.Add<ItemDrawCard>("GUI/Shop/ItemDrawCardPrefab");
-		itemTpl.IconSlots = Slots(itemTpl.gameObject, "IconSlot", 5);
-		Sprites(itemTpl.DrawCardBagAtlas, 20);
-		UIButtonMessage btn = GameHost.Child(itemTpl.gameObject, "DrawCardBtn").AddComponent<UIButtonMessage>();
-		btn.target = itemTpl.gameObject;
-		btn.functionName = "OnDrawCardBtnClick";
-		Prefabs.Add<DrawCardUI>("GUI/Shop/DrawCardUI");
-		AddCardIcons();
 		Account a = GameHost.Server.Find("test1");
 		int silver = a.silver;
 		Dictionary<int, int> cards = new Dictionary<int, int>(a.cards);
@@ -86,7 +40,7 @@ public class ScreenJobsTests
 			Globals globals = GameHost.LoginAs("test1", "123456");
 			Actor player = globals.PlayerManager.GetMainPlayer();
 			int owned = player.m_property.m_CardPro.m_CardList.Count;
-			globals.GUIListener.OnDrawCardUIShow(new CardDrawActivitiesProto(), false);
+			NetSender.Instance.SendCardDrawActivityListCmd();
 			Assert.True(GameHost.RunUntil(delegate { return globals.GUIListener.drawCardUI != null; }));
 			ItemDrawCard[] rows = globals.GUIListener.drawCardUI.ScrollList.GetComponentsInChildren<ItemDrawCard>();
 			Assert.Equal(3, rows.Length);
@@ -96,14 +50,14 @@ public class ScreenJobsTests
 			Assert.Equal("[fff900]100000 silver for six draws", item.ContCardLabel.text);
 
 			// six draws cost more than the player has: only a note, no request
-			item.OnDrawCardContBtnClick();
+			item.transform.Find("DrawCardContinusBtn").gameObject.SendMessage("OnClick", item.gameObject);
 			GameHost.Step(2);
 			Assert.Null(globals.GUIListener.tipsUI);
 			Assert.True(Shows(globals.PopupNumberManager, "Not enough silver"));
 
 			item.transform.Find("DrawCardBtn").gameObject.SendMessage("OnClick", item.gameObject);
 			Assert.Equal("Draw a card?", globals.GUIListener.tipsUI.DescLabel.text);
-			globals.GUIListener.tipsUI.OnConfirmBtnClick();
+			GameHost.Named("ConfirmBtn").SendMessage("OnClick", null);
 			Assert.True(GameHost.RunUntil(delegate { return globals.GUIListener.singleCardUI != null && globals.GUIListener.singleCardUI.m_NameVal.text != string.Empty; }));
 			Assert.Equal(6, player.m_property.m_CardPro.m_CardBagID);
 			Assert.Equal(0, player.m_property.m_CardPro.m_CardType);
