@@ -40,10 +40,15 @@ public class ScreenJobsTests
 			Globals globals = GameHost.LoginAs("test1", "123456");
 			Actor player = globals.PlayerManager.GetMainPlayer();
 			int owned = player.m_property.m_CardPro.m_CardList.Count;
-			NetSender.Instance.SendCardDrawActivityListCmd();
+			GameHost.Named("ShopBtn").SendMessage("OnClick", null);
+			Assert.True(GameHost.RunUntil(delegate { return globals.GUIListener.shopUI != null; }));
+			GameHost.Named("DrawCardBtn").SendMessage("OnClick", null);
 			Assert.True(GameHost.RunUntil(delegate { return globals.GUIListener.drawCardUI != null; }));
 			ItemDrawCard[] rows = globals.GUIListener.drawCardUI.ScrollList.GetComponentsInChildren<ItemDrawCard>();
 			Assert.Equal(3, rows.Length);
+			// the server's activity on the gold pack: a price cut of discount 1 (0.78) and its extra card
+			Assert.Equal("[fff900]193 gold per draw", rows[1].CardLabel.text);
+			Assert.Equal("Card_40220", rows[1].IconSlots[1].GetComponentInChildren<UISprite>().spriteName);
 			ItemDrawCard item = rows[2];
 			Assert.Equal("Silver Pack", item.NameLabel.text);
 			Assert.Equal("[fff900]20000 silver per draw", item.CardLabel.text);
