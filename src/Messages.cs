@@ -379,6 +379,33 @@ namespace myth
 	{
 	}
 
+	// Starts a stage (type 0 a stage, 1 a big stage, 2 an activity stage) with a helper.
+	[ProtoContract]
+	public class StageStartRequest : ExtensibleProto
+	{
+		[ProtoMember(1)] public int stageId;
+		[ProtoMember(2)] public int stageType;
+		[ProtoMember(3)] public long helperId;
+	}
+
+	[ProtoContract]
+	public class HegemonyBattleRequest : ExtensibleProto
+	{
+		[ProtoMember(1)] public int targetId;
+	}
+
+	[ProtoContract]
+	public class BeachHeadTargetsRequest : ExtensibleProto
+	{
+	}
+
+	[ProtoContract]
+	public class BeachHeadTargetsProto : ExtensibleProto
+	{
+		private List<BeachHeadTargetInfo> _targets = new List<BeachHeadTargetInfo>();
+		[ProtoMember(1)] public List<BeachHeadTargetInfo> targets { get { return _targets; } }
+	}
+
 	[ProtoContract]
 	public class StartPveBattleRequest : ExtensibleProto
 	{

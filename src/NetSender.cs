@@ -39,10 +39,14 @@ public static class MessageId
 	public const int GuideNextResponse = 28;
 	public const int CardDrawActivityListRequest = 29;
 	public const int CardDrawActivitiesProto = 30;
+	public const int HegemonyBattleRequest = 31;
 	public const int HegemonyBattleResultProto = 32;
 	public const int BaseResistanceBattleResultProto = 34;
 	public const int NormalActivityListRequest = 51;
 	public const int NormalActivitiesProto = 52;
+	public const int StageStartRequest = 35;
+	public const int BeachHeadTargetsRequest = 36;
+	public const int BeachHeadTargetsProto = 37;
 }
 
 public class NetSender
@@ -220,6 +224,27 @@ public class NetSender
 	public void SendStageContinueCmd()
 	{
 		Send(MessageId.StageContinueRequest, new StageContinueRequest());
+	}
+
+	public void SendStageStartCmd(int stageID, int stageType, long helperID)
+	{
+		StageStartRequest req = new StageStartRequest();
+		req.stageId = stageID;
+		req.stageType = stageType;
+		req.helperId = helperID;
+		Send(MessageId.StageStartRequest, req);
+	}
+
+	public void SendHegemonyBattleCmd(int targetID)
+	{
+		HegemonyBattleRequest req = new HegemonyBattleRequest();
+		req.targetId = targetID;
+		Send(MessageId.HegemonyBattleRequest, req);
+	}
+
+	public void SendBeachHeadTargetsCmd()
+	{
+		Send(MessageId.BeachHeadTargetsRequest, new BeachHeadTargetsRequest());
 	}
 
 	public void SendStartPveBattleCmd(bool bIgnore)

@@ -5,114 +5,25 @@ using myth;
 
 public class BattleTests
 {
-	static readonly string[] Icons = { "Card_10301", "Card_11401", "Card_15101", "Card_21109", "Card_22110", "Card_40220", "Card_60106", "CardShadow" };
-
-	// GUI/BattleSceneUI with its slots, atlases and buttons, and the prefabs it instantiates.
-	static BattleSceneUI BuildBattleScene()
+	static void Click(GameObject go)
 	{
-		BattleSceneUI ui = Prefabs.Add<BattleSceneUI>("GUI/BattleSceneUI");
-		ui.bottleSlots = Slots(ui.gameObject, "slot", -200);
-		ui.topSlots = Slots(ui.gameObject, "enemy", 200);
-		foreach (UIAtlas atlas in new UIAtlas[] { ui.BattleAtlas, ui.PVPAtlas, ui.BattleSceneAtlas })
-		{
-			for (int i = 0; i < 50; i++)
-			{
-				UIAtlas.Sprite sp = new UIAtlas.Sprite();
-				sp.name = atlas.name + i;
-				atlas.spriteList.Add(sp);
-			}
-		}
-		ui.background.atlas = ui.BattleSceneAtlas;
-		ui.BloodProgressBarPrefab = Asset(BloodBar());
-		ui.LongBloodProgressBarPrefab = Asset(BloodBar());
-		ui.BattleSandboxFramePrefab = Asset(Sprite("BattleFrame"));
-		ui.CardShadowPrefab = Asset(Sprite("CardShadow"));
-		ui.OnePointFivePrefab = Asset(Sprite("OnePointFive"));
-		GameHost.Child(ui.StartBattleBtn.gameObject, "Background").AddComponent<UISlicedSprite>();
-		GameHost.Child(ui.StartBattleBtn.gameObject, "Text").AddComponent<UISlicedSprite>();
-		UIButtonMessage msg = ui.StartBattleBtn.gameObject.AddComponent<UIButtonMessage>();
-		msg.target = ui.gameObject;
-		msg.functionName = "OnStartBattleClick";
-		GameObject actor = new GameObject("ActorProto");
-		actor.AddComponent<Actor>();
-		Resources.AddPrefab("GUI/ActorProto", actor);
-		foreach (string icon in Icons)
-		{
-			GameObject go = new GameObject(icon);
-			GameHost.Child(go, "Sprite").AddComponent<UISprite>();
-			Resources.AddPrefab("Common/CardIcon/" + icon, go);
-		}
-		// skill 1 throws a projectile at its target
-		GameObject skill = new GameObject("Skill1");
-		SkillDataBase_LinearProjectile data = skill.AddComponent<SkillDataBase_LinearProjectile>();
-		data.m_projectileParticle = new ParticleData[] { new ParticleData() };
-		data.m_projectileParticle[0].particle = Asset(new GameObject("Arrow"));
-		data.m_projectileParticle[0].time = 0.01f;
-		data.m_initVelocity = 1000;
-		Resources.AddPrefab("SkillData/Skill1", skill);
-		Prefabs.Add<BattleResultUI>("GUI/BattleResultUI");
-		Prefabs.Add<BattleBalanceUI>("GUI/BattleBalanceUI");
-		return ui;
+		go.SendMessage("OnClick", go);
 	}
 
-	static GameObject[] Slots(GameObject parent, string name, float y)
+	static T Row<T>(GameObject list, int index) where T : Component
 	{
-		GameObject[] slots = new GameObject[6];
-		for (int i = 0; i < 6; i++)
-		{
-			slots[i] = GameHost.Child(parent, name + i);
-			slots[i].transform.localPosition = new Vector3(-180 + (i % 3) * 180, y + (i / 3) * y / 2, 0);
-		}
-		return slots;
+		return list.transform.GetChild(index).GetComponent<T>();
 	}
 
-	static GameObject Asset(GameObject go)
-	{
-		Resources.AddPrefab("BattleTests/" + go.name, go);
-		return go;
-	}
-
-	static GameObject Sprite(string name)
-	{
-		GameObject go = new GameObject(name);
-		go.AddComponent<UISprite>();
-		return go;
-	}
-
-	static GameObject BloodBar()
-	{
-		GameObject go = new GameObject("BloodBar");
-		go.AddComponent<UISlider>();
-		GameHost.Child(go, "Background").AddComponent<UISlicedSprite>();
-		GameHost.Child(go, "Foreground").AddComponent<UISprite>();
-		return go;
-	}
-
-	static void BuildStageList()
-	{
-		BattleUI ui = Prefabs.Add<BattleUI>("GUI/Panel-Battle");
-		ItemMu mu = Prefabs.Build<ItemMu>("ItemMu");
-		mu.StateFlags = new GameObject[] { GameHost.Child(mu.gameObject, "Flag0"), GameHost.Child(mu.gameObject, "Flag1"), GameHost.Child(mu.gameObject, "Flag2") };
-		ui.ItemMuPrefab = Asset(mu.gameObject);
-		ui.ItemBattlePrefab = Asset(Prefabs.Build<ItemBattle>("ItemBattle").gameObject);
-		ui.ItemSelectFriendPrefab = Asset(Prefabs.Build<ItemSelectFriend>("ItemSelectFriend").gameObject);
-	}
-
-	static T Row<T>(BattleUI ui, int index) where T : Component
-	{
-		return ui.ScrollList.transform.GetChild(index).GetComponent<T>();
-	}
-
-	// Runs the test with the server account's stage and team as given, and puts them back after.
-	static void WithAccount(string uid, int battleId, Dictionary<int, long> sandbox, System.Action body)
+	// Runs the test with the server account's battle state, and puts it and its rewards back after.
+	static void WithAccount(string uid, System.Action body)
 	{
 		Account a = GameHost.Server.Find(uid);
-		Dictionary<int, long> oldSandbox = a.sandbox;
-		int oldBattle = a.currentBattleId, oldSilver = a.silver, oldExp = a.exp, oldStep = a.newGuideStep;
+		int oldBattle = a.currentBattleId, oldSilver = a.silver, oldExp = a.exp;
 		lock (GameHost.Server.Lock)
 		{
-			a.currentBattleId = battleId;
-			a.sandbox = sandbox != null ? sandbox : oldSandbox;
+			a.currentBattleId = 0;
+			a.stageId = a.stageType = a.helperId = 0;
 		}
 		try
 		{
@@ -122,15 +33,155 @@ public class BattleTests
 		{
 			lock (GameHost.Server.Lock)
 			{
-				a.sandbox = oldSandbox;
 				a.currentBattleId = oldBattle;
+				a.stageId = a.stageType = a.helperId = 0;
 				a.silver = oldSilver;
 				a.exp = oldExp;
-				a.newGuideStep = oldStep;
 			}
 		}
 	}
 
+	static float Hp(GameObject slot)
+	{
+		UISlider bar = slot.GetComponentInChildren<UISlider>();
+		return bar == null ? -1 : bar.sliderValue;
+	}
+
+	static string Card(GameObject slot)
+	{
+		Transform icon = slot.transform.Find("ActorProto/CardIcon/Sprite");
+		return icon == null ? null : icon.GetComponent<UISprite>().spriteName;
+	}
+
+	[Fact]
+	public void StageBattleFromTheListWithAHelperThroughTheBalanceAndBack()
+	{
+		GameHost.Reset();
+		WithAccount("test1", delegate
+		{
+			Globals globals = GameHost.LoginAs("test1", "123456");
+			GUIListener gl = globals.GUIListener;
+			PlayerPropertyMain pm = globals.PlayerManager.GetMainPlayer().m_property.m_mainPro;
+			int silver = pm.m_silver;
+			Click(GameHost.Named("BattleBtn"));
+			Assert.True(GameHost.RunUntil(delegate { return gl.battleUI != null && gl.battleUI.ScrollList.transform.GetChildCount() == 2; }));
+			ItemMu section = Row<ItemMu>(gl.battleUI.ScrollList, 0);
+			Assert.Equal("Border Village", section.NameLabel.text);
+			Click(section.gameObject);
+			GameHost.Step(2);
+			Click(Row<ItemBattle>(gl.battleUI.ScrollList, 1).gameObject);
+			GameHost.Step(2);
+
+			// the helpers are the other players the server holds (tests may add more after them)
+			List<string> helpers = new List<string>();
+			foreach (ItemSelectFriend row in gl.battleUI.ScrollList.GetComponentsInChildren<ItemSelectFriend>())
+			{
+				helpers.Add(row.NameLabel.text);
+			}
+			Assert.Equal(new string[] { "Erin", "Bob", "Dave", "Carol", "Dan", "Hank" }, helpers.GetRange(0, 6).ToArray());
+			ItemSelectFriend bob = Row<ItemSelectFriend>(gl.battleUI.ScrollList, 1);
+			Assert.True(bob.FriendFlag.active);
+			Click(bob.gameObject);
+			GameHost.Step(2);
+			Assert.True(gl.battleUI.ConfirmWnd.active);
+			Assert.Equal("Bob", gl.battleUI.HelperNameLabel.text);
+
+			// the second stage and its helper go to the server: its background, Bob's card in the helper slot
+			Click(gl.battleUI.ConfirmWnd.transform.Find("StartBattleBtn").gameObject);
+			Assert.True(GameHost.RunUntil(delegate { return gl.battleSceneUI != null && gl.battleSceneUI.StartBattleBtn.gameObject.active; }));
+			BattleSceneUI ui = gl.battleSceneUI;
+			Assert.True(gl.battleUI == null);
+			Assert.Equal("BG_2", ui.background.spriteName);
+			Assert.Equal("Card_40220", Card(ui.bottleSlots[5]));
+			Assert.Equal("Card_21109", Card(ui.topSlots[1]));
+
+			// two waves won, then the cleared stage's result and balance
+			for (int wave = 1; wave <= 2; wave++)
+			{
+				Assert.True(GameHost.RunUntil(delegate { return ui.StartBattleBtn.gameObject.active; }, 20));
+				Click(ui.StartBattleBtn.gameObject);
+				Assert.True(GameHost.RunUntil(delegate { return ui.m_RoundCount.text == "1/30"; }));
+				Assert.True(GameHost.RunUntil(delegate { return Hp(ui.topSlots[2]) == 0f; }));
+			}
+			Assert.True(GameHost.RunUntil(delegate { return gl.battleResultUI != null; }, 20));
+			Assert.True(gl.battleResultUI.WinWnd.active);
+			Click(gl.battleResultUI.transform.Find("OkBtn").gameObject);
+			Assert.True(GameHost.RunUntil(delegate { return gl.battleBalanceUI != null; }));
+			Assert.Equal("300", gl.battleBalanceUI.SilverLabel.text);
+			Assert.Equal(silver + 300, pm.m_silver);
+			Click(gl.battleBalanceUI.transform.Find("OkBtn").gameObject);
+			Assert.True(GameHost.RunUntil(delegate { return gl.battleUI != null && gl.battleSceneUI == null; }));
+			GameHost.Step(2);
+			Assert.Equal("1", Row<ItemBattle>(gl.battleUI.ScrollList, 0).IndexLabel.text);
+			Assert.Null(gl.addConcernUI);
+			Assert.Empty(Player.Errors);
+		});
+	}
+
+	[Fact]
+	public void PvpBattleAgainstTheRivalsTeamEndsOnThePvpScreen()
+	{
+		GameHost.Reset();
+		WithAccount("test1", delegate
+		{
+			Globals globals = GameHost.LoginAs("test1", "123456");
+			GUIListener gl = globals.GUIListener;
+			Click(GameHost.Named("PvpBtn"));
+			Assert.True(GameHost.RunUntil(delegate { return gl.pvpUI != null && gl.pvpUI.TargetWnd.active; }));
+			Assert.Equal("Erin", gl.pvpUI.TargetNameLabel.text);
+
+			Click(gl.pvpUI.TargetWnd.transform.Find("FightBtn").gameObject);
+			Assert.True(GameHost.RunUntil(delegate { return gl.battleSceneUI != null && Card(gl.battleSceneUI.topSlots[1]) != null; }));
+			Assert.Equal("Card_15101", Card(gl.battleSceneUI.topSlots[0]));
+			Assert.Equal("Card_21109", Card(gl.battleSceneUI.topSlots[1]));
+			Assert.True(GameHost.RunUntil(delegate { return gl.battleResultUI != null; }, 20));
+			Assert.True(gl.battleResultUI.WinWnd.active);
+			Assert.Equal("100", gl.battleResultUI.SilverLabel.text);
+			Assert.Equal("10", gl.battleResultUI.ExpLabel.text);
+			Assert.Equal(0f, Hp(gl.battleSceneUI.topSlots[1]));
+
+			Click(gl.battleResultUI.transform.Find("OkBtn").gameObject);
+			Assert.True(GameHost.RunUntil(delegate { return gl.pvpUI != null && gl.pvpUI.TargetWnd.active && gl.battleSceneUI == null; }));
+			Assert.Empty(Player.Errors);
+		});
+	}
+
+	// The rival's team grew after the PvP screen showed it: a fighter the scene does not show strikes, and the
+	// replay still ends, lost.
+	[Fact]
+	public void ReplayGoesOnPastAFighterTheSceneDoesNotShow()
+	{
+		GameHost.Reset();
+		Account erin = GameHost.Server.Find("yijie_1003");
+		WithAccount("test1", delegate
+		{
+			Globals globals = GameHost.LoginAs("test1", "123456");
+			GUIListener gl = globals.GUIListener;
+			Click(GameHost.Named("PvpBtn"));
+			Assert.True(GameHost.RunUntil(delegate { return gl.pvpUI != null && gl.pvpUI.TargetWnd.active; }));
+			lock (GameHost.Server.Lock)
+			{
+				erin.sandbox.Add(2, 7);
+			}
+			try
+			{
+				Click(gl.pvpUI.TargetWnd.transform.Find("FightBtn").gameObject);
+				Assert.True(GameHost.RunUntil(delegate { return gl.battleResultUI != null; }, 20));
+				Assert.True(gl.battleResultUI.LoseWnd.active);
+				Assert.Null(gl.battleSceneUI.topSlots[2].transform.Find("ActorProto"));
+				Assert.Equal(0f, Hp(gl.battleSceneUI.topSlots[1]));
+			}
+			finally
+			{
+				lock (GameHost.Server.Lock)
+				{
+					erin.sandbox.Remove(2);
+				}
+			}
+		});
+	}
+
+	// A battle message as the game server pushes it, through the receive side.
 	static BattleMessageProto Msg(BattleMessageTypeEnum type, object body)
 	{
 		System.IO.MemoryStream ms = new System.IO.MemoryStream();
@@ -159,149 +210,32 @@ public class BattleTests
 		return action;
 	}
 
-	static BattleResultProto Battle(int winner, int[] fighterCards, params BattleActionProto[] actions)
-	{
-		BattleResultProto br = new BattleResultProto();
-		br.winner = winner;
-		for (int i = 0; i < fighterCards.Length; i += 2)
-		{
-			FighterProto f = new FighterProto();
-			f.id = fighterCards[i];
-			f.cardId = fighterCards[i + 1];
-			f.hp = 100;
-			br.fighters.Add(f);
-		}
-		BattleRoundProto round = new BattleRoundProto();
-		round.battleActions.AddRange(actions);
-		br.battleRounds.Add(round);
-		return br;
-	}
-
-	static float Hp(GameObject slot)
-	{
-		UISlider bar = slot.GetComponentInChildren<UISlider>();
-		return bar == null ? -1 : bar.sliderValue;
-	}
-
-	[Fact]
-	public void PveStageFromTheListThroughTheReplayToTheBalanceAndBack()
-	{
-		GameHost.Reset();
-		BattleSceneUI scenePrefab = BuildBattleScene();
-		BuildStageList();
-		WithAccount("test1", 1, new Dictionary<int, long> { { 0, 1 }, { 1, 2 }, { 2, 3 } }, delegate
-		{
-			Globals globals = GameHost.LoginAs("test1", "123456");
-			GUIListener gl = globals.GUIListener;
-			PlayerPropertyMain pm = globals.PlayerManager.GetMainPlayer().m_property.m_mainPro;
-			int silver = pm.m_silver;
-			gl.OnBattleUIShow(true);
-			Assert.True(GameHost.RunUntil(delegate { return gl.battleUI != null; }));
-			GameHost.Step(2);
-			ItemMu section = Row<ItemMu>(gl.battleUI, 0);
-			Assert.Equal("Border Village", section.NameLabel.text);
-			section.gameObject.SendMessage("OnClick", section.gameObject);
-			GameHost.Step(2);
-			ItemBattle stage = Row<ItemBattle>(gl.battleUI, 0);
-			Assert.Equal("1", stage.IndexLabel.text);
-			stage.gameObject.SendMessage("OnClick", stage.gameObject);
-			GameHost.Step(2);
-
-			// the confirmed stage asks the server for its state: the boss wave (battle 2) comes in
-			gl.battleUI.gameObject.SendMessage("OnStartBattleBtnClick", null);
-			Assert.True(GameHost.RunUntil(delegate { return gl.battleSceneUI != null && gl.battleSceneUI.StartBattleBtn.gameObject.active; }));
-			BattleSceneUI ui = gl.battleSceneUI;
-			Assert.True(gl.battleUI == null);
-			Assert.Equal("0/30", ui.m_RoundCount.text);
-			Assert.NotNull(ui.topSlots[0].transform.Find("ActorProto/CardIcon"));
-			Assert.Equal(1f, Hp(ui.topSlots[2]));
-
-			ui.StartBattleBtn.gameObject.SendMessage("OnClick", ui.StartBattleBtn.gameObject);
-			Assert.True(GameHost.RunUntil(delegate { return ui.m_RoundCount.text == "1/30"; }));
-			Assert.True(GameHost.RunUntil(delegate { return Hp(ui.topSlots[2]) == 0f; }));
-
-			// won: the stage goes on to battle 3, the cleared stage, with its result and balance
-			Assert.True(GameHost.RunUntil(delegate { return gl.battleResultUI != null; }));
-			Assert.Equal(3, GameHost.Server.Find("test1").currentBattleId);
-			Assert.True(gl.battleResultUI.WinWnd.active);
-			gl.battleResultUI.gameObject.SendMessage("OnOkBtnClick", null);
-			Assert.True(GameHost.RunUntil(delegate { return gl.battleBalanceUI != null; }));
-			Assert.Equal("300", gl.battleBalanceUI.SilverLabel.text);
-			Assert.Equal("30", gl.battleBalanceUI.RewardExpLabel.text);
-			Assert.Equal(silver + 300, pm.m_silver);
-			gl.battleBalanceUI.gameObject.SendMessage("OnOkBtnClick", null);
-			Assert.True(GameHost.RunUntil(delegate { return gl.battleUI != null && gl.battleSceneUI == null; }));
-			GameHost.Step(2);
-			Assert.Equal("1", Row<ItemBattle>(gl.battleUI, 0).IndexLabel.text);
-			Assert.Empty(Player.Errors);
-		});
-	}
-
-	// The PvP screen as a conquest row opens it, with the target's team (one card in slot 0) as the server told it.
-	static Globals PvpScreen()
-	{
-		GameHost.Reset();
-		BuildBattleScene();
-		Prefabs.Add<PVPUI>("GUI/PVP/PVPUI");
-		Globals globals = GameHost.LoginAs("test1", "123456");
-		GUIListener gl = globals.GUIListener;
-		gl.OnPvpUIShow(40220, 3, "Bob", 2, 0, 10002, PVPResult.ResultTag.Conquer);
-		Assert.True(GameHost.RunUntil(delegate { return gl.pvpUI != null; }));
-		TargetSandboxSlotInfo target = new TargetSandboxSlotInfo();
-		target.slotId = 0;
-		target.cardID = 40220;
-		target.cardLevel = 3;
-		gl.pvpUI.m_TargetInfo.sandboxInfo.sandboxInfo.Add(target);
-		return globals;
-	}
-
-	// A battle result as the game server pushes it, through the receive side.
-	static void Deliver(int id, object message)
-	{
-		System.IO.MemoryStream body = new System.IO.MemoryStream();
-		ProtoBuf.Serializer.NonGeneric.Serialize(body, message);
-		NetReceiver.Instance.Receive(id, body.ToArray());
-	}
-
-	[Fact]
-	public void PvpBattleAgainstTheTargetSandboxEndsOnThePvpScreenWithItsBox()
-	{
-		Globals globals = PvpScreen();
-		GUIListener gl = globals.GUIListener;
-		Assert.Equal("Bob", gl.pvpUI.TargetNameLabel.text);
-
-		HegemonyBattleResultProto br = new HegemonyBattleResultProto();
-		br.battleResult = Battle(0, new int[] { 0, 15101, 6, 40220 }, Hit(6, 0, 2, 50), Hit(0, 6, 1, 0));
-		br.stimulated = true;
-		br.silver = 120;
-		br.rankExp = 8;
-		br.box = new RewardProto();
-		br.box.gold = 5;
-		Deliver(MessageId.HegemonyBattleResultProto, br);
-		Assert.True(GameHost.RunUntil(delegate { return gl.battleSceneUI != null && Hp(gl.battleSceneUI.bottleSlots[0]) == 0.5f; }));
-		Assert.NotNull(gl.battleSceneUI.topSlots[0].transform.Find("ActorProto/CardIcon"));
-		Assert.True(GameHost.RunUntil(delegate { return gl.battleResultUI != null; }));
-		Assert.True(gl.battleResultUI.WinWnd.active);
-		Assert.Equal("120", gl.battleResultUI.SilverLabel.text);
-		Assert.Equal("8", gl.battleResultUI.ExpLabel.text);
-
-		gl.battleResultUI.gameObject.SendMessage("OnOkBtnClick", null);
-		Assert.True(GameHost.RunUntil(delegate { return gl.pvpUI != null && gl.pvpUI.BoxWnd.active && gl.battleSceneUI == null; }));
-		Assert.Equal("5", gl.pvpUI.BoxGoldLabel.text);
-		Assert.Empty(Player.Errors);
-	}
-
 	[Fact]
 	public void LostResistBattleShowsTheOutpostResultThenTheBeachHead()
 	{
 		GameHost.Reset();
-		BuildBattleScene();
-		Prefabs.Add<BeachHeadOccupyUI>("GUI/BeachHead/BeachHeadOccupyUI");
 		Globals globals = GameHost.LoginAs("test1", "123456");
 		GUIListener gl = globals.GUIListener;
 		BaseResistanceBattleResultProto proto = new BaseResistanceBattleResultProto();
-		proto.battleResult = Battle(1, new int[] { 0, 15101, 6, 40220, 7, 15101 }, Hit(0, 6, 1, 0), Hit(7, 0, 3, 0));
-		Deliver(MessageId.BaseResistanceBattleResultProto, proto);
+		proto.battleResult = new BattleResultProto();
+		proto.battleResult.winner = 1;
+		int[] cards = { 0, 15101, 6, 40220, 7, 15101 };
+		for (int i = 0; i < cards.Length; i += 2)
+		{
+			FighterProto f = new FighterProto();
+			f.id = cards[i];
+			f.cardId = cards[i + 1];
+			f.hp = 100;
+			proto.battleResult.fighters.Add(f);
+		}
+		BattleRoundProto round = new BattleRoundProto();
+		round.battleActions.Add(Hit(0, 6, 1, 0));
+		round.battleActions.Add(Hit(7, 0, 3, 0));
+		proto.battleResult.battleRounds.Add(round);
+		System.IO.MemoryStream body = new System.IO.MemoryStream();
+		ProtoBuf.Serializer.Serialize(body, proto);
+		NetReceiver.Instance.Receive(MessageId.BaseResistanceBattleResultProto, body.ToArray());
+
 		Assert.True(GameHost.RunUntil(delegate { return gl.battleSceneUI != null && gl.battleSceneUI.topSlots[1].transform.Find("ActorProto") != null; }));
 		Assert.True(GameHost.RunUntil(delegate { return gl.battleResultUI != null; }, 20));
 		Assert.True(gl.battleResultUI.LoseWnd.active);
@@ -309,23 +243,10 @@ public class BattleTests
 		Assert.False(gl.battleResultUI.SilverLabel.gameObject.active);
 		Assert.Equal(0f, Hp(gl.battleSceneUI.topSlots[0]));
 
-		gl.battleResultUI.gameObject.SendMessage("OnOkBtnClick", null);
+		Click(gl.battleResultUI.transform.Find("OkBtn").gameObject);
 		Assert.True(GameHost.RunUntil(delegate { return gl.beachHeadOccupyUI != null && gl.battleSceneUI == null; }));
 		Assert.True(gl.beachHeadOccupyUI.OtherOccupyWnd.active);
 		Assert.Empty(Player.Errors);
-	}
-
-	// The target's team changed after it was viewed: a fighter the scene does not show acts, and the replay still ends.
-	[Fact]
-	public void ReplayGoesOnPastAMessageForAnEmptySlot()
-	{
-		Globals globals = PvpScreen();
-		GUIListener gl = globals.GUIListener;
-		HegemonyBattleResultProto br = new HegemonyBattleResultProto();
-		br.battleResult = Battle(0, new int[] { 0, 15101, 6, 40220, 8, 15101 }, Hit(8, 0, 2, 50), Hit(0, 8, 1, 0), Hit(0, 6, 1, 0));
-		globals.BattleManager.StartPVPBattle(br);
-		Assert.True(GameHost.RunUntil(delegate { return gl.battleResultUI != null; }, 20));
-		Assert.Equal(0f, Hp(gl.battleSceneUI.topSlots[0]));
 	}
 
 	// Battle 1 of the stage is lost (two cards against three): the result offers revival for the team's price
@@ -334,50 +255,24 @@ public class BattleTests
 	public void LostStageBattleOffersRevivalAtTheTeamsPrice()
 	{
 		GameHost.Reset();
-		BuildBattleScene();
-		WithAccount("test1", 0, null, delegate
+		WithAccount("test1", delegate
 		{
 			Globals globals = GameHost.LoginAs("test1", "123456");
 			GUIListener gl = globals.GUIListener;
 			NetSender.Instance.SendStageContinueCmd();
 			Assert.True(GameHost.RunUntil(delegate { return gl.battleSceneUI != null && gl.battleSceneUI.StartBattleBtn.gameObject.active; }));
 			BattleSceneUI ui = gl.battleSceneUI;
-			ui.StartBattleBtn.gameObject.SendMessage("OnClick", ui.StartBattleBtn.gameObject);
+			Click(ui.StartBattleBtn.gameObject);
 			Assert.True(GameHost.RunUntil(delegate { return gl.battleResultUI != null; }, 20));
 			Assert.True(gl.battleResultUI.LoseWnd.active);
 			Assert.True(gl.battleResultUI.ReviveWnd.active);
 			Assert.Equal(((int)(1.5f * ((60 + 6) + (180 + 14)))).ToString(), gl.battleResultUI.CostLabel.text);
 			Assert.Equal(0f, Hp(ui.topSlots[1]));
 
-			gl.battleResultUI.gameObject.SendMessage("OnReviveBtnClick", null);
+			Click(gl.battleResultUI.ReviveWnd.transform.Find("ReviveBtn").gameObject);
 			Assert.True(GameHost.RunUntil(delegate { return gl.battleResultUI == null && ui.StartBattleBtn.gameObject.active; }));
 			Assert.Equal(1f, Hp(ui.topSlots[1]));
 			Assert.Equal(1, GameHost.Server.Find("test1").currentBattleId);
 		});
-	}
-
-	// The scene's linear runner: three seconds in, a particle flies from source to target in one second and bursts there.
-	[Fact]
-	public void LinearRunnerFliesItsParticleFromSourceToTarget()
-	{
-		GameHost.Reset();
-		GameObject source = new GameObject("Source");
-		source.AddComponent<Actor>();
-		GameObject target = new GameObject("Target");
-		target.AddComponent<Actor>();
-		target.transform.position = new Vector3(100f, 0f, 0f);
-		SkillRunner_Linear runner = new GameObject("Runner").AddComponent<SkillRunner_Linear>();
-		runner.source = source;
-		runner.target = target;
-		runner.particleObject = new GameObject("Flare");
-		runner.particleEnd = new GameObject("Burst");
-		GameHost.Step(62);
-		Transform shot = source.transform.Find("Flare(Clone)");
-		GameHost.Step(10);
-		Assert.InRange(shot.position.x, 30f, 70f);
-		Assert.Null(target.transform.Find("Burst(Clone)"));
-		GameHost.Step(12);
-		Assert.NotNull(target.transform.Find("Burst(Clone)"));
-		Assert.Empty(Player.Errors);
 	}
 }

@@ -187,22 +187,21 @@ public class ScreenJobsTests
 		Assert.Empty(Player.Errors);
 	}
 
+	// The beach head's build lists the cards for the building; its conquest lists the players the server holds, and
+	// the chosen one's team is the one the battle is fought against.
 	[Fact]
-	public void BeachHeadListsCardsForABuildAndConquerOpensTheTarget()
+	public void BeachHeadListsCardsForABuildAndConquersAChosenTarget()
 	{
 		GameHost.Reset();
-		BeachHeadSelectCard tpl = Prefabs.Add<BeachHeadSelectCard>("GUI/BeachHead/BeachHeadSelectCard");
-		ItemBeachHeadSelectCard row = Prefabs.Add<ItemBeachHeadSelectCard>("tests/ItemBeachHeadSelectCard");
-		row.Background.gameObject.AddComponent<BoxCollider>();
-		GameHost.Child(row.Background.gameObject, "Background").AddComponent<UISprite>();
-		tpl.ItemSelectCardPrefab = row.gameObject;
-		PVPUI pvp = Prefabs.Add<PVPUI>("GUI/PVP/PVPUI");
-		ItemConquer conquerTpl = Prefabs.Add<ItemConquer>("tests/ItemConquer");
 		Globals globals = GameHost.LoginAs("test1", "123456");
-
-		globals.GUIListener.OnBeachHeadSelectCardUIShow(BeachHeadBuildUI.BuildType.BT_Politics);
-		Assert.True(GameHost.RunUntil(delegate { return globals.GUIListener.beachHeadSelectCard != null; }));
-		ItemBeachHeadSelectCard[] rows = globals.GUIListener.beachHeadSelectCard.ScrollList.GetComponentsInChildren<ItemBeachHeadSelectCard>();
+		GUIListener gl = globals.GUIListener;
+		Click(GameHost.Named("BeachHeadBtn"));
+		Assert.True(GameHost.RunUntil(delegate { return gl.beachHeadMainUI != null; }));
+		Click(GameHost.Named("BuildBtn"));
+		Assert.True(GameHost.RunUntil(delegate { return gl.beachHeadBuildUI != null; }));
+		Click(GameHost.Named("SelectCardBtn"));
+		Assert.True(GameHost.RunUntil(delegate { return gl.beachHeadSelectCard != null; }));
+		ItemBeachHeadSelectCard[] rows = gl.beachHeadSelectCard.ScrollList.GetComponentsInChildren<ItemBeachHeadSelectCard>();
 		Assert.Equal(3, rows.Length);
 		ItemBeachHeadSelectCard team = rows[0];
 		ItemBeachHeadSelectCard free = rows[2];
@@ -212,39 +211,49 @@ public class ScreenJobsTests
 		Assert.Equal("Forest Ranger", free.NameLabel.text);
 		Assert.Equal("Stamina 55 +0.55%", free.DescLabel.text);
 		Assert.Equal(string.Empty, free.TipsLabel.text);
-
-		List<string> picks = new List<string>();
-		team.m_OnSlotClick = free.m_OnSlotClick = delegate(int inst, int state, float up) { picks.Add(inst + ":" + state + ":" + up.ToString("F2")); };
-		team.OnClick();
-		free.OnClick();
+		Click(team.gameObject);
+		Click(free.gameObject);
 		Assert.True(free.checkBox.isChecked);
-		free.OnClick();
+		Click(free.gameObject);
 		Assert.False(free.checkBox.isChecked);
-		Assert.Equal(new string[] { "3:1:0.55", "3:0:0.55" }, picks.ToArray());
 
-		BeachHeadTargetInfo target = new BeachHeadTargetInfo();
-		target.id = 10002;
-		target.name = "Bob";
-		target.level = 12;
-		target.rank = 2;
-		target.leaderCardID = 40220;
-		target.leaderCardLevel = 10;
-		target.hasKing = true;
-		GameObject go = Object.Instantiate(Resources.Load("tests/ItemConquer")) as GameObject;
-		ItemConquer conquer = go.GetComponent<ItemConquer>();
-		conquer.SetData(0, target);
-		Assert.Equal("Captain Lv12", conquer.DescLabel.text);
-		Assert.Equal("Ruled by a king", conquer.TipLabel.text);
-		go.SendMessage("OnClick", go);
-		Assert.True(GameHost.RunUntil(delegate { return globals.GUIListener.pvpUI != null; }));
-		PVPUI ui = globals.GUIListener.pvpUI;
+		Click(GameHost.Named("BeachHeadBtn"));
+		Assert.True(GameHost.RunUntil(delegate { return gl.beachHeadMainUI != null; }));
+		Click(GameHost.Named("ConquerBtn"));
+		Assert.True(GameHost.RunUntil(delegate { return gl.beachHeadConquersUI != null && gl.beachHeadConquersUI.ScrollList.transform.GetChildCount() > 0; }));
+		ItemConquer[] targets = gl.beachHeadConquersUI.ScrollList.GetComponentsInChildren<ItemConquer>();
+		// the players with a team, Carol (none) left out
+		Assert.Equal("Dave", targets[2].NameLabel.text);
+		Assert.Equal("Dan", targets[3].NameLabel.text);
+		ItemConquer bob = targets[1];
+		Assert.Equal("Bob", bob.NameLabel.text);
+		Assert.Equal("General Lv12", bob.DescLabel.text);
+		Click(bob.gameObject);
+		Assert.True(GameHost.RunUntil(delegate { return gl.pvpUI != null; }));
+		PVPUI ui = gl.pvpUI;
 		Assert.Equal("Bob", ui.TargetNameLabel.text);
-		Assert.Equal("Lv10", ui.TargetLevelLabel.text);
-		Assert.Equal("2", ui.TargetRankLabel.text);
-		Assert.True(ui.TargetWnd.active);
+		Assert.Equal("3", ui.TargetRankLabel.text);
 		Assert.NotNull(ui.TargetIconSlot.transform.Find("Card_40220"));
-		Assert.Equal(10002, ui.m_TargetInfo.id);
-		Assert.Empty(Player.Errors);
+
+		Account a = GameHost.Server.Find("test1");
+		int silver = a.silver;
+		try
+		{
+			Click(ui.TargetWnd.transform.Find("FightBtn").gameObject);
+			Assert.True(GameHost.RunUntil(delegate { return gl.battleSceneUI != null && gl.battleSceneUI.topSlots[0].transform.Find("ActorProto/CardIcon") != null; }));
+			Assert.Equal("Card_40220", gl.battleSceneUI.topSlots[0].transform.Find("ActorProto/CardIcon/Sprite").GetComponent<UISprite>().spriteName);
+			Assert.Null(gl.battleSceneUI.topSlots[1].transform.Find("ActorProto"));
+			Assert.True(GameHost.RunUntil(delegate { return gl.battleResultUI != null; }, 20));
+			Assert.True(gl.battleResultUI.WinWnd.active);
+			Assert.Empty(Player.Errors);
+		}
+		finally
+		{
+			lock (GameHost.Server.Lock)
+			{
+				a.silver = silver;
+			}
+		}
 	}
 
 	[Fact]

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using ProtoBuf;
 using myth;
 
 public class ReconnectInfo
@@ -37,16 +38,18 @@ public class CardInfo
 	public int level;
 }
 
+// A player the beach head can conquer, with the team it fights with, as the server lists it.
+[ProtoContract]
 public class BeachHeadTargetInfo
 {
-	public int id;
-	public string name = string.Empty;
-	public int level;
-	public int rank;
-	public int leaderCardID;
-	public int leaderCardLevel;
-	public bool hasKing;
-	public TargetSandboxInfo sandboxInfo = new TargetSandboxInfo();
+	[ProtoMember(1)] public int id;
+	[ProtoMember(2)] public string name = string.Empty;
+	[ProtoMember(3)] public int level;
+	[ProtoMember(4)] public int rank;
+	[ProtoMember(5)] public int leaderCardID;
+	[ProtoMember(6)] public int leaderCardLevel;
+	[ProtoMember(7)] public bool hasKing;
+	[ProtoMember(8)] public TargetSandboxInfo sandboxInfo = new TargetSandboxInfo();
 }
 
 public class PlayerPropertyMain
@@ -218,6 +221,8 @@ public class PlayerPropertyBeachHead
 {
 	// Card instances placed in beach-head buildings.
 	public List<int> m_BuildCardList = new List<int>();
+	// Players to conquer, as the server last listed them.
+	public List<BeachHeadTargetInfo> m_TargetList = new List<BeachHeadTargetInfo>();
 
 	public bool HasCardInBuild(int instID)
 	{

@@ -55,6 +55,9 @@ public class NetReceiver
 			case MessageId.BaseResistanceBattleResultProto:
 				globals.BattleManager.StartResistBattle(Decode<BaseResistanceBattleResultProto>(body));
 				break;
+			case MessageId.BeachHeadTargetsProto:
+				OnBeachHeadTargets(Decode<BeachHeadTargetsProto>(body));
+				break;
 			case MessageId.SandboxChangeResponse:
 				OnSandboxChange(Decode<SandboxChangeResponse>(body));
 				break;
@@ -305,7 +308,24 @@ public class NetReceiver
 		if (gl.battleSceneUI != null)
 		{
 			gl.battleSceneUI.m_StageID = info.stageId;
+			gl.battleSceneUI.m_iLeaveStageType = info.stageType;
 			gl.battleSceneUI.OnShow(info, gl.inNewGuide);
+		}
+	}
+
+	// The conquest screen lists the targets; the PvP screen takes the first as its rival.
+	void OnBeachHeadTargets(BeachHeadTargetsProto info)
+	{
+		MainPlayer.m_property.m_BeachHeadPro.m_TargetList = info.targets;
+		GUIListener gl = Globals.Instance.GUIListener;
+		if (gl.beachHeadConquersUI != null)
+		{
+			gl.beachHeadConquersUI.ShowTargets(info.targets);
+		}
+		else if (gl.pvpUI != null && info.targets.Count > 0)
+		{
+			BeachHeadTargetInfo t = info.targets[0];
+			gl.pvpUI.InitPvpSandbox(t.leaderCardID, t.leaderCardLevel, t.name, t.rank, 0, t.id, 0);
 		}
 	}
 

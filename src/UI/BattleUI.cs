@@ -21,6 +21,10 @@ public class BattleUI : CommonUI
 	public UILabel HelperLevelLabel;
 
 	private int m_Section = 0;
+	// the chosen stage (type 0 a stage, 1 a big stage, 2 an activity stage) and its helper
+	private int m_StageID = 0;
+	private int m_StageType = 0;
+	private BriefPlayersInfo m_Helper;
 
 	private void SetStage(BattleStage stage)
 	{
@@ -117,6 +121,8 @@ public class BattleUI : CommonUI
 
 	public void OnSelectFriendShow(int stageID, bool bBig, bool bNewGuide)
 	{
+		m_StageID = stageID;
+		m_StageType = bBig ? 1 : 0;
 		SetStage(BattleStage.BS_SelectFriend);
 		if(!bNewGuide)
 		{
@@ -140,23 +146,26 @@ public class BattleUI : CommonUI
 
 	public void OnSelectFriendShowFromActive(int act, int index)
 	{
+		m_StageID = act;
+		m_StageType = 2;
 		SetStage(BattleStage.BS_SelectFriend);
 		AddFriendRows();
 	}
 
 	public void OnBattleConfirm(int type, BriefPlayersInfo helper)
 	{
+		m_Helper = helper;
 		SetStage(BattleStage.BS_Confirm);
 		HelperNameLabel.text = helper.name;
 		HelperLevelLabel.text = "Lv" + helper.leaderCardLevel;
 	}
 
 	/// <summary>
-	/// The confirmed stage asks the server for its state, which opens the battle scene.
+	/// The confirmed stage and helper go to the server, whose stage state opens the battle scene.
 	/// </summary>
 	public void OnStartBattleBtnClick()
 	{
-		NetSender.Instance.SendStageContinueCmd();
+		NetSender.Instance.SendStageStartCmd(m_StageID, m_StageType, m_Helper.id);
 	}
 
 	public void NewGuideSandboxChange()

@@ -15,15 +15,23 @@ public class PVPUI : CommonUI
 
 	public BeachHeadTargetInfo m_TargetInfo;
 
+	/// <summary>
+	/// Without a chosen target the screen asks the server for the targets and shows the first.
+	/// </summary>
 	public void Init(bool isFromPVPBattle)
 	{
 		TargetWnd.SetActiveRecursively(isFromPVPBattle && m_TargetInfo != null);
 		GetPayWnd.SetActiveRecursively(false);
 		BoxWnd.SetActiveRecursively(false);
+		if(m_TargetInfo == null)
+		{
+			NetSender.Instance.SendBeachHeadTargetsCmd();
+		}
 	}
 
 	/// <summary>
-	/// Shows the chosen target (slot is its row, origin the screen it came from).
+	/// Shows the chosen target (slot is its row in the server's target list, origin the screen it
+	/// came from); the battle is fought against the team listed for it.
 	/// </summary>
 	public void InitPvpSandbox(int cardID, int cardLvl, string name, int rank, int slot, int instID, int origin)
 	{
@@ -33,6 +41,7 @@ public class PVPUI : CommonUI
 		m_TargetInfo.rank = rank;
 		m_TargetInfo.leaderCardID = cardID;
 		m_TargetInfo.leaderCardLevel = cardLvl;
+		m_TargetInfo.sandboxInfo = Globals.Instance.PlayerManager.GetMainPlayer().m_property.m_BeachHeadPro.m_TargetList[slot].sandboxInfo;
 
 		Init(false);
 		TargetWnd.SetActiveRecursively(true);
@@ -49,6 +58,11 @@ public class PVPUI : CommonUI
 				go.transform.localPosition = new Vector3(0.0f, 0.0f, -1.0f);
 			}
 		}
+	}
+
+	public void OnFightBtnClick()
+	{
+		NetSender.Instance.SendHegemonyBattleCmd(m_TargetInfo.id);
 	}
 
 	public void HideGetPayWnd()

@@ -65,6 +65,10 @@ public class Account
 	public int cumulateNum;
 	public int cumulateRewardNum;
 	public int currentBattleId;
+	// the stage being played (type 0 a stage, 1 a big stage, 2 an activity stage) and its helper's id, 0 for none
+	public int stageId;
+	public int stageType;
+	public int helperId;
 }
 
 public class ServerData
@@ -155,6 +159,16 @@ public class GameState
 			}
 			return false;
 		}
+	}
+
+	public Account FindById(long id)
+	{
+		foreach(Account a in Data.accounts)
+		{
+			if(a.id == id)
+				return a;
+		}
+		return null;
 	}
 
 	public int NextRandom(int max)

@@ -35,6 +35,9 @@ public class SocketServer
 		m_Handlers[MessageId.AccumulateLoginRewardRequest] = OnAccumulateLoginReward;
 		m_Handlers[MessageId.StageContinueRequest] = OnStageContinue;
 		m_Handlers[MessageId.StartPveBattleRequest] = OnStartPveBattle;
+		m_Handlers[MessageId.StageStartRequest] = OnStageStart;
+		m_Handlers[MessageId.HegemonyBattleRequest] = OnHegemonyBattle;
+		m_Handlers[MessageId.BeachHeadTargetsRequest] = OnBeachHeadTargets;
 		m_Handlers[MessageId.SandboxChangeRequest] = OnSandboxChange;
 		m_Handlers[MessageId.SellCardRequest] = OnSellCard;
 		m_Handlers[MessageId.CardTransformRequest] = OnCardTransform;
@@ -291,8 +294,22 @@ public class SocketServer
 	private StageStateProto StageState(Account a)
 	{
 		StageStateProto res = new StageStateProto();
+		res.stageId = a.stageId;
+		res.stageType = a.stageType;
 		res.currentBattleId = a.currentBattleId;
 		res.box = new RewardProto();
+		Account helper = m_State.FindById(a.helperId);
+		if(helper != null)
+		{
+			BriefPlayersInfo p = PlayerInfo(a, helper);
+			res.helper = new BriefPlayerProto();
+			res.helper.id = helper.id;
+			res.helper.name = helper.name;
+			res.helper.level = helper.level;
+			res.helper.leaderCardId = p.leaderCardID;
+			res.helper.leaderCardLevel = p.leaderCardLevel;
+			res.helper.isFriend = p.isFriend;
+		}
 		// battle 3 is the cleared stage: no enemies, the stage reward in the box
 		if(a.currentBattleId == 3)
 		{
@@ -304,7 +321,8 @@ public class SocketServer
 		{
 			StageBattleEnemyProto e = new StageBattleEnemyProto();
 			e.slotId = 6 + i;
-			e.cardId = m_State.Data.enemyCards[i];
+			// each stage meets the enemy cards in its own order
+			e.cardId = m_State.Data.enemyCards[(i + a.stageId) % m_State.Data.enemyCards.Count];
 			e.level = 1 + a.currentBattleId;
 			e.isBoss = a.currentBattleId == 2 && i == 0;
 			res.currentBattleEnemies.Add(e);
@@ -333,50 +351,136 @@ public class SocketServer
 		return msg;
 	}
 
-	// Every card of the player's sandbox strikes one enemy down; the player wins (winner 0).
-	private void OnStartPveBattle(Client c, byte[] body)
+	// A stage begins at its first battle, with the chosen helper.
+	private void OnStageStart(Client c, byte[] body)
 	{
-		BattleResultProto res = new BattleResultProto();
-		StageStateProto stage = StageState(c.Account);
-		BattleRoundProto round = new BattleRoundProto();
-		int enemy = 0;
-		foreach(KeyValuePair<int, long> slot in c.Account.sandbox)
+		StageStartRequest req = Read<StageStartRequest>(body);
+		c.Account.stageId = req.stageId;
+		c.Account.stageType = req.stageType;
+		c.Account.helperId = (int)req.helperId;
+		c.Account.currentBattleId = 1;
+		Answer(c, MessageId.StageStateProto, StageState(c.Account));
+	}
+
+	private static FighterProto Fighter(int id, int cardId, bool isBoss)
+	{
+		FighterProto f = new FighterProto();
+		f.id = id;
+		f.cardId = cardId;
+		f.isBoss = isBoss;
+		f.hp = 100;
+		return f;
+	}
+
+	// The account's team, its slots counted from first (0 the player's side, 6 the enemy's).
+	private static List<FighterProto> Team(Account a, int first)
+	{
+		List<FighterProto> team = new List<FighterProto>();
+		foreach(KeyValuePair<int, long> slot in a.sandbox)
 		{
 			int cardId;
-			if(!c.Account.cards.TryGetValue((int)slot.Value, out cardId))
-				continue;
-			FighterProto f = new FighterProto();
-			f.id = slot.Key;
-			f.cardId = cardId;
-			f.hp = 100;
-			res.fighters.Add(f);
-			if(enemy >= stage.currentBattleEnemies.Count)
-				continue;
-			StartSkillProto ss = new StartSkillProto();
-			ss.actorId = slot.Key;
-			ss.skillId = 1;
-			BeEffectProto be = new BeEffectProto();
-			be.actorId = stage.currentBattleEnemies[enemy++].slotId;
-			be.casterId = slot.Key;
-			be.skillId = 1;
-			be.changeHp = 100;
-			BattleActionProto action = new BattleActionProto();
-			action.battleMessages.Add(BattleMessage(BattleMessageTypeEnum.START_SKILL, ss));
-			action.battleMessages.Add(BattleMessage(BattleMessageTypeEnum.BE_ATTACK, be));
-			round.battleActions.Add(action);
+			if(a.cards.TryGetValue((int)slot.Value, out cardId))
+				team.Add(Fighter(first + slot.Key, cardId, false));
 		}
-		foreach(StageBattleEnemyProto e in stage.currentBattleEnemies)
-		{
-			FighterProto f = new FighterProto();
-			f.id = e.slotId;
-			f.cardId = e.cardId;
-			f.isBoss = e.isBoss;
-			f.hp = 100;
-			res.fighters.Add(f);
-		}
+		return team;
+	}
+
+	// One action: the attacker's skill 1 strikes the target down.
+	private static BattleActionProto Strike(FighterProto attacker, FighterProto target)
+	{
+		StartSkillProto ss = new StartSkillProto();
+		ss.actorId = attacker.id;
+		ss.skillId = 1;
+		BeEffectProto be = new BeEffectProto();
+		be.actorId = target.id;
+		be.casterId = attacker.id;
+		be.skillId = 1;
+		be.changeHp = target.hp;
+		BattleActionProto action = new BattleActionProto();
+		action.battleMessages.Add(BattleMessage(BattleMessageTypeEnum.START_SKILL, ss));
+		action.battleMessages.Add(BattleMessage(BattleMessageTypeEnum.BE_ATTACK, be));
+		return action;
+	}
+
+	// Each fighter of the player's side strikes one enemy down in turn, then each enemy left strikes one of the
+	// player's fighters; the player wins (winner 0) when no enemy is left.
+	private static BattleResultProto Fight(List<FighterProto> own, List<FighterProto> enemies)
+	{
+		BattleResultProto res = new BattleResultProto();
+		BattleRoundProto round = new BattleRoundProto();
+		for(int i = 0; i < own.Count && i < enemies.Count; i++)
+			round.battleActions.Add(Strike(own[i], enemies[i]));
+		for(int i = own.Count; i < enemies.Count && own.Count > 0; i++)
+			round.battleActions.Add(Strike(enemies[i], own[(i - own.Count) % own.Count]));
+		res.fighters.AddRange(own);
+		res.fighters.AddRange(enemies);
 		res.battleRounds.Add(round);
-		res.winner = enemy >= stage.currentBattleEnemies.Count ? 0 : 1;
-		Answer(c, MessageId.BattleResultProto, res);
+		res.winner = own.Count >= enemies.Count ? 0 : 1;
+		return res;
+	}
+
+	// The player's team and the stage's helper (in the friend slot) against the current battle's enemies.
+	private void OnStartPveBattle(Client c, byte[] body)
+	{
+		StageStateProto stage = StageState(c.Account);
+		List<FighterProto> own = Team(c.Account, 0);
+		if(stage.helper != null && stage.helper.leaderCardId != 0)
+			own.Add(Fighter(c.Account.friend, stage.helper.leaderCardId, false));
+		List<FighterProto> enemies = new List<FighterProto>();
+		foreach(StageBattleEnemyProto e in stage.currentBattleEnemies)
+			enemies.Add(Fighter(e.slotId, e.cardId, e.isBoss));
+		Answer(c, MessageId.BattleResultProto, Fight(own, enemies));
+	}
+
+	// The player's team against the target's; a win earns 50 silver and 5 rank experience for each enemy card.
+	private void OnHegemonyBattle(Client c, byte[] body)
+	{
+		Account target = m_State.FindById(Read<HegemonyBattleRequest>(body).targetId);
+		if(target == null)
+			return;
+		HegemonyBattleResultProto res = new HegemonyBattleResultProto();
+		List<FighterProto> enemies = Team(target, 6);
+		res.battleResult = Fight(Team(c.Account, 0), enemies);
+		if(res.battleResult.winner == 0)
+		{
+			res.silver = 50 * enemies.Count;
+			res.rankExp = 5 * enemies.Count;
+			c.Account.silver += res.silver;
+		}
+		Answer(c, MessageId.HegemonyBattleResultProto, res);
+	}
+
+	// Every other player with a team; its rank (a PvP title) rises every five levels.
+	private void OnBeachHeadTargets(Client c, byte[] body)
+	{
+		BeachHeadTargetsProto res = new BeachHeadTargetsProto();
+		foreach(Account other in m_State.Data.accounts)
+		{
+			if(other == c.Account)
+				continue;
+			BriefPlayersInfo p = PlayerInfo(c.Account, other);
+			BeachHeadTargetInfo t = new BeachHeadTargetInfo();
+			t.id = other.id;
+			t.name = other.name;
+			t.level = other.level;
+			t.rank = Math.Min(other.level / 5 + 1, 5);
+			t.leaderCardID = p.leaderCardID;
+			t.leaderCardLevel = p.leaderCardLevel;
+			foreach(KeyValuePair<int, long> slot in other.sandbox)
+			{
+				int cardId;
+				if(!other.cards.TryGetValue((int)slot.Value, out cardId))
+					continue;
+				TargetSandboxSlotInfo card = new TargetSandboxSlotInfo();
+				card.slotId = slot.Key;
+				card.cardID = cardId;
+				card.cardLevel = CardLevel(other, (int)slot.Value);
+				t.sandboxInfo.sandboxInfo.Add(card);
+			}
+			if(t.sandboxInfo.sandboxInfo.Count > 0)
+				res.targets.Add(t);
+		}
+		Answer(c, MessageId.BeachHeadTargetsProto, res);
 	}
 
 	private void OnSandboxChange(Client c, byte[] body)
