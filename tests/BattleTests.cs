@@ -95,11 +95,12 @@ public class BattleTests
 			Assert.Equal("Card_40220", Card(ui.bottleSlots[5]));
 			Assert.Equal("Card_21109", Card(ui.topSlots[1]));
 
-			// two waves won, then the cleared stage's result and balance
+			// two waves won, each strike an arrow of skill 1 flown at its target, then the cleared stage's result and balance
 			for (int wave = 1; wave <= 2; wave++)
 			{
 				Assert.True(GameHost.RunUntil(delegate { return ui.StartBattleBtn.gameObject.active; }, 20));
 				Click(ui.StartBattleBtn.gameObject);
+				Assert.True(GameHost.RunUntil(delegate { return ui.GetComponentsInChildren<SkillRunner_LinearProjectile>().Length > 0; }));
 				Assert.True(GameHost.RunUntil(delegate { return ui.m_RoundCount.text == "1/30"; }));
 				Assert.True(GameHost.RunUntil(delegate { return Hp(ui.topSlots[2]) == 0f; }));
 			}

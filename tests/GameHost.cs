@@ -94,13 +94,6 @@ public static class GameHost
 		return null;
 	}
 
-	public static GameObject Child(GameObject parent, string name)
-	{
-		GameObject go = new GameObject(name);
-		go.transform.parent = parent.transform;
-		return go;
-	}
-
 	static int FreePort()
 	{
 		TcpListener l = new TcpListener(IPAddress.Loopback, 0);

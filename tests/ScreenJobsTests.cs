@@ -5,16 +5,6 @@ using myth;
 
 public class ScreenJobsTests
 {
-	static GameObject[] Slots(GameObject parent, string name, int count)
-	{
-		GameObject[] slots = new GameObject[count];
-		for (int i = 0; i < count; i++)
-		{
-			slots[i] = GameHost.Child(parent, name + i);
-		}
-		return slots;
-	}
-
 	static bool Shows(Component root, string text)
 	{
 		foreach (UILabel l in root.GetComponentsInChildren<UILabel>())
@@ -227,9 +217,9 @@ public class ScreenJobsTests
 		Click(GameHost.Named("ConquerBtn"));
 		Assert.True(GameHost.RunUntil(delegate { return gl.beachHeadConquersUI != null && gl.beachHeadConquersUI.ScrollList.transform.GetChildCount() > 0; }));
 		ItemConquer[] targets = gl.beachHeadConquersUI.ScrollList.GetComponentsInChildren<ItemConquer>();
-		// the players with a team, Carol (none) left out
+		// the other players with a team, in the server's order
 		Assert.Equal("Dave", targets[2].NameLabel.text);
-		Assert.Equal("Dan", targets[3].NameLabel.text);
+		Assert.Equal("Carol", targets[3].NameLabel.text);
 		ItemConquer bob = targets[1];
 		Assert.Equal("Bob", bob.NameLabel.text);
 		Assert.Equal("General Lv12", bob.DescLabel.text);

@@ -85,7 +85,7 @@ namespace UnityEngine
 			}
 		}
 
-		// A prefab handed to Resources by the host leaves the scene: it is neither found nor updated.
+		// A prefab built by Resources leaves the scene: it is neither found nor updated.
 		internal void MakeAsset()
 		{
 			Player.Unregister(this);

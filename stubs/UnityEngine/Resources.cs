@@ -26,14 +26,6 @@ namespace UnityEngine
 		static readonly string[] textExtensions = { ".txt", ".json", ".bytes", ".xml" };
 		internal static readonly Dictionary<string, GameObject> prefabs = new Dictionary<string, GameObject>();
 
-		// For the host and tests: the objects a prefab (an engine scene, not shipped) would hold; its clones start active.
-		public static void AddPrefab(string path, GameObject prefab)
-		{
-			prefab.MakeAsset();
-			prefab.m_activeSelf = true;
-			prefabs[path] = prefab;
-		}
-
 		public static Object Load(string path)
 		{
 			return Load(path, typeof(Object));
