@@ -42,11 +42,11 @@ public static class MessageId
 	public const int HegemonyBattleRequest = 31;
 	public const int HegemonyBattleResultProto = 32;
 	public const int BaseResistanceBattleResultProto = 34;
-	public const int NormalActivityListRequest = 51;
-	public const int NormalActivitiesProto = 52;
 	public const int StageStartRequest = 35;
 	public const int BeachHeadTargetsRequest = 36;
 	public const int BeachHeadTargetsProto = 37;
+	public const int NormalActivityListRequest = 38;
+	public const int NormalActivitiesProto = 39;
 }
 
 public class NetSender
