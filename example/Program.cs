@@ -86,6 +86,20 @@ public static class Program
 		case "key":
 			Player.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), words[1]));
 			break;
+		case "drag":
+			string[] drag = line.Trim().Split(new char[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+			GameObject dragged = Find(drag[1]);
+			if (dragged == null)
+			{
+				Console.WriteLine("no object " + drag[1]);
+			}
+			else
+			{
+				dragged.SendMessage("OnPress", true);
+				dragged.SendMessage("OnDrag", new Vector2(float.Parse(drag[2], System.Globalization.CultureInfo.InvariantCulture), float.Parse(drag[3], System.Globalization.CultureInfo.InvariantCulture)));
+				dragged.SendMessage("OnPress", false);
+			}
+			break;
 		case "scroll":
 			Player.SetAxis("Mouse ScrollWheel", float.Parse(words[1], System.Globalization.CultureInfo.InvariantCulture));
 			break;
