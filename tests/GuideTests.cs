@@ -33,6 +33,7 @@ public class GuideTests
 	{
 		GameHost.Reset();
 		Account bob = GameHost.Server.Find("test2");
+		System.Collections.Generic.Dictionary<int, int> cards = new System.Collections.Generic.Dictionary<int, int>(bob.cards);
 		try
 		{
 			Globals globals = GameHost.LoginAs("test2", "abcdef");
@@ -64,16 +65,51 @@ public class GuideTests
 			GameHost.Step(20);
 			Assert.Equal(5, bob.newGuideStep);
 
-			// after the last step the server ends the guide
+			// the last step is the guide's free draw: the card is shown, and the server ends the guide
 			NetSender.Instance.SendGuideNext(63);
-			Assert.True(GameHost.RunUntil(delegate { return gl.newGuideUI == null; }));
+			Assert.True(GameHost.RunUntil(delegate { return gl.newGuideUI == null && gl.singleCardUI != null; }));
 			Assert.False(gl.inNewGuide);
 			Assert.Equal(0, bob.newGuideStep);
+			Assert.Equal(cards.Count + 1, bob.cards.Count);
 			Assert.Empty(Player.Errors);
 		}
 		finally
 		{
 			bob.newGuideStep = 3;
+			bob.cards = cards;
+		}
+	}
+
+	// A player who picked a party before a restart stands at the first tutorial battle: the guide's button plays it.
+	[Fact]
+	public void TheGuidesButtonPlaysTheFirstTutorialBattleThenTheServerMovesOn()
+	{
+		GameHost.Reset();
+		Account dan = GameHost.Server.Find("yijie_1002");
+		dan.newGuideStep = 12;
+		try
+		{
+			PlayerPrefs.SetInt("KDSG_LEADER_PARTY", 1);
+			Globals globals = GameHost.LoginAs("yijie_1002", "ghijkl");
+			NewGuideUI guide = globals.GUIListener.newGuideUI;
+			Assert.True(GameHost.RunUntil(delegate { return guide.transform.Find("StartBattle") != null; }));
+			Assert.Equal("Start the fight.", guide.DescLabel.text);
+			BattleSceneUI ui = globals.GUIListener.battleSceneUI;
+			GameObject start = guide.transform.Find("StartBattle").gameObject;
+			start.SendMessage("OnClick", start);
+
+			// the record of the party restored from the prefs: both enemies fall in its one round
+			Assert.True(GameHost.RunUntil(delegate { return dan.newGuideStep == 13; }, 20));
+			Assert.Equal(11401, globals.BattleManager.m_BattleResult[0].fighters[0].cardId);
+			Assert.Equal("1/30", ui.m_RoundCount.text);
+			Assert.Equal(0f, ui.topSlots[0].GetComponentInChildren<UISlider>().sliderValue);
+			Assert.Equal(0f, ui.topSlots[1].GetComponentInChildren<UISlider>().sliderValue);
+			Assert.True(GameHost.RunUntil(delegate { return guide.DescLabel.text == "The boxes you win in battle are counted here."; }));
+			Assert.Empty(Player.Errors);
+		}
+		finally
+		{
+			dan.newGuideStep = 1;
 		}
 	}
 }

@@ -622,22 +622,27 @@ public class SocketServer
 				a.silver -= price;
 			else
 				a.gold -= price;
-			int inst = 1;
-			foreach(int k in a.cards.Keys)
-				inst = Math.Max(inst, k + 1);
-			for(int i = 0; i < (req.drawType >= 2 ? 6 : 1); i++)
-			{
-				IdValueProto card = new IdValueProto();
-				card.id = m_State.Data.drawCards[m_State.NextRandom(m_State.Data.drawCards.Count)];
-				card.value = 1;
-				res.instIds.Add(inst);
-				a.cards[inst++] = card.id;
-				res.cards.Add(card);
-			}
+			Draw(a, req.drawType >= 2 ? 6 : 1, res);
 		}
 		res.silver = a.silver;
 		res.gold = a.gold;
 		Answer(c, MessageId.CardDrawedProto, res);
+	}
+
+	private void Draw(Account a, int count, CardDrawedProto res)
+	{
+		int inst = 1;
+		foreach(int k in a.cards.Keys)
+			inst = Math.Max(inst, k + 1);
+		for(int i = 0; i < count; i++)
+		{
+			IdValueProto card = new IdValueProto();
+			card.id = m_State.Data.drawCards[m_State.NextRandom(m_State.Data.drawCards.Count)];
+			card.value = 1;
+			res.instIds.Add(inst);
+			a.cards[inst++] = card.id;
+			res.cards.Add(card);
+		}
 	}
 
 	private void OnGuideNext(Client c, byte[] body)
@@ -645,6 +650,15 @@ public class SocketServer
 		// the client reports the one-based step it finished; the answer is the next one, 0 after the last
 		GuideNextResponse res = new GuideNextResponse();
 		res.step = Read<GuideNextRequest>(body).step + 1;
+		if(res.step == LastGuideStep + 1)
+		{
+			// the last step is the guide's free draw: its card comes while the guide still runs
+			CardDrawedProto drawn = new CardDrawedProto();
+			Draw(c.Account, 1, drawn);
+			drawn.silver = c.Account.silver;
+			drawn.gold = c.Account.gold;
+			Answer(c, MessageId.CardDrawedProto, drawn);
+		}
 		if(res.step > LastGuideStep)
 			res.step = 0;
 		c.Account.newGuideStep = res.step;
