@@ -124,7 +124,9 @@ public class CardTests
 		Account a = Seed(100000);
 		Globals globals = GameHost.LoginAs(a.uid, a.password);
 		GUIListener gl = globals.GUIListener;
-		NetSender.Instance.SendCardDrawActivityListCmd();
+		Click("ShopBtn");
+		Assert.True(GameHost.RunUntil(delegate { return gl.shopUI != null; }));
+		Click("DrawCardBtn");
 		Assert.True(GameHost.RunUntil(delegate { return gl.drawCardUI != null; }));
 		Transform silverPack = gl.drawCardUI.ScrollList.transform.GetChild(2);
 		Click(silverPack.Find("DrawCardContinusBtn").gameObject);
