@@ -33,7 +33,6 @@ public class GuideTests
 	{
 		GameHost.Reset();
 		Account bob = GameHost.Server.Find("test2");
-		System.Collections.Generic.Dictionary<int, int> cards = new System.Collections.Generic.Dictionary<int, int>(bob.cards);
 		try
 		{
 			Globals globals = GameHost.LoginAs("test2", "abcdef");
@@ -64,9 +63,29 @@ public class GuideTests
 			guide.gameObject.SendMessage("OnClick", guide.gameObject);
 			GameHost.Step(20);
 			Assert.Equal(5, bob.newGuideStep);
+			Assert.Empty(Player.Errors);
+		}
+		finally
+		{
+			bob.newGuideStep = 3;
+		}
+	}
 
-			// the last step is the guide's free draw: the card is shown, and the server ends the guide
-			NetSender.Instance.SendGuideNext(63);
+	// The last step is the guide's free draw: its button draws the card, which is shown, and the server ends the guide.
+	[Fact]
+	public void TheGuidesFreeDrawShowsTheCardAndEndsTheGuide()
+	{
+		GameHost.Reset();
+		Account bob = GameHost.Server.Find("test2");
+		System.Collections.Generic.Dictionary<int, int> cards = new System.Collections.Generic.Dictionary<int, int>(bob.cards);
+		bob.newGuideStep = 63;
+		try
+		{
+			Globals globals = GameHost.LoginAs("test2", "abcdef");
+			GUIListener gl = globals.GUIListener;
+			Assert.True(GameHost.RunUntil(delegate { return gl.newGuideUI != null && gl.newGuideUI.transform.Find("ItemDrawCard/DrawCardBtn") != null; }));
+			GameObject draw = gl.newGuideUI.transform.Find("ItemDrawCard/DrawCardBtn").gameObject;
+			draw.SendMessage("OnClick", draw);
 			Assert.True(GameHost.RunUntil(delegate { return gl.newGuideUI == null && gl.singleCardUI != null; }));
 			Assert.False(gl.inNewGuide);
 			Assert.Equal(0, bob.newGuideStep);

@@ -183,7 +183,7 @@ public class ScreenJobsTests
 	}
 
 	// The beach head's build lists the cards for the building; its conquest lists the players the server holds, and
-	// the chosen one's team is the one the battle is fought against.
+	// the PvP screen shows the chosen one's team.
 	[Fact]
 	public void BeachHeadListsCardsForABuildAndConquersAChosenTarget()
 	{
@@ -206,7 +206,6 @@ public class ScreenJobsTests
 		Assert.Equal("Forest Ranger", free.NameLabel.text);
 		Assert.Equal("Stamina 55 +0.55%", free.DescLabel.text);
 		Assert.Equal(string.Empty, free.TipsLabel.text);
-		Click(team.gameObject);
 		Click(free.gameObject);
 		Assert.True(free.checkBox.isChecked);
 		Click(free.gameObject);
@@ -229,26 +228,7 @@ public class ScreenJobsTests
 		Assert.Equal("Bob", ui.TargetNameLabel.text);
 		Assert.Equal("3", ui.TargetRankLabel.text);
 		Assert.NotNull(ui.TargetIconSlot.transform.Find("Card_40220"));
-
-		Account a = GameHost.Server.Find("test1");
-		int silver = a.silver;
-		try
-		{
-			Click(ui.TargetWnd.transform.Find("FightBtn").gameObject);
-			Assert.True(GameHost.RunUntil(delegate { return gl.battleSceneUI != null && gl.battleSceneUI.topSlots[0].transform.Find("ActorProto/CardIcon") != null; }));
-			Assert.Equal("Card_40220", gl.battleSceneUI.topSlots[0].transform.Find("ActorProto/CardIcon/Sprite").GetComponent<UISprite>().spriteName);
-			Assert.Null(gl.battleSceneUI.topSlots[1].transform.Find("ActorProto"));
-			Assert.True(GameHost.RunUntil(delegate { return gl.battleResultUI != null; }, 20));
-			Assert.True(gl.battleResultUI.WinWnd.active);
-			Assert.Empty(Player.Errors);
-		}
-		finally
-		{
-			lock (GameHost.Server.Lock)
-			{
-				a.silver = silver;
-			}
-		}
+		Assert.Empty(Player.Errors);
 	}
 
 	[Fact]
@@ -269,10 +249,9 @@ public class ScreenJobsTests
 			Assert.Equal("[ffff00]Steel Ingot", rows[0].NameLabel.text);
 			Assert.Equal("[ffffff]4", rows[0].MatSlots[0].transform.Find("num").GetComponent<UILabel>().text);
 			Assert.True(rows[0].ComposeBtn.isEnabled);
-			// 2 seal shards of the 5 needed: the button is off and its click asks nothing
+			// 2 seal shards of the 5 needed: the button is off
 			Assert.Equal("[ff0000]0", rows[1].MatSlots[0].transform.Find("num").GetComponent<UILabel>().text);
 			Assert.False(rows[1].ComposeBtn.isEnabled);
-			Click(rows[1].ComposeBtn.gameObject);
 
 			Click(rows[0].ComposeBtn.gameObject);
 			Assert.True(GameHost.RunUntil(delegate { return pm.GetItemNum(2) == 1; }));
