@@ -58,6 +58,7 @@ public class MailTests
 			Click(getBtn);
 			Assert.True(GameHost.RunUntil(delegate { return !getBtn.GetComponent<UIButton>().isEnabled; }));
 			Assert.Equal(clientGold + 10, pm.m_gold);
+			Assert.Equal((clientGold + 10).ToString(), globals.GUIListener.mainInfoUI.GoldLabel.text);
 			Assert.Equal(gold + 10, a.gold);
 			Assert.Equal("mail_gotten", ui.BtnSprite.spriteName);
 
@@ -164,6 +165,7 @@ public class MailTests
 			Click(ui.gameObject);
 			Assert.True(GameHost.RunUntil(delegate { return globals.GUIListener.activeUI != null && globals.GUIListener.accumulateLoginUI == null; }));
 			Assert.True(globals.GUIListener.activeUI.ContSignWnd.active);
+			Assert.Equal("3", globals.GUIListener.activeUI.ContSignNumLabel.text);
 			Assert.Empty(Player.Errors);
 		}
 		finally

@@ -47,6 +47,22 @@ public class NavigationTests
 	}
 
 	[Fact]
+	public void MainPageButtonBringsBackThePageAndTheInfoBarThatPvpHides()
+	{
+		GameHost.Reset();
+		GUIListener gl = GameHost.LoginAs("test1", "123456").GUIListener;
+		Click("PvpBtn");
+		Assert.True(GameHost.RunUntil(delegate { return gl.pvpUI != null; }));
+		Assert.False(gl.mainInfoUI.gameObject.active);
+
+		Click("MainPageBtn");
+		Assert.True(GameHost.RunUntil(delegate { return gl.mainPageUI != null && gl.pvpUI == null; }));
+		Assert.Same(gl.mainPageUI, gl.GlobalObj);
+		Assert.True(gl.mainInfoUI.gameObject.active);
+		Assert.Empty(Player.Errors);
+	}
+
+	[Fact]
 	public void NextPanelWaitsForTheCurrentOneToClose()
 	{
 		GameHost.Reset();

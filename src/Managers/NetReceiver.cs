@@ -50,7 +50,10 @@ public class NetReceiver
 				globals.BattleManager.StartBattle(Decode<BattleResultProto>(body), globals.GUIListener.inNewGuide);
 				break;
 			case MessageId.HegemonyBattleResultProto:
-				globals.BattleManager.StartPVPBattle(Decode<HegemonyBattleResultProto>(body));
+				HegemonyBattleResultProto hegemony = Decode<HegemonyBattleResultProto>(body);
+				MainPlayer.m_property.m_mainPro.m_silver += hegemony.silver;
+				globals.GUIListener.mainInfoUI.OnShow();
+				globals.BattleManager.StartPVPBattle(hegemony);
 				break;
 			case MessageId.BaseResistanceBattleResultProto:
 				globals.BattleManager.StartResistBattle(Decode<BaseResistanceBattleResultProto>(body));
@@ -363,6 +366,7 @@ public class NetReceiver
 			player.m_property.m_CardPro.m_CardList.Remove(info.cards[i]);
 		}
 		player.m_property.m_mainPro.m_silver += info.silver;
+		Globals.Instance.GUIListener.mainInfoUI.OnShow();
 		player.Notify(ObserverType.OT_CardBagUI, 0);
 	}
 
@@ -409,6 +413,7 @@ public class NetReceiver
 		PlayerPropertyMain pm = MainPlayer.m_property.m_mainPro;
 		pm.m_silver = info.silver;
 		pm.m_gold = info.gold;
+		Globals.Instance.GUIListener.mainInfoUI.OnShow();
 		if (info.cards.Count == 0)
 		{
 			return;
@@ -455,6 +460,7 @@ public class NetReceiver
 		pm.m_gold += reward.gold;
 		pm.m_silver += reward.silver;
 		pm.m_exp += reward.experience;
+		Globals.Instance.GUIListener.mainInfoUI.OnShow();
 		for (int i = 0; i < reward.items.Count; i++)
 		{
 			RewardItemProto item = reward.items[i];

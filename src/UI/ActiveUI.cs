@@ -7,6 +7,7 @@ public class ActiveUI : CommonUI
 	public GameObject ActivityItemWnd;
 	public GameObject ContSignWnd;
 	public GameObject VipGiftWnd;
+	public UILabel ContSignNumLabel;
 	public UILabel VipLevelLabel;
 	public GameObject ActivityList;
 	public GameObject ActivityItemList;
@@ -85,6 +86,8 @@ public class ActiveUI : CommonUI
 	public void InitContSign()
 	{
 		ShowWnd(ContSignWnd);
+		PlayerPropertyMain pm = Globals.Instance.PlayerManager.GetMainPlayer().m_property.m_mainPro;
+		ContSignNumLabel.text = pm.m_ContSign.m_CumulateNum.ToString();
 	}
 
 	public void InitVipGift()

@@ -24,6 +24,13 @@ public class FuncBtn : MonoBehaviour
 		return Globals.Instance.GUIListener;
 	}
 
+	// Back to the main page, with the info bar that PvP hides.
+	public void OnMainPageBtnClick()
+	{
+		Globals.Instance.GUIListener.OnMainPageShow(UIMainPage.MainPageType.MPT_MainPage);
+		Globals.Instance.GUIListener.SetEnableMainInfoUI(true);
+	}
+
 	public void OnBattleBtnClick()
 	{
 		Lock().OnBattleUIShow(true);

@@ -5,6 +5,8 @@ public class UIMainInfo : MonoBehaviour
 	public UILabel LevelLabel;
 	public UILabel ExpLabel;
 	public UILabel EnergyLabel;
+	public UILabel GoldLabel;
+	public UILabel SilverLabel;
 
 	public void OnShow()
 	{
@@ -13,5 +15,7 @@ public class UIMainInfo : MonoBehaviour
 		LevelLabel.text = pm.m_level.ToString();
 		ExpLabel.text = pm.m_exp.ToString();
 		EnergyLabel.text = pm.m_energy.ToString();
+		GoldLabel.text = pm.m_gold.ToString();
+		SilverLabel.text = pm.m_silver.ToString();
 	}
 }
