@@ -253,6 +253,15 @@ public class GUIListener : MonoBehaviour
             }
         }
 
+        // A level reached in the stage: the level-up screen, from the level the balance showed, in
+        // place of the way back; its OkBtn leads to the main page.
+        PlayerPropertyMain mainPro = Globals.Instance.PlayerManager.GetMainPlayer().m_property.m_mainPro;
+        if (mainPro.m_level > level)
+        {
+            OnLevelupUIShow(level, mainPro.m_level, mainPro.m_energy);
+            yield break;
+        }
+
         // The leave type decides where the player lands: 0 or 1 returns to the battle stage list
         // for that stage, and 2 asks the server for the activity item list of stageID.
         int stageType = battleSceneUI.m_iLeaveStageType;

@@ -233,6 +233,9 @@ namespace myth
 		[ProtoMember(5)] public RewardProto box;
 		[ProtoMember(6)] public BriefPlayerProto helper;
 		[ProtoMember(7)] public List<StageBattleEnemyProto> currentBattleEnemies { get { return _currentBattleEnemies; } }
+		// the player's level and energy after the stage
+		[ProtoMember(8)] public int level;
+		[ProtoMember(9)] public int energy;
 	}
 
 	[ProtoContract]
@@ -465,6 +468,27 @@ namespace myth
 		// the card it became and the material cards used up
 		[ProtoMember(3)] public int cardId;
 		[ProtoMember(4)] public List<int> materials { get { return _materials; } }
+	}
+
+	[ProtoContract]
+	public class CardLevelupRequest : ExtensibleProto
+	{
+		private List<int> _materials = new List<int>();
+		[ProtoMember(1)] public int instId;
+		[ProtoMember(2)] public List<int> materials { get { return _materials; } }
+	}
+
+	[ProtoContract]
+	public class CardLevelupResponse : ExtensibleProto
+	{
+		private List<int> _materials = new List<int>();
+		// 0 done, 1 no (or no usable) material, 2 too little silver
+		[ProtoMember(1)] public int result;
+		[ProtoMember(2)] public int instId;
+		// the card's new level, the silver it cost and the material cards used up
+		[ProtoMember(3)] public int level;
+		[ProtoMember(4)] public int silver;
+		[ProtoMember(5)] public List<int> materials { get { return _materials; } }
 	}
 
 	[ProtoContract]

@@ -47,6 +47,8 @@ public static class MessageId
 	public const int BeachHeadTargetsProto = 37;
 	public const int NormalActivityListRequest = 38;
 	public const int NormalActivitiesProto = 39;
+	public const int CardLevelupRequest = 40;
+	public const int CardLevelupResponse = 41;
 }
 
 public class NetSender
@@ -278,6 +280,14 @@ public class NetSender
 		req.instId = instID;
 		req.materials.AddRange(materials);
 		Send(MessageId.CardTransformRequest, req);
+	}
+
+	public void SendCardLevelupCmd(int instID, List<int> materials)
+	{
+		CardLevelupRequest req = new CardLevelupRequest();
+		req.instId = instID;
+		req.materials.AddRange(materials);
+		Send(MessageId.CardLevelupRequest, req);
 	}
 
 	public void SendNormalActGetItemCmd(int stageID, bool flag)

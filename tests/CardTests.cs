@@ -275,7 +275,7 @@ public class CardTests
 	}
 
 	// A fresh account of the server stand-in, so no other test sees its cards change.
-	static Account Seed(int silver)
+	internal static Account Seed(int silver)
 	{
 		GameHost.Reset();
 		Account a = new Account();
@@ -294,13 +294,13 @@ public class CardTests
 		return a;
 	}
 
-	static void AddCard(Account a, int inst, int cardId, int level)
+	internal static void AddCard(Account a, int inst, int cardId, int level)
 	{
 		a.cards[inst] = cardId;
 		a.cardLevels[inst] = level;
 	}
 
-	static List<T> Rows<T>(GameObject list) where T : Component
+	internal static List<T> Rows<T>(GameObject list) where T : Component
 	{
 		List<T> rows = new List<T>();
 		for (int i = 0; i < list.transform.GetChildCount(); i++)
@@ -330,12 +330,12 @@ public class CardTests
 		return ui.MatSlots[slot].transform.Find("num").GetComponent<UILabel>().text;
 	}
 
-	static void Click(string name)
+	internal static void Click(string name)
 	{
 		Click(GameHost.Named(name));
 	}
 
-	static void Click(GameObject go)
+	internal static void Click(GameObject go)
 	{
 		go.SendMessage("OnClick", go);
 	}

@@ -67,6 +67,9 @@ public class NetReceiver
 			case MessageId.CardTransformResponse:
 				OnCardTransform(Decode<CardTransformResponse>(body));
 				break;
+			case MessageId.CardLevelupResponse:
+				OnCardLevelup(Decode<CardLevelupResponse>(body));
+				break;
 			case MessageId.NormalActivitiesProto:
 				globals.GUIListener.OnActiveUIShow(Decode<NormalActivitiesProto>(body), true);
 				break;
@@ -311,6 +314,13 @@ public class NetReceiver
 			gl.battleSceneUI.m_iLeaveStageType = info.stageType;
 			gl.battleSceneUI.OnShow(info, gl.inNewGuide);
 		}
+		// The balance shows the level the stage began with; the level and energy the stage reached
+		// come after it, and the balance's close shows the level-up when they differ.
+		if (info.currentBattleId == 3)
+		{
+			MainPlayer.m_property.m_mainPro.m_level = info.level;
+			MainPlayer.m_property.m_mainPro.m_energy = info.energy;
+		}
 	}
 
 	// The conquest screen lists the targets; the PvP screen takes the first as its rival.
@@ -372,17 +382,46 @@ public class NetReceiver
 		{
 			return;
 		}
-		PlayerPropertyCard pc = MainPlayer.m_property.m_CardPro;
-		CardInfo card = pc.GetCard(info.instId);
+		CardInfo card = UseMaterials(info.instId, info.materials);
 		if (card != null)
 		{
 			card.id = info.cardId;
 		}
-		for (int i = 0; i < info.materials.Count; i++)
-		{
-			pc.m_CardList.Remove(info.materials[i]);
-		}
 		MainPlayer.Notify(ObserverType.OT_CardTransform, info.instId);
+	}
+
+	// Drops the material cards used up on the card; returns the card.
+	CardInfo UseMaterials(int instID, List<int> materials)
+	{
+		PlayerPropertyCard pc = MainPlayer.m_property.m_CardPro;
+		for (int i = 0; i < materials.Count; i++)
+		{
+			pc.m_CardList.Remove(materials[i]);
+		}
+		return pc.GetCard(instID);
+	}
+
+	void OnCardLevelup(CardLevelupResponse info)
+	{
+		Globals globals = Globals.Instance;
+		if (info.result != 0)
+		{
+			globals.PopupNumberManager.AddElement(ElementProperty.ElePos.EP_Middle, globals.LangManager.GetString(info.result == 2 ? 200 : 15));
+			return;
+		}
+		CardInfo card = UseMaterials(info.instId, info.materials);
+		if (card != null)
+		{
+			card.level = info.level;
+		}
+		MainPlayer.m_property.m_mainPro.m_silver -= info.silver;
+		globals.DataAnalysisManager.CollectCardLevelupPrice_UpLevel(info.silver, info.level);
+		globals.DataAnalysisManager.CollectData(DataAnalysisManager.DataAnalysisType.LevelupCard);
+		globals.GUIListener.OnMainInfoUIShow();
+		if (globals.GUIListener.cardLvlup != null)
+		{
+			globals.GUIListener.cardLvlup.Init(info.instId, null);
+		}
 	}
 
 	void OnItemCompose(ItemComposeResponse info)

@@ -59,6 +59,7 @@ public class CardLevelupUI : CommonUI
 			slot.m_Slot = i;
 			slot.m_InstID = -1;
 			slot.m_OnSlotClick = OnMatSlotClick;
+			SetIcon(MatSlots[i], 0);
 			if(i < m_CardList.Count)
 			{
 				CardInfo mat = pc.GetCard(m_CardList[i]);
@@ -74,6 +75,27 @@ public class CardLevelupUI : CommonUI
 	private void OnMatSlotClick(int instID, int slot)
 	{
 		Globals.Instance.GUIListener.OnSelectSacrificeUIShow(m_InstID, m_CardList);
+	}
+
+	/// <summary>
+	/// Sends the card and its chosen materials; the server's answer levels it up or refuses.
+	/// </summary>
+	public void OnStartLevelupBtnClick()
+	{
+		PlayerPropertyCard pc = Globals.Instance.PlayerManager.GetMainPlayer().m_property.m_CardPro;
+		DataAnalysisManager analysis = Globals.Instance.DataAnalysisManager;
+		CardInfo main = pc.GetCard(m_InstID);
+		analysis.CollectCardLevelupMain(main != null ? main.id : 0);
+		analysis.ClearCardLevelupMaterialList();
+		foreach(int instID in m_CardList)
+		{
+			CardInfo mat = pc.GetCard(instID);
+			if(mat != null)
+			{
+				analysis.CollectCardLevelupMaterial(mat.id);
+			}
+		}
+		NetSender.Instance.SendCardLevelupCmd(m_InstID, m_CardList);
 	}
 
 	public void ShowMaterialByNewGuide(int cardID)

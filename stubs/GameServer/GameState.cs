@@ -53,6 +53,8 @@ public class Account
 	public Dictionary<int, int> cards = new Dictionary<int, int>();
 	// card instance -> level, 1 where not listed
 	public Dictionary<int, int> cardLevels = new Dictionary<int, int>();
+	// card instance -> exp gathered toward its next level, 0 where not listed
+	public Dictionary<int, int> cardExps = new Dictionary<int, int>();
 	public Dictionary<int, long> sandbox = new Dictionary<int, long>();
 	public int leader;
 	public int friend;

@@ -41,6 +41,7 @@ public class SocketServer
 		m_Handlers[MessageId.SandboxChangeRequest] = OnSandboxChange;
 		m_Handlers[MessageId.SellCardRequest] = OnSellCard;
 		m_Handlers[MessageId.CardTransformRequest] = OnCardTransform;
+		m_Handlers[MessageId.CardLevelupRequest] = OnCardLevelup;
 		m_Handlers[MessageId.NormalActGetItemRequest] = OnNormalActGetItem;
 		m_Handlers[MessageId.ItemComposeRequest] = OnItemCompose;
 		m_Handlers[MessageId.DrawCardRequest] = OnDrawCard;
@@ -297,6 +298,8 @@ public class SocketServer
 		res.stageId = a.stageId;
 		res.stageType = a.stageType;
 		res.currentBattleId = a.currentBattleId;
+		res.level = a.level;
+		res.energy = a.energy;
 		res.box = new RewardProto();
 		Account helper = m_State.FindById(a.helperId);
 		if(helper != null)
@@ -337,6 +340,12 @@ public class SocketServer
 		{
 			c.Account.silver += 300;
 			c.Account.exp += 30;
+			// the player's level rises while the exp reaches 100 a level; each new level fills the energy to 20 + 2 a level
+			while(c.Account.exp >= c.Account.level * 100)
+			{
+				c.Account.level++;
+				c.Account.energy = 20 + 2 * c.Account.level;
+			}
 		}
 		Answer(c, MessageId.StageStateProto, StageState(c.Account));
 	}
@@ -549,6 +558,60 @@ public class SocketServer
 			}
 		}
 		Answer(c, MessageId.CardTransformResponse, res);
+	}
+
+	// Each free material card (not the card itself nor in the team) gives its worth as exp (its base price and price
+	// factor a level, as when sold) and costs as much silver; a level takes the card's price factor times its level
+	// in exp, up to its maximum level.
+	private void OnCardLevelup(Client c, byte[] body)
+	{
+		CardLevelupRequest req = Read<CardLevelupRequest>(body);
+		Account a = c.Account;
+		CardLevelupResponse res = new CardLevelupResponse();
+		res.instId = req.instId;
+		int cardId;
+		CardData cd = a.cards.TryGetValue(req.instId, out cardId) ? m_State.Cards.GetCardData(cardId) : null;
+		res.level = CardLevel(a, req.instId);
+		int exp = 0;
+		foreach(int inst in req.materials)
+		{
+			CardData md = a.cards.TryGetValue(inst, out cardId) ? m_State.Cards.GetCardData(cardId) : null;
+			if(md == null || inst == req.instId || a.sandbox.ContainsValue(inst) || res.materials.Contains(inst))
+				res.result = 1;
+			else
+				exp += md.m_BasePrice + CardLevel(a, inst) * md.m_PriceFactor;
+			res.materials.Add(inst);
+		}
+		res.silver = exp;
+		if(cd == null || res.level >= cd.m_MaxLevel || req.materials.Count == 0)
+			res.result = 1;
+		else if(res.result == 0 && a.silver < res.silver)
+			res.result = 2;
+		if(res.result != 0)
+		{
+			res.materials.Clear();
+			res.silver = 0;
+			Answer(c, MessageId.CardLevelupResponse, res);
+			return;
+		}
+		int have;
+		a.cardExps.TryGetValue(req.instId, out have);
+		exp += have;
+		while(res.level < cd.m_MaxLevel && exp >= res.level * cd.m_PriceFactor)
+		{
+			exp -= res.level * cd.m_PriceFactor;
+			res.level++;
+		}
+		a.cardLevels[req.instId] = res.level;
+		a.cardExps[req.instId] = res.level < cd.m_MaxLevel ? exp : 0;
+		a.silver -= res.silver;
+		foreach(int inst in res.materials)
+		{
+			a.cards.Remove(inst);
+			a.cardLevels.Remove(inst);
+			a.cardExps.Remove(inst);
+		}
+		Answer(c, MessageId.CardLevelupResponse, res);
 	}
 
 	// The activities whose stage is in the game's activity stage table.
