@@ -53,7 +53,12 @@ public class LevelupTests
 		Globals globals = GameHost.LoginAs(a.uid, a.password);
 		GUIListener gl = globals.GUIListener;
 
-		gl.OnCardLevelupUIShow(1, null);
+		CardTests.Click("AllCardBtn");
+		Assert.True(GameHost.RunUntil(delegate { return gl.allCardHeadUI != null; }));
+		CardTests.Click("LevelupBtn");
+		Assert.True(GameHost.RunUntil(delegate { return gl.selectCardLvlup != null; }));
+		Thread.Sleep(1100);
+		CardTests.Click(CardTests.Rows<ItemCardLevelup>(gl.selectCardLvlup.ScrollList)[0].gameObject);
 		Assert.True(GameHost.RunUntil(delegate { return gl.cardLvlup != null; }));
 		CardTests.Click("MatSlots0");
 		Assert.True(GameHost.RunUntil(delegate { return gl.selectSacrificeUI != null; }));
@@ -75,17 +80,39 @@ public class LevelupTests
 	public void StageClearCrossingTheExpRuleShowsThePlayersLevelup()
 	{
 		Account a = CardTests.Seed(1000);
+		CardTests.AddCard(a, 1, 15101, 3);
+		CardTests.AddCard(a, 2, 21109, 7);
+		a.sandbox[0] = 1;
+		a.sandbox[1] = 2;
 		a.exp = 480;
-		a.currentBattleId = 2;
 		Globals globals = GameHost.LoginAs(a.uid, a.password);
 		GUIListener gl = globals.GUIListener;
 
-		NetSender.Instance.SendStageContinueCmd();
-		Assert.True(GameHost.RunUntil(delegate { return gl.battleResultUI != null; }));
+		CardTests.Click("BattleBtn");
+		Assert.True(GameHost.RunUntil(delegate { return gl.battleUI != null && gl.battleUI.ScrollList.transform.GetChildCount() == 2; }));
+		CardTests.Click(gl.battleUI.ScrollList.transform.GetChild(0).gameObject);
+		GameHost.Step(2);
+		CardTests.Click(gl.battleUI.ScrollList.transform.GetChild(0).gameObject);
+		GameHost.Step(2);
+		CardTests.Click(gl.battleUI.ScrollList.transform.GetChild(0).gameObject);
+		GameHost.Step(2);
+		CardTests.Click(gl.battleUI.ConfirmWnd.transform.Find("StartBattleBtn").gameObject);
+		Assert.True(GameHost.RunUntil(delegate { return gl.battleSceneUI != null; }));
+		BattleSceneUI ui = gl.battleSceneUI;
+		for (int wave = 1; wave <= 2; wave++)
+		{
+			Assert.True(GameHost.RunUntil(delegate { return ui.StartBattleBtn.gameObject.active; }, 20));
+			CardTests.Click(ui.StartBattleBtn.gameObject);
+			Assert.True(GameHost.RunUntil(delegate { return !ui.StartBattleBtn.gameObject.active; }));
+		}
+		Assert.True(GameHost.RunUntil(delegate { return gl.battleResultUI != null; }, 30));
 		CardTests.Click(gl.battleResultUI.transform.Find("OkBtn").gameObject);
 		Assert.True(GameHost.RunUntil(delegate { return gl.battleBalanceUI != null; }));
 		Assert.Equal("5", gl.battleBalanceUI.LevelLabel.text);
 		CardTests.Click(gl.battleBalanceUI.transform.Find("OkBtn").gameObject);
+		// the helper is no friend: the follow offer comes first
+		Assert.True(GameHost.RunUntil(delegate { return gl.addConcernUI != null; }));
+		CardTests.Click(gl.addConcernUI.transform.Find("CloseBtn").gameObject);
 		Assert.True(GameHost.RunUntil(delegate { return gl.levelupUI != null; }));
 		Assert.Equal("Lv5", gl.levelupUI.OldLevelLabel.text);
 		Assert.Equal("Lv6", gl.levelupUI.LevelLabel.text);
