@@ -132,8 +132,20 @@ public static class Program
 		}
 	}
 
+	// A name, a /path, or <name>#<n>: the n-th active object of that name in the order show lists them.
 	static GameObject Find(string name)
 	{
+		int hash = name.LastIndexOf('#');
+		int n;
+		if (hash > 0 && int.TryParse(name.Substring(hash + 1), out n))
+		{
+			List<GameObject> found = new List<GameObject>();
+			foreach (GameObject root in Player.Roots())
+			{
+				Collect(root, name.Substring(0, hash), found);
+			}
+			return n >= 1 && n <= found.Count ? found[n - 1] : null;
+		}
 		GameObject go = GameObject.Find(name);
 		if (go != null)
 		{
@@ -147,6 +159,22 @@ public static class Program
 			}
 		}
 		return null;
+	}
+
+	static void Collect(GameObject go, string name, List<GameObject> found)
+	{
+		if (!go.activeInHierarchy)
+		{
+			return;
+		}
+		if (go.name == name)
+		{
+			found.Add(go);
+		}
+		for (int i = 0; i < go.transform.GetChildCount(); i++)
+		{
+			Collect(go.transform.GetChild(i).gameObject, name, found);
+		}
 	}
 
 	static void Show()

@@ -392,6 +392,8 @@ namespace myth
 	public class HegemonyBattleRequest : ExtensibleProto
 	{
 		[ProtoMember(1)] public int targetId;
+		// where the target was chosen (PVPResult.ResultTag): a conquest won occupies the target
+		[ProtoMember(2)] public int origin;
 	}
 
 	[ProtoContract]
@@ -404,6 +406,53 @@ namespace myth
 	{
 		private List<BeachHeadTargetInfo> _targets = new List<BeachHeadTargetInfo>();
 		[ProtoMember(1)] public List<BeachHeadTargetInfo> targets { get { return _targets; } }
+	}
+
+	// A card stationed in a beach-head building (type a BeachHeadBuildUI.BuildType) with the bonus it gives there.
+	[ProtoContract]
+	public class BeachHeadBuildCardProto : ExtensibleProto
+	{
+		[ProtoMember(1)] public int type;
+		[ProtoMember(2)] public int instId;
+		[ProtoMember(3)] public float upVal;
+	}
+
+	// The cards that staff the building of this type from now on.
+	[ProtoContract]
+	public class BeachHeadStationRequest : ExtensibleProto
+	{
+		private List<BeachHeadBuildCardProto> _cards = new List<BeachHeadBuildCardProto>();
+		[ProtoMember(1)] public int type;
+		[ProtoMember(2)] public List<BeachHeadBuildCardProto> cards { get { return _cards; } }
+	}
+
+	// All the player's stationed cards; type is the building just staffed.
+	[ProtoContract]
+	public class BeachHeadStationProto : ExtensibleProto
+	{
+		private List<BeachHeadBuildCardProto> _cards = new List<BeachHeadBuildCardProto>();
+		[ProtoMember(1)] public int type;
+		[ProtoMember(2)] public List<BeachHeadBuildCardProto> cards { get { return _cards; } }
+	}
+
+	[ProtoContract]
+	public class BeachHeadOccupyRequest : ExtensibleProto
+	{
+	}
+
+	// The players this one occupies, and the one occupying it (null when free).
+	[ProtoContract]
+	public class BeachHeadOccupyProto : ExtensibleProto
+	{
+		private List<BeachHeadTargetInfo> _occupies = new List<BeachHeadTargetInfo>();
+		[ProtoMember(1)] public List<BeachHeadTargetInfo> occupies { get { return _occupies; } }
+		[ProtoMember(2)] public BeachHeadTargetInfo occupier;
+	}
+
+	// The occupied player fights its occupier's team for its freedom.
+	[ProtoContract]
+	public class BaseResistanceBattleRequest : ExtensibleProto
+	{
 	}
 
 	[ProtoContract]

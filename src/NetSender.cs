@@ -45,6 +45,11 @@ public static class MessageId
 	public const int StageStartRequest = 35;
 	public const int BeachHeadTargetsRequest = 36;
 	public const int BeachHeadTargetsProto = 37;
+	public const int BeachHeadStationRequest = 50;
+	public const int BeachHeadStationProto = 51;
+	public const int BeachHeadOccupyRequest = 52;
+	public const int BeachHeadOccupyProto = 53;
+	public const int BaseResistanceBattleRequest = 54;
 	public const int NormalActivityListRequest = 38;
 	public const int NormalActivitiesProto = 39;
 }
@@ -235,16 +240,35 @@ public class NetSender
 		Send(MessageId.StageStartRequest, req);
 	}
 
-	public void SendHegemonyBattleCmd(int targetID)
+	public void SendHegemonyBattleCmd(int targetID, int origin)
 	{
 		HegemonyBattleRequest req = new HegemonyBattleRequest();
 		req.targetId = targetID;
+		req.origin = origin;
 		Send(MessageId.HegemonyBattleRequest, req);
 	}
 
 	public void SendBeachHeadTargetsCmd()
 	{
 		Send(MessageId.BeachHeadTargetsRequest, new BeachHeadTargetsRequest());
+	}
+
+	public void SendBeachHeadStationCmd(int type, List<BeachHeadBuildCardProto> cards)
+	{
+		BeachHeadStationRequest req = new BeachHeadStationRequest();
+		req.type = type;
+		req.cards.AddRange(cards);
+		Send(MessageId.BeachHeadStationRequest, req);
+	}
+
+	public void SendBeachHeadOccupyCmd()
+	{
+		Send(MessageId.BeachHeadOccupyRequest, new BeachHeadOccupyRequest());
+	}
+
+	public void SendBaseResistanceCmd()
+	{
+		Send(MessageId.BaseResistanceBattleRequest, new BaseResistanceBattleRequest());
 	}
 
 	public void SendStartPveBattleCmd(bool bIgnore)

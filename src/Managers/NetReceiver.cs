@@ -58,6 +58,15 @@ public class NetReceiver
 			case MessageId.BeachHeadTargetsProto:
 				OnBeachHeadTargets(Decode<BeachHeadTargetsProto>(body));
 				break;
+			case MessageId.BeachHeadStationProto:
+				OnBeachHeadStation(Decode<BeachHeadStationProto>(body));
+				break;
+			case MessageId.BeachHeadOccupyProto:
+				if (globals.GUIListener.beachHeadOccupyUI != null)
+				{
+					globals.GUIListener.beachHeadOccupyUI.ShowOccupy(Decode<BeachHeadOccupyProto>(body));
+				}
+				break;
 			case MessageId.SandboxChangeResponse:
 				OnSandboxChange(Decode<SandboxChangeResponse>(body));
 				break;
@@ -326,6 +335,31 @@ public class NetReceiver
 		{
 			BeachHeadTargetInfo t = info.targets[0];
 			gl.pvpUI.InitPvpSandbox(t.leaderCardID, t.leaderCardLevel, t.name, t.rank, 0, t.id, 0);
+		}
+	}
+
+	// The stationed cards; a choice confirmed in the select list goes back to the building it staffs.
+	void OnBeachHeadStation(BeachHeadStationProto info)
+	{
+		PlayerPropertyBeachHead pbh = MainPlayer.m_property.m_BeachHeadPro;
+		pbh.m_BuildCards = info.cards;
+		pbh.m_BuildCardList.Clear();
+		for (int i = 0; i < info.cards.Count; i++)
+		{
+			pbh.m_BuildCardList.Add(info.cards[i].instId);
+		}
+		GUIListener gl = Globals.Instance.GUIListener;
+		if (gl.beachHeadSelectCard == null)
+		{
+			return;
+		}
+		if (info.type == (int)BeachHeadBuildUI.BuildType.BT_Mine)
+		{
+			gl.OnBeachHeadMineUIShow();
+		}
+		else
+		{
+			gl.OnBeachHeadBuildUIShow((BeachHeadBuildUI.BuildType)info.type);
 		}
 	}
 

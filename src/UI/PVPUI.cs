@@ -14,6 +14,7 @@ public class PVPUI : CommonUI
 	public UILabel BoxSilverLabel;
 
 	public BeachHeadTargetInfo m_TargetInfo;
+	private int m_Origin = 0;
 
 	/// <summary>
 	/// Without a chosen target the screen asks the server for the targets and shows the first.
@@ -36,6 +37,7 @@ public class PVPUI : CommonUI
 	public void InitPvpSandbox(int cardID, int cardLvl, string name, int rank, int slot, int instID, int origin)
 	{
 		m_TargetInfo = new BeachHeadTargetInfo();
+		m_Origin = origin;
 		m_TargetInfo.id = instID;
 		m_TargetInfo.name = name;
 		m_TargetInfo.rank = rank;
@@ -62,7 +64,7 @@ public class PVPUI : CommonUI
 
 	public void OnFightBtnClick()
 	{
-		NetSender.Instance.SendHegemonyBattleCmd(m_TargetInfo.id);
+		NetSender.Instance.SendHegemonyBattleCmd(m_TargetInfo.id, m_Origin);
 	}
 
 	public void HideGetPayWnd()

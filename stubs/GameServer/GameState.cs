@@ -69,6 +69,9 @@ public class Account
 	public int stageId;
 	public int stageType;
 	public int helperId;
+	// the cards stationed in the beach-head buildings, and the id of the player occupying this one (0 none)
+	public List<myth.BeachHeadBuildCardProto> stations = new List<myth.BeachHeadBuildCardProto>();
+	public int occupier;
 }
 
 public class ServerData

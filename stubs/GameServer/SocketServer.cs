@@ -38,6 +38,9 @@ public class SocketServer
 		m_Handlers[MessageId.StageStartRequest] = OnStageStart;
 		m_Handlers[MessageId.HegemonyBattleRequest] = OnHegemonyBattle;
 		m_Handlers[MessageId.BeachHeadTargetsRequest] = OnBeachHeadTargets;
+		m_Handlers[MessageId.BeachHeadStationRequest] = OnBeachHeadStation;
+		m_Handlers[MessageId.BeachHeadOccupyRequest] = OnBeachHeadOccupy;
+		m_Handlers[MessageId.BaseResistanceBattleRequest] = OnBaseResistanceBattle;
 		m_Handlers[MessageId.SandboxChangeRequest] = OnSandboxChange;
 		m_Handlers[MessageId.SellCardRequest] = OnSellCard;
 		m_Handlers[MessageId.CardTransformRequest] = OnCardTransform;
@@ -194,6 +197,8 @@ public class SocketServer
 		}
 		Console.WriteLine("socket: session check " + (a == null ? "refused" : "accepted for " + a.uid));
 		Answer(c, MessageId.CheckSessionIDResponse, res);
+		if(a != null)
+			Answer(c, MessageId.BeachHeadStationProto, Stations(a, 0));
 	}
 
 	private BriefPlayersInfo PlayerInfo(Account a, Account other)
@@ -435,7 +440,8 @@ public class SocketServer
 	// The player's team against the target's; a win earns 50 silver and 5 rank experience for each enemy card.
 	private void OnHegemonyBattle(Client c, byte[] body)
 	{
-		Account target = m_State.FindById(Read<HegemonyBattleRequest>(body).targetId);
+		HegemonyBattleRequest req = Read<HegemonyBattleRequest>(body);
+		Account target = m_State.FindById(req.targetId);
 		if(target == null)
 			return;
 		HegemonyBattleResultProto res = new HegemonyBattleResultProto();
@@ -446,6 +452,9 @@ public class SocketServer
 			res.silver = 50 * enemies.Count;
 			res.rankExp = 5 * enemies.Count;
 			c.Account.silver += res.silver;
+			// a conquest won: the winner occupies the target
+			if(req.origin == PVPResult.ResultTag.Conquer)
+				target.occupier = c.Account.id;
 		}
 		Answer(c, MessageId.HegemonyBattleResultProto, res);
 	}
@@ -483,6 +492,82 @@ public class SocketServer
 		Answer(c, MessageId.BeachHeadTargetsProto, res);
 	}
 
+	private static BeachHeadStationProto Stations(Account a, int type)
+	{
+		BeachHeadStationProto res = new BeachHeadStationProto();
+		res.type = type;
+		res.cards.AddRange(a.stations);
+		return res;
+	}
+
+	private static BeachHeadBuildCardProto Station(Account a, int inst)
+	{
+		foreach(BeachHeadBuildCardProto s in a.stations)
+		{
+			if(s.instId == inst)
+				return s;
+		}
+		return null;
+	}
+
+	// The ticked cards staff the building of that type; a card of the team or of another building stays where it is.
+	private void OnBeachHeadStation(Client c, byte[] body)
+	{
+		BeachHeadStationRequest req = Read<BeachHeadStationRequest>(body);
+		Account a = c.Account;
+		for(int i = a.stations.Count - 1; i >= 0; i--)
+		{
+			if(a.stations[i].type == req.type)
+				a.stations.RemoveAt(i);
+		}
+		foreach(BeachHeadBuildCardProto card in req.cards)
+		{
+			if(req.type >= 0 && req.type <= (int)BeachHeadBuildUI.BuildType.BT_Mine && a.cards.ContainsKey(card.instId)
+				&& !a.sandbox.ContainsValue(card.instId) && Station(a, card.instId) == null)
+			{
+				card.type = req.type;
+				a.stations.Add(card);
+			}
+		}
+		Answer(c, MessageId.BeachHeadStationProto, Stations(a, req.type));
+	}
+
+	private static BeachHeadTargetInfo Occupation(Account other)
+	{
+		BeachHeadTargetInfo t = new BeachHeadTargetInfo();
+		t.id = other.id;
+		t.name = other.name;
+		t.level = other.level;
+		return t;
+	}
+
+	private void OnBeachHeadOccupy(Client c, byte[] body)
+	{
+		BeachHeadOccupyProto res = new BeachHeadOccupyProto();
+		foreach(Account other in m_State.Data.accounts)
+		{
+			if(other.occupier == c.Account.id)
+				res.occupies.Add(Occupation(other));
+		}
+		Account occupier = m_State.FindById(c.Account.occupier);
+		if(occupier != null)
+			res.occupier = Occupation(occupier);
+		Answer(c, MessageId.BeachHeadOccupyProto, res);
+	}
+
+	// The occupied player's team against its occupier's; a win frees it.
+	private void OnBaseResistanceBattle(Client c, byte[] body)
+	{
+		Account occupier = m_State.FindById(c.Account.occupier);
+		if(occupier == null)
+			return;
+		BaseResistanceBattleResultProto res = new BaseResistanceBattleResultProto();
+		res.battleResult = Fight(Team(c.Account, 0), Team(occupier, 6));
+		if(res.battleResult.winner == 0)
+			c.Account.occupier = 0;
+		Answer(c, MessageId.BaseResistanceBattleResultProto, res);
+	}
+
 	private void OnSandboxChange(Client c, byte[] body)
 	{
 		SandboxChangeRequest req = Read<SandboxChangeRequest>(body);
@@ -513,7 +598,7 @@ public class SocketServer
 		{
 			int cardId;
 			CardData cd = c.Account.cards.TryGetValue(inst, out cardId) ? m_State.Cards.GetCardData(cardId) : null;
-			if(cd != null && !c.Account.sandbox.ContainsValue(inst))
+			if(cd != null && !c.Account.sandbox.ContainsValue(inst) && Station(c.Account, inst) == null)
 			{
 				res.silver += cd.m_BasePrice + CardLevel(c.Account, inst) * cd.m_PriceFactor;
 				c.Account.cards.Remove(inst);
