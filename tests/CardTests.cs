@@ -84,6 +84,15 @@ public class CardTests
 		Click("OkBtn");
 		Assert.True(GameHost.RunUntil(delegate { return gl.mainPageUI != null && Icon(gl.mainPageUI, 2) == "Card_22110"; }));
 		Assert.Equal(3L, a.sandbox[2]);
+
+		// a member picked as leader leaves its member slot
+		GameHost.Step(10);
+		Click("slot0");
+		Assert.True(GameHost.RunUntil(delegate { return gl.cardBagUI != null && gl.cardBagUI.m_CardBagType == CardBagUI.BagType.BT_SelectMainCard && Row(gl.cardBagUI, "Forest Ranger") != null; }));
+		Click(Row(gl.cardBagUI, "Forest Ranger").gameObject);
+		Assert.True(GameHost.RunUntil(delegate { return gl.mainPageUI != null && Icon(gl.mainPageUI, 0) == "Card_22110"; }));
+		Assert.Null(Icon(gl.mainPageUI, 2));
+		Assert.False(a.sandbox.ContainsKey(2));
 		Assert.Empty(Player.Errors);
 	}
 

@@ -51,8 +51,8 @@ public class SdkLoginTests : IDisposable
 	}
 
 	[Theory]
-	[InlineData("QiHooSDK", "onSDKLogin", "77", "qihoo_77")]
-	[InlineData("HeGameListener", "OnLoginResult", "cm77|1", "cm77000000000000")]
+	[InlineData("QiHooSDK", "onSDKLogin", "1001", "qihoo_1001")]
+	[InlineData("HeGameListener", "OnLoginResult", "yijie_1001|1", "yijie_1001000000")]
 	[InlineData("LJSDK", "onLoginSuccess", "{\"username\":\"lj_77\",\"uid\":\"77\",\"channelid\":\"c\",\"productcode\":\"p\",\"token\":\"t\",\"channeluid\":\"u\",\"customparams\":\"\"}", "lj_77")]
 	[InlineData("LoginUI", "OnLeGamePaySdkCallback", "{\"callbackType\":\"login\",\"code\":0,\"data\":\"le_77\"}", "le_77")]
 	public void PlatformLoginCallbackEntersWithItsAccount(string listener, string method, string answer, string uid)

@@ -69,6 +69,14 @@ public class ItemSelectCard : MonoBehaviour
 		if(type == CardBagUI.BagType.BT_SelectMainCard)
 		{
 			Dictionary<int, long> slots = new Dictionary<int, long>(pm.m_SandboxInfo.slots);
+			// a card holds one slot: a member picked as leader leaves its member slot
+			foreach(KeyValuePair<int, long> slot in pm.m_SandboxInfo.slots)
+			{
+				if(slot.Value == m_InstID)
+				{
+					slots.Remove(slot.Key);
+				}
+			}
 			slots[pm.m_SandboxInfo.leader] = m_InstID;
 			NetSender.Instance.SendSandboxChangeCmd(slots, pm.m_SandboxInfo.leader, pm.m_SandboxInfo.friend, false);
 			Globals.Instance.GUIListener.OnMainPageShow(UIMainPage.MainPageType.MPT_MainPage, false);
