@@ -22,9 +22,11 @@ public class ScreenJobsTests
 	{
 		GameHost.Reset();
 		Account a = GameHost.Server.Find("test1");
-		int silver = a.silver;
+		int silver = a.silver, gold = a.gold;
 		Dictionary<int, int> cards = new Dictionary<int, int>(a.cards);
+		List<int> pool = GameHost.Server.Data.drawCards;
 		a.silver = 25000;
+		a.gold = 248;
 		try
 		{
 			Globals globals = GameHost.LoginAs("test1", "123456");
@@ -71,12 +73,26 @@ public class ScreenJobsTests
 			Assert.Equal(globals.CardManager.GetCardData(drawn.id).m_CardName, globals.GUIListener.singleCardUI.m_NameVal.text);
 			Assert.Equal("1/" + globals.CardManager.GetCardData(drawn.id).m_MaxLevel, globals.GUIListener.singleCardUI.m_MaxLevel.text);
 			Assert.NotNull(globals.GUIListener.drawCardScene.CardSlots[0].transform.Find("Card"));
+
+			// the gold pack costs its activity's price and draws its cards of three stars or more (not the two-star
+			// Bandit) or the activity's extra cards
+			GameHost.Server.Data.drawCards = new List<int> { 15101 };
+			Click(globals.GUIListener.singleCardUI.DrawCardWnd.transform.Find("ReturnBtn").gameObject);
+			Assert.True(GameHost.RunUntil(delegate { return globals.GUIListener.drawCardUI != null && globals.GUIListener.singleCardUI == null; }));
+			item = globals.GUIListener.drawCardUI.ScrollList.GetComponentsInChildren<ItemDrawCard>()[1];
+			item.transform.Find("DrawCardBtn").gameObject.SendMessage("OnClick", item.gameObject);
+			GameHost.Named("ConfirmBtn").SendMessage("OnClick", null);
+			Assert.True(GameHost.RunUntil(delegate { return player.m_property.m_mainPro.m_gold == 55 && globals.GUIListener.singleCardUI != null && globals.GUIListener.singleCardUI.m_NameVal.text != string.Empty; }));
+			Assert.Contains(globals.GUIListener.singleCardUI.m_NameVal.text, new string[] { "Nomad Lord", "Forest Ranger" });
+			Assert.Equal(55, a.gold);
 			Assert.Empty(Player.Errors);
 		}
 		finally
 		{
 			a.silver = silver;
+			a.gold = gold;
 			a.cards = cards;
+			GameHost.Server.Data.drawCards = pool;
 		}
 	}
 

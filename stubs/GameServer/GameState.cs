@@ -74,6 +74,8 @@ public class Account
 public class ServerData
 {
 	public List<int> drawCards = new List<int>();
+	// a card pack's least star level: the pack draws the cards of drawCards with that many stars or more
+	public Dictionary<int, int> packStars = new Dictionary<int, int>();
 	public List<int> enemyCards = new List<int>();
 	public List<Account> accounts = new List<Account>();
 	public List<Activity> activities = new List<Activity>();

@@ -614,6 +614,10 @@ public class SocketServer
 		int price = 0;
 		if(bag != null)
 			price = req.drawType == 0 ? bag.m_Silver : req.drawType == 1 ? bag.m_Gold : req.drawType == 2 ? bag.m_SixContSilver : bag.m_SixContGold;
+		// the running activity's discount, as the pack's row prices it (discountId from 0)
+		DrawActivity act = RunningDrawActivity(req.cardBagId);
+		if(act != null && act.discountId >= 0)
+			price = (int)(price * (0.88f - act.discountId * 0.1f));
 		bool silver = req.drawType % 2 == 0;
 		CardDrawedProto res = new CardDrawedProto();
 		if(price > 0 && (silver ? a.silver : a.gold) >= price)
@@ -622,22 +626,39 @@ public class SocketServer
 				a.silver -= price;
 			else
 				a.gold -= price;
-			Draw(a, req.drawType >= 2 ? 6 : 1, res);
+			Draw(a, req.cardBagId, req.drawType >= 2 ? 6 : 1, res);
 		}
 		res.silver = a.silver;
 		res.gold = a.gold;
 		Answer(c, MessageId.CardDrawedProto, res);
 	}
 
-	private void Draw(Account a, int count, CardDrawedProto res)
+	private DrawActivity RunningDrawActivity(int cardBagId)
 	{
+		foreach(DrawActivity d in m_State.Data.drawActivities)
+		{
+			if(d.cardBagId == cardBagId && GameState.NowMs() <= m_State.StartTime + d.hours * 3600000L)
+				return d;
+		}
+		return null;
+	}
+
+	// The pack's cards (those of drawCards with its least star level or more) and its running activity's extra cards.
+	private void Draw(Account a, int cardBagId, int count, CardDrawedProto res)
+	{
+		int stars;
+		m_State.Data.packStars.TryGetValue(cardBagId, out stars);
+		List<int> pool = m_State.Data.drawCards.FindAll(delegate(int id) { return m_State.Cards.GetCardData(id).m_StarLevel >= stars; });
+		DrawActivity act = RunningDrawActivity(cardBagId);
+		if(act != null)
+			pool.AddRange(act.cards.Keys);
 		int inst = 1;
 		foreach(int k in a.cards.Keys)
 			inst = Math.Max(inst, k + 1);
 		for(int i = 0; i < count; i++)
 		{
 			IdValueProto card = new IdValueProto();
-			card.id = m_State.Data.drawCards[m_State.NextRandom(m_State.Data.drawCards.Count)];
+			card.id = pool[m_State.NextRandom(pool.Count)];
 			card.value = 1;
 			res.instIds.Add(inst);
 			a.cards[inst++] = card.id;
@@ -654,7 +675,7 @@ public class SocketServer
 		{
 			// the last step is the guide's free draw: its card comes while the guide still runs
 			CardDrawedProto drawn = new CardDrawedProto();
-			Draw(c.Account, 1, drawn);
+			Draw(c.Account, 0, 1, drawn);
 			drawn.silver = c.Account.silver;
 			drawn.gold = c.Account.gold;
 			Answer(c, MessageId.CardDrawedProto, drawn);
