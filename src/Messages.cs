@@ -386,6 +386,8 @@ namespace myth
 		[ProtoMember(1)] public int stageId;
 		[ProtoMember(2)] public int stageType;
 		[ProtoMember(3)] public long helperId;
+		// an activity stage's battle, in the activity's order
+		[ProtoMember(4)] public int index;
 	}
 
 	[ProtoContract]

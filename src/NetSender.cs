@@ -226,12 +226,13 @@ public class NetSender
 		Send(MessageId.StageContinueRequest, new StageContinueRequest());
 	}
 
-	public void SendStageStartCmd(int stageID, int stageType, long helperID)
+	public void SendStageStartCmd(int stageID, int stageType, long helperID, int index = 0)
 	{
 		StageStartRequest req = new StageStartRequest();
 		req.stageId = stageID;
 		req.stageType = stageType;
 		req.helperId = helperID;
+		req.index = index;
 		Send(MessageId.StageStartRequest, req);
 	}
 

@@ -29,6 +29,15 @@ public class ActivityTests
 		Assert.True(ui.ActivityItemWnd.active);
 		Assert.False(ui.ActivityWnd.active);
 		Assert.Same(ui, gl.activeUI);
+
+		// the chosen stage is the one the server fights: the Lighthouse meets the enemy cards from the third on
+		Rows(ui.ActivityItemList)[1].gameObject.SendMessage("OnClick", null);
+		Assert.True(GameHost.RunUntil(delegate { return gl.battleUI != null && gl.battleUI.GetComponentInChildren<ItemSelectFriend>() != null; }));
+		gl.battleUI.GetComponentInChildren<ItemSelectFriend>().gameObject.SendMessage("OnClick", null);
+		GameHost.Step(2);
+		gl.battleUI.ConfirmWnd.transform.Find("StartBattleBtn").gameObject.SendMessage("OnClick", null);
+		Assert.True(GameHost.RunUntil(delegate { return gl.battleSceneUI != null && gl.battleSceneUI.topSlots[0].transform.Find("ActorProto/CardIcon/Sprite") != null; }));
+		Assert.Equal("Card_21109", gl.battleSceneUI.topSlots[0].transform.Find("ActorProto/CardIcon/Sprite").GetComponent<UISprite>().spriteName);
 		Assert.Empty(Player.Errors);
 	}
 }

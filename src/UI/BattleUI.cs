@@ -24,6 +24,7 @@ public class BattleUI : CommonUI
 	// the chosen stage (type 0 a stage, 1 a big stage, 2 an activity stage) and its helper
 	private int m_StageID = 0;
 	private int m_StageType = 0;
+	private int m_ActIndex = 0;
 	private BriefPlayersInfo m_Helper;
 
 	private void SetStage(BattleStage stage)
@@ -148,6 +149,7 @@ public class BattleUI : CommonUI
 	{
 		m_StageID = act;
 		m_StageType = 2;
+		m_ActIndex = index;
 		SetStage(BattleStage.BS_SelectFriend);
 		AddFriendRows();
 	}
@@ -165,7 +167,7 @@ public class BattleUI : CommonUI
 	/// </summary>
 	public void OnStartBattleBtnClick()
 	{
-		NetSender.Instance.SendStageStartCmd(m_StageID, m_StageType, m_Helper.id);
+		NetSender.Instance.SendStageStartCmd(m_StageID, m_StageType, m_Helper.id, m_ActIndex);
 	}
 
 	public void NewGuideSandboxChange()

@@ -69,6 +69,8 @@ public class Account
 	public int stageId;
 	public int stageType;
 	public int helperId;
+	// an activity stage's battle, in the activity's order
+	public int stageIndex;
 }
 
 public class ServerData

@@ -321,8 +321,8 @@ public class SocketServer
 		{
 			StageBattleEnemyProto e = new StageBattleEnemyProto();
 			e.slotId = 6 + i;
-			// each stage meets the enemy cards in its own order
-			e.cardId = m_State.Data.enemyCards[(i + a.stageId) % m_State.Data.enemyCards.Count];
+			// each stage (and each stage of an activity) meets the enemy cards in its own order
+			e.cardId = m_State.Data.enemyCards[(i + a.stageId + a.stageIndex) % m_State.Data.enemyCards.Count];
 			e.level = 1 + a.currentBattleId;
 			e.isBoss = a.currentBattleId == 2 && i == 0;
 			res.currentBattleEnemies.Add(e);
@@ -358,6 +358,7 @@ public class SocketServer
 		c.Account.stageId = req.stageId;
 		c.Account.stageType = req.stageType;
 		c.Account.helperId = (int)req.helperId;
+		c.Account.stageIndex = req.index;
 		c.Account.currentBattleId = 1;
 		Answer(c, MessageId.StageStateProto, StageState(c.Account));
 	}
