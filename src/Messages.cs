@@ -514,6 +514,27 @@ namespace myth
 	{
 	}
 
+	// Follows a player: a friend from now on, who gets a friend note.
+	[ProtoContract]
+	public class ConcernRequest : ExtensibleProto
+	{
+		[ProtoMember(1)] public long id;
+	}
+
+	[ProtoContract]
+	public class ConcernResponse : ExtensibleProto
+	{
+		[ProtoMember(1)] public int result;
+		[ProtoMember(2)] public long id;
+	}
+
+	// Removes the notes that a player (their id) left.
+	[ProtoContract]
+	public class NoteRemoveRequest : ExtensibleProto
+	{
+		[ProtoMember(1)] public int id;
+	}
+
 	public class BattleMessageDeserializer
 	{
 		private static BattleMessageDeserializer ms_instance = new BattleMessageDeserializer();

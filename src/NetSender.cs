@@ -47,6 +47,9 @@ public static class MessageId
 	public const int BeachHeadTargetsProto = 37;
 	public const int NormalActivityListRequest = 38;
 	public const int NormalActivitiesProto = 39;
+	public const int ConcernRequest = 60;
+	public const int ConcernResponse = 61;
+	public const int NoteRemoveRequest = 62;
 }
 
 public class NetSender
@@ -319,5 +322,19 @@ public class NetSender
 	public void SendNormalActivityListCmd()
 	{
 		Send(MessageId.NormalActivityListRequest, new NormalActivityListRequest());
+	}
+
+	public void SendConcernCmd(long id)
+	{
+		ConcernRequest req = new ConcernRequest();
+		req.id = id;
+		Send(MessageId.ConcernRequest, req);
+	}
+
+	public void SendNoteRemoveCmd(int id)
+	{
+		NoteRemoveRequest req = new NoteRemoveRequest();
+		req.id = id;
+		Send(MessageId.NoteRemoveRequest, req);
 	}
 }

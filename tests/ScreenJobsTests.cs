@@ -156,46 +156,76 @@ public class ScreenJobsTests
 		}
 	}
 
+	static string[] Players(SocialUI ui)
+	{
+		return System.Array.ConvertAll(ui.ScrollList.GetComponentsInChildren<ItemActive>(), delegate(ItemActive r) { return r.TitleLabel.text; });
+	}
+
 	[Fact]
 	public void FriendRequestMessagesListAndClearWhenAnswered()
 	{
 		GameHost.Reset();
-		Globals globals = GameHost.LoginAs("test1", "123456");
-		GUIListener gl = globals.GUIListener;
-		Click(GameHost.Named("SocialBtn"));
-		Assert.True(GameHost.RunUntil(delegate { return gl.friendUI != null; }));
-		Click(GameHost.Named("MessageBtn"));
-		Assert.True(GameHost.RunUntil(delegate { return gl.socialMsgUI != null && gl.socialMsgUI.PanelScrollList.GetComponentsInChildren<ItemSocialMessage>().Length == 1; }));
-		SocialMessageUI ui = gl.socialMsgUI;
-		ItemSocialMessage row = ui.PanelScrollList.GetComponentInChildren<ItemSocialMessage>();
-		Assert.Equal("Bob", row.NameLabel.text);
-		Assert.Equal("wants to be your friend.", row.DescLabel.text);
-		Assert.Equal("My ID:", ui.m_MyIdStr.text);
-		Assert.Equal("10001", ui.m_MyId.text);
-		Assert.True(ui.m_BtnGroup[2].isPressed);
-
-		Click(row.transform.Find("OkBtn").gameObject);
-		GameHost.Step(5);
-		Assert.Empty(ui.PanelScrollList.GetComponentsInChildren<ItemSocialMessage>());
-		Assert.Empty(globals.PlayerManager.GetMainPlayer().m_property.m_FriendPro.m_MsgList);
-
-		// the add-friend tab lists the players not followed (Dave, not Bob); one of them is offered to follow
-		Click(GameHost.Named("AddFriendBtn"));
-		Assert.True(GameHost.RunUntil(delegate { return gl.friendUI != null; }));
-		Assert.True(gl.friendUI.AddConcernWnd.active);
-		ItemActive dave = null;
-		foreach (ItemActive player in gl.friendUI.ScrollList.GetComponentsInChildren<ItemActive>())
+		Account a = GameHost.Server.Find("test1");
+		List<Note> notes = new List<Note>(a.notes);
+		List<int> friends = new List<int>(a.friends);
+		Account daveAccount = GameHost.Server.Find("test3");
+		try
 		{
-			Assert.NotEqual("Bob", player.TitleLabel.text);
-			if (player.TitleLabel.text == "Dave")
+			Globals globals = GameHost.LoginAs("test1", "123456");
+			GUIListener gl = globals.GUIListener;
+			Click(GameHost.Named("SocialBtn"));
+			Assert.True(GameHost.RunUntil(delegate { return gl.friendUI != null; }));
+			Click(GameHost.Named("MessageBtn"));
+			Assert.True(GameHost.RunUntil(delegate { return gl.socialMsgUI != null && gl.socialMsgUI.PanelScrollList.GetComponentsInChildren<ItemSocialMessage>().Length == 1; }));
+			SocialMessageUI ui = gl.socialMsgUI;
+			ItemSocialMessage row = ui.PanelScrollList.GetComponentInChildren<ItemSocialMessage>();
+			Assert.Equal("Bob", row.NameLabel.text);
+			Assert.Equal("wants to be your friend.", row.DescLabel.text);
+			Assert.Equal("My ID:", ui.m_MyIdStr.text);
+			Assert.Equal("10001", ui.m_MyId.text);
+			Assert.True(ui.m_BtnGroup[2].isPressed);
+
+			Click(row.transform.Find("OkBtn").gameObject);
+			GameHost.Step(5);
+			Assert.Empty(ui.PanelScrollList.GetComponentsInChildren<ItemSocialMessage>());
+			Assert.Empty(globals.PlayerManager.GetMainPlayer().m_property.m_FriendPro.m_MsgList);
+			Assert.True(GameHost.RunUntil(delegate { return a.notes.Count == 0; }));
+
+			// the add-friend tab lists the players not followed (Dave, not Bob); one of them is offered to follow
+			Click(GameHost.Named("AddFriendBtn"));
+			Assert.True(GameHost.RunUntil(delegate { return gl.friendUI != null; }));
+			Assert.True(gl.friendUI.AddConcernWnd.active);
+			ItemActive dave = null;
+			foreach (ItemActive player in gl.friendUI.ScrollList.GetComponentsInChildren<ItemActive>())
 			{
-				dave = player;
+				Assert.NotEqual("Bob", player.TitleLabel.text);
+				if (player.TitleLabel.text == "Dave")
+				{
+					dave = player;
+				}
 			}
+			Click(dave.gameObject);
+			Assert.True(GameHost.RunUntil(delegate { return gl.addConcernUI != null; }));
+			Assert.Equal("Lv8", gl.addConcernUI.LevelLabel.text);
+
+			// following Dave: a friend note for him, the add list back without him, and he is among my friends
+			Click(gl.addConcernUI.transform.Find("ConcernBtn").gameObject);
+			Assert.True(GameHost.RunUntil(delegate { return gl.addConcernUI == null && gl.friendUI != null && Players(gl.friendUI).Length > 0; }));
+			Assert.DoesNotContain("Dave", Players(gl.friendUI));
+			Assert.Equal("Alice", daveAccount.notes[daveAccount.notes.Count - 1].fromName);
+			Click(GameHost.Named("MessageBtn"));
+			Assert.True(GameHost.RunUntil(delegate { return gl.socialMsgUI != null; }));
+			Click(GameHost.Named("MyFriendBtn"));
+			Assert.True(GameHost.RunUntil(delegate { return gl.friendUI != null && gl.friendUI.MyConcernWnd.active; }));
+			Assert.Contains("Dave", Players(gl.friendUI));
+			Assert.Empty(Player.Errors);
 		}
-		Click(dave.gameObject);
-		Assert.True(GameHost.RunUntil(delegate { return gl.addConcernUI != null; }));
-		Assert.Equal("Lv8", gl.addConcernUI.LevelLabel.text);
-		Assert.Empty(Player.Errors);
+		finally
+		{
+			a.notes = notes;
+			a.friends = friends;
+			daveAccount.notes.Clear();
+		}
 	}
 
 	// The beach head's build lists the cards for the building; its conquest lists the players the server holds, and

@@ -86,6 +86,9 @@ public class NetReceiver
 			case MessageId.CardDrawActivitiesProto:
 				globals.GUIListener.OnDrawCardUIShow(Decode<CardDrawActivitiesProto>(body), globals.GUIListener.inNewGuide);
 				break;
+			case MessageId.ConcernResponse:
+				OnConcern(Decode<ConcernResponse>(body));
+				break;
 			default:
 				Debug.LogWarning("Unknown message id: " + id);
 				break;
@@ -326,6 +329,20 @@ public class NetReceiver
 		{
 			BeachHeadTargetInfo t = info.targets[0];
 			gl.pvpUI.InitPvpSandbox(t.leaderCardID, t.leaderCardLevel, t.name, t.rank, 0, t.id, 0);
+		}
+	}
+
+	// The followed player is a friend now; the question closes.
+	void OnConcern(ConcernResponse info)
+	{
+		BriefPlayersInfo player = MainPlayer.m_property.m_FriendPro.GetPlayerInfo(info.id);
+		if (info.result == 0 && player != null)
+		{
+			player.isFriend = true;
+		}
+		if (Globals.Instance.GUIListener.addConcernUI != null)
+		{
+			Globals.Instance.GUIListener.addConcernUI.OnCloseBtnClick();
 		}
 	}
 

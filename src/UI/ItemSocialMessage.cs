@@ -9,19 +9,22 @@ public class ItemSocialMessage : MonoBehaviour
 	public OnSocialMessageUpdate m_SocialMessageUpdate;
 
 	private int m_Index = -1;
+	private int m_InstID = -1;
 
 	public void SetData(string name, string desc, int instID, int index)
 	{
 		NameLabel.text = name;
 		DescLabel.text = desc;
 		m_Index = index;
+		m_InstID = instID;
 	}
 
 	/// <summary>
-	/// The message is handled: the list drops it by its index.
+	/// The message is handled: the server drops the note of its player, the list drops it by its index.
 	/// </summary>
 	public void OnOkBtnClick()
 	{
+		NetSender.Instance.SendNoteRemoveCmd(m_InstID);
 		if(m_SocialMessageUpdate != null)
 		{
 			m_SocialMessageUpdate(m_Index);

@@ -47,6 +47,8 @@ public class SocketServer
 		m_Handlers[MessageId.GuideNextRequest] = OnGuideNext;
 		m_Handlers[MessageId.CardDrawActivityListRequest] = OnCardDrawActivityList;
 		m_Handlers[MessageId.NormalActivityListRequest] = OnNormalActivityList;
+		m_Handlers[MessageId.ConcernRequest] = OnConcern;
+		m_Handlers[MessageId.NoteRemoveRequest] = OnNoteRemove;
 	}
 
 	public void Start()
@@ -710,5 +712,29 @@ public class SocketServer
 			res.activities.Add(p);
 		}
 		Answer(c, MessageId.CardDrawActivitiesProto, res);
+	}
+
+	// Following a player makes them a friend and leaves them a friend note.
+	private void OnConcern(Client c, byte[] body)
+	{
+		ConcernResponse res = new ConcernResponse();
+		res.id = Read<ConcernRequest>(body).id;
+		Account other = m_State.FindById(res.id);
+		res.result = other == null || other == c.Account ? 1 : 0;
+		if(res.result == 0 && !c.Account.friends.Contains(other.id))
+		{
+			c.Account.friends.Add(other.id);
+			Note n = new Note();
+			n.fromId = c.Account.id;
+			n.fromName = c.Account.name;
+			other.notes.Add(n);
+		}
+		Answer(c, MessageId.ConcernResponse, res);
+	}
+
+	private void OnNoteRemove(Client c, byte[] body)
+	{
+		int fromId = Read<NoteRemoveRequest>(body).id;
+		c.Account.notes.RemoveAll(delegate(Note n) { return n.fromId == fromId; });
 	}
 }
