@@ -377,6 +377,11 @@ public class BattleSceneUI : MonoBehaviour
 				{
 					cardId = ci.id;
 				}
+				// in the tutorial battles fighter 0 is the chosen party's card
+				if( ci != null && slot.Key == 0 && Globals.Instance.GUIListener.inNewGuide && Globals.Instance.BattleManager.m_BattleResult.Count > 0 )
+				{
+					cardId = Globals.Instance.BattleManager.m_BattleResult[0].fighters[0].cardId;
+				}
 
 				// The slot keeps its m_InstID even when the card is unknown, but it gets no icon,
 				// bar or arm type.
@@ -385,7 +390,7 @@ public class BattleSceneUI : MonoBehaviour
 					continue;	
 				}
 
-				CardData cd = Globals.Instance.CardManager.GetCardData(ci.id);
+				CardData cd = Globals.Instance.CardManager.GetCardData(cardId);
 				if( cd != null )
 				{	
 					ssi.m_armID = cd.m_CardTypeID;

@@ -101,6 +101,7 @@ public class GuideTests
 			// the record of the party restored from the prefs: both enemies fall in its one round
 			Assert.True(GameHost.RunUntil(delegate { return dan.newGuideStep == 13; }, 20));
 			Assert.Equal(11401, globals.BattleManager.m_BattleResult[0].fighters[0].cardId);
+			Assert.Equal("Card_11401", ui.bottleSlots[0].transform.Find("ActorProto/CardIcon/Sprite").GetComponent<UISprite>().spriteName);
 			Assert.Equal("1/30", ui.m_RoundCount.text);
 			Assert.Equal(0f, ui.topSlots[0].GetComponentInChildren<UISlider>().sliderValue);
 			Assert.Equal(0f, ui.topSlots[1].GetComponentInChildren<UISlider>().sliderValue);
