@@ -630,6 +630,7 @@ public class SocketServer
 			else
 				a.gold -= price;
 			Draw(a, req.cardBagId, req.drawType >= 2 ? 6 : 1, res);
+			Console.WriteLine("socket: " + a.uid + " draws from pack " + req.cardBagId + " for " + price + (silver ? " silver" : " gold"));
 		}
 		res.silver = a.silver;
 		res.gold = a.gold;
