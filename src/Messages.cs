@@ -389,6 +389,8 @@ namespace myth
 		[ProtoMember(1)] public int stageId;
 		[ProtoMember(2)] public int stageType;
 		[ProtoMember(3)] public long helperId;
+		// an activity stage's battle, in the activity's order
+		[ProtoMember(4)] public int index;
 	}
 
 	[ProtoContract]
@@ -583,6 +585,27 @@ namespace myth
 	[ProtoContract]
 	public class CardDrawActivityListRequest : ExtensibleProto
 	{
+	}
+
+	// Follows a player: a friend from now on, who gets a friend note.
+	[ProtoContract]
+	public class ConcernRequest : ExtensibleProto
+	{
+		[ProtoMember(1)] public long id;
+	}
+
+	[ProtoContract]
+	public class ConcernResponse : ExtensibleProto
+	{
+		[ProtoMember(1)] public int result;
+		[ProtoMember(2)] public long id;
+	}
+
+	// Removes the notes that a player (their id) left.
+	[ProtoContract]
+	public class NoteRemoveRequest : ExtensibleProto
+	{
+		[ProtoMember(1)] public int id;
 	}
 
 	public class BattleMessageDeserializer

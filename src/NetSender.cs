@@ -54,6 +54,9 @@ public static class MessageId
 	public const int NormalActivitiesProto = 39;
 	public const int CardLevelupRequest = 40;
 	public const int CardLevelupResponse = 41;
+	public const int ConcernRequest = 60;
+	public const int ConcernResponse = 61;
+	public const int NoteRemoveRequest = 62;
 }
 
 public class NetSender
@@ -233,12 +236,13 @@ public class NetSender
 		Send(MessageId.StageContinueRequest, new StageContinueRequest());
 	}
 
-	public void SendStageStartCmd(int stageID, int stageType, long helperID)
+	public void SendStageStartCmd(int stageID, int stageType, long helperID, int index = 0)
 	{
 		StageStartRequest req = new StageStartRequest();
 		req.stageId = stageID;
 		req.stageType = stageType;
 		req.helperId = helperID;
+		req.index = index;
 		Send(MessageId.StageStartRequest, req);
 	}
 
@@ -352,5 +356,19 @@ public class NetSender
 	public void SendNormalActivityListCmd()
 	{
 		Send(MessageId.NormalActivityListRequest, new NormalActivityListRequest());
+	}
+
+	public void SendConcernCmd(long id)
+	{
+		ConcernRequest req = new ConcernRequest();
+		req.id = id;
+		Send(MessageId.ConcernRequest, req);
+	}
+
+	public void SendNoteRemoveCmd(int id)
+	{
+		NoteRemoveRequest req = new NoteRemoveRequest();
+		req.id = id;
+		Send(MessageId.NoteRemoveRequest, req);
 	}
 }

@@ -101,6 +101,9 @@ public class NetReceiver
 			case MessageId.CardDrawActivitiesProto:
 				globals.GUIListener.OnDrawCardUIShow(Decode<CardDrawActivitiesProto>(body), globals.GUIListener.inNewGuide);
 				break;
+			case MessageId.ConcernResponse:
+				OnConcern(Decode<ConcernResponse>(body));
+				break;
 			default:
 				Debug.LogWarning("Unknown message id: " + id);
 				break;
@@ -373,6 +376,20 @@ public class NetReceiver
 		else
 		{
 			gl.OnBeachHeadBuildUIShow((BeachHeadBuildUI.BuildType)info.type);
+		}
+	}
+
+	// The followed player is a friend now; the question closes.
+	void OnConcern(ConcernResponse info)
+	{
+		BriefPlayersInfo player = MainPlayer.m_property.m_FriendPro.GetPlayerInfo(info.id);
+		if (info.result == 0 && player != null)
+		{
+			player.isFriend = true;
+		}
+		if (Globals.Instance.GUIListener.addConcernUI != null)
+		{
+			Globals.Instance.GUIListener.addConcernUI.OnCloseBtnClick();
 		}
 	}
 

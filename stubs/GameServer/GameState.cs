@@ -74,11 +74,15 @@ public class Account
 	// the cards stationed in the beach-head buildings, and the id of the player occupying this one (0 none)
 	public List<myth.BeachHeadBuildCardProto> stations = new List<myth.BeachHeadBuildCardProto>();
 	public int occupier;
+	// an activity stage's battle, in the activity's order
+	public int stageIndex;
 }
 
 public class ServerData
 {
 	public List<int> drawCards = new List<int>();
+	// a card pack's least star level: the pack draws the cards of drawCards with that many stars or more
+	public Dictionary<int, int> packStars = new Dictionary<int, int>();
 	public List<int> enemyCards = new List<int>();
 	public List<Account> accounts = new List<Account>();
 	public List<Activity> activities = new List<Activity>();

@@ -51,6 +51,8 @@ public class SocketServer
 		m_Handlers[MessageId.GuideNextRequest] = OnGuideNext;
 		m_Handlers[MessageId.CardDrawActivityListRequest] = OnCardDrawActivityList;
 		m_Handlers[MessageId.NormalActivityListRequest] = OnNormalActivityList;
+		m_Handlers[MessageId.ConcernRequest] = OnConcern;
+		m_Handlers[MessageId.NoteRemoveRequest] = OnNoteRemove;
 	}
 
 	public void Start()
@@ -329,8 +331,8 @@ public class SocketServer
 		{
 			StageBattleEnemyProto e = new StageBattleEnemyProto();
 			e.slotId = 6 + i;
-			// each stage meets the enemy cards in its own order
-			e.cardId = m_State.Data.enemyCards[(i + a.stageId) % m_State.Data.enemyCards.Count];
+			// each stage (and each stage of an activity) meets the enemy cards in its own order
+			e.cardId = m_State.Data.enemyCards[(i + a.stageId + a.stageIndex) % m_State.Data.enemyCards.Count];
 			e.level = 1 + a.currentBattleId;
 			e.isBoss = a.currentBattleId == 2 && i == 0;
 			res.currentBattleEnemies.Add(e);
@@ -372,6 +374,7 @@ public class SocketServer
 		c.Account.stageId = req.stageId;
 		c.Account.stageType = req.stageType;
 		c.Account.helperId = (int)req.helperId;
+		c.Account.stageIndex = req.index;
 		c.Account.currentBattleId = 1;
 		Answer(c, MessageId.StageStateProto, StageState(c.Account));
 	}
@@ -762,6 +765,10 @@ public class SocketServer
 		int price = 0;
 		if(bag != null)
 			price = req.drawType == 0 ? bag.m_Silver : req.drawType == 1 ? bag.m_Gold : req.drawType == 2 ? bag.m_SixContSilver : bag.m_SixContGold;
+		// the running activity's discount, as the pack's row prices it (discountId from 0)
+		DrawActivity act = RunningDrawActivity(req.cardBagId);
+		if(act != null && act.discountId >= 0)
+			price = (int)(price * (0.88f - act.discountId * 0.1f));
 		bool silver = req.drawType % 2 == 0;
 		CardDrawedProto res = new CardDrawedProto();
 		if(price > 0 && (silver ? a.silver : a.gold) >= price)
@@ -770,22 +777,40 @@ public class SocketServer
 				a.silver -= price;
 			else
 				a.gold -= price;
-			Draw(a, req.drawType >= 2 ? 6 : 1, res);
+			Draw(a, req.cardBagId, req.drawType >= 2 ? 6 : 1, res);
+			Console.WriteLine("socket: " + a.uid + " draws from pack " + req.cardBagId + " for " + price + (silver ? " silver" : " gold"));
 		}
 		res.silver = a.silver;
 		res.gold = a.gold;
 		Answer(c, MessageId.CardDrawedProto, res);
 	}
 
-	private void Draw(Account a, int count, CardDrawedProto res)
+	private DrawActivity RunningDrawActivity(int cardBagId)
 	{
+		foreach(DrawActivity d in m_State.Data.drawActivities)
+		{
+			if(d.cardBagId == cardBagId && GameState.NowMs() <= m_State.StartTime + d.hours * 3600000L)
+				return d;
+		}
+		return null;
+	}
+
+	// The pack's cards (those of drawCards with its least star level or more) and its running activity's extra cards.
+	private void Draw(Account a, int cardBagId, int count, CardDrawedProto res)
+	{
+		int stars;
+		m_State.Data.packStars.TryGetValue(cardBagId, out stars);
+		List<int> pool = m_State.Data.drawCards.FindAll(delegate(int id) { return m_State.Cards.GetCardData(id).m_StarLevel >= stars; });
+		DrawActivity act = RunningDrawActivity(cardBagId);
+		if(act != null)
+			pool.AddRange(act.cards.Keys);
 		int inst = 1;
 		foreach(int k in a.cards.Keys)
 			inst = Math.Max(inst, k + 1);
 		for(int i = 0; i < count; i++)
 		{
 			IdValueProto card = new IdValueProto();
-			card.id = m_State.Data.drawCards[m_State.NextRandom(m_State.Data.drawCards.Count)];
+			card.id = pool[m_State.NextRandom(pool.Count)];
 			card.value = 1;
 			res.instIds.Add(inst);
 			a.cards[inst++] = card.id;
@@ -802,7 +827,7 @@ public class SocketServer
 		{
 			// the last step is the guide's free draw: its card comes while the guide still runs
 			CardDrawedProto drawn = new CardDrawedProto();
-			Draw(c.Account, 1, drawn);
+			Draw(c.Account, 0, 1, drawn);
 			drawn.silver = c.Account.silver;
 			drawn.gold = c.Account.gold;
 			Answer(c, MessageId.CardDrawedProto, drawn);
@@ -836,5 +861,29 @@ public class SocketServer
 			res.activities.Add(p);
 		}
 		Answer(c, MessageId.CardDrawActivitiesProto, res);
+	}
+
+	// Following a player makes them a friend and leaves them a friend note.
+	private void OnConcern(Client c, byte[] body)
+	{
+		ConcernResponse res = new ConcernResponse();
+		res.id = Read<ConcernRequest>(body).id;
+		Account other = m_State.FindById(res.id);
+		res.result = other == null || other == c.Account ? 1 : 0;
+		if(res.result == 0 && !c.Account.friends.Contains(other.id))
+		{
+			c.Account.friends.Add(other.id);
+			Note n = new Note();
+			n.fromId = c.Account.id;
+			n.fromName = c.Account.name;
+			other.notes.Add(n);
+		}
+		Answer(c, MessageId.ConcernResponse, res);
+	}
+
+	private void OnNoteRemove(Client c, byte[] body)
+	{
+		int fromId = Read<NoteRemoveRequest>(body).id;
+		c.Account.notes.RemoveAll(delegate(Note n) { return n.fromId == fromId; });
 	}
 }
