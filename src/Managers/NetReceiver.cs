@@ -401,6 +401,12 @@ public class NetReceiver
 		}
 		SetSandbox(info.slots, info.leader, info.friend);
 		MainPlayer.Notify(ObserverType.OT_CardBagUI, 0);
+		// a leader picked from the card bag shows the main page before this answer: it shows the new team
+		UIMainPage page = Globals.Instance.GUIListener.mainPageUI;
+		if (page != null)
+		{
+			page.FillData(MainPlayer.m_property.m_mainPro.m_NewGuideStep != 0);
+		}
 	}
 
 	void SetSandbox(Dictionary<int, long> slots, int leader, int friend)
