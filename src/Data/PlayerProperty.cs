@@ -219,22 +219,20 @@ public class PlayerPropertyFriend
 
 public class PlayerPropertyBeachHead
 {
-	// Card instances placed in beach-head buildings.
-	public List<int> m_BuildCardList = new List<int>();
-	// The same cards by building, with the bonus each gives there, as the server last sent them.
-	public List<BeachHeadBuildCardProto> m_BuildCards = new List<BeachHeadBuildCardProto>();
+	// Cards placed in beach-head buildings, by building, with the bonus each gives there, as the server last sent them.
+	public List<BeachHeadBuildCardProto> m_BuildCardList = new List<BeachHeadBuildCardProto>();
 	// Players to conquer, as the server last listed them.
 	public List<BeachHeadTargetInfo> m_TargetList = new List<BeachHeadTargetInfo>();
 
 	public bool HasCardInBuild(int instID)
 	{
-		return m_BuildCardList.Contains(instID);
+		return m_BuildCardList.Exists(delegate(BeachHeadBuildCardProto card) { return card.instId == instID; });
 	}
 
 	public List<BeachHeadBuildCardProto> GetBuildCards(BeachHeadBuildUI.BuildType type)
 	{
 		List<BeachHeadBuildCardProto> cards = new List<BeachHeadBuildCardProto>();
-		foreach(BeachHeadBuildCardProto card in m_BuildCards)
+		foreach(BeachHeadBuildCardProto card in m_BuildCardList)
 		{
 			if(card.type == (int)type)
 			{

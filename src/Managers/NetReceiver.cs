@@ -357,13 +357,7 @@ public class NetReceiver
 	// The stationed cards; a choice confirmed in the select list goes back to the building it staffs.
 	void OnBeachHeadStation(BeachHeadStationProto info)
 	{
-		PlayerPropertyBeachHead pbh = MainPlayer.m_property.m_BeachHeadPro;
-		pbh.m_BuildCards = info.cards;
-		pbh.m_BuildCardList.Clear();
-		for (int i = 0; i < info.cards.Count; i++)
-		{
-			pbh.m_BuildCardList.Add(info.cards[i].instId);
-		}
+		MainPlayer.m_property.m_BeachHeadPro.m_BuildCardList = info.cards;
 		GUIListener gl = Globals.Instance.GUIListener;
 		if (gl.beachHeadSelectCard == null)
 		{
