@@ -52,7 +52,7 @@ public class NetReceiver
 			case MessageId.HegemonyBattleResultProto:
 				HegemonyBattleResultProto hegemony = Decode<HegemonyBattleResultProto>(body);
 				MainPlayer.m_property.m_mainPro.m_silver += hegemony.silver;
-				globals.GUIListener.mainInfoUI.OnShow();
+				globals.GUIListener.OnMainInfoUIShow();
 				globals.BattleManager.StartPVPBattle(hegemony);
 				break;
 			case MessageId.BaseResistanceBattleResultProto:
@@ -427,7 +427,7 @@ public class NetReceiver
 			player.m_property.m_CardPro.m_CardList.Remove(info.cards[i]);
 		}
 		player.m_property.m_mainPro.m_silver += info.silver;
-		Globals.Instance.GUIListener.mainInfoUI.OnShow();
+		Globals.Instance.GUIListener.OnMainInfoUIShow();
 		player.Notify(ObserverType.OT_CardBagUI, 0);
 	}
 
@@ -503,7 +503,7 @@ public class NetReceiver
 		PlayerPropertyMain pm = MainPlayer.m_property.m_mainPro;
 		pm.m_silver = info.silver;
 		pm.m_gold = info.gold;
-		Globals.Instance.GUIListener.mainInfoUI.OnShow();
+		Globals.Instance.GUIListener.OnMainInfoUIShow();
 		if (info.cards.Count == 0)
 		{
 			return;
@@ -550,7 +550,7 @@ public class NetReceiver
 		pm.m_gold += reward.gold;
 		pm.m_silver += reward.silver;
 		pm.m_exp += reward.experience;
-		Globals.Instance.GUIListener.mainInfoUI.OnShow();
+		Globals.Instance.GUIListener.OnMainInfoUIShow();
 		for (int i = 0; i < reward.items.Count; i++)
 		{
 			RewardItemProto item = reward.items[i];
