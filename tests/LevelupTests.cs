@@ -5,6 +5,20 @@ using Xunit;
 // The card level-up and the player's level-up run to their result, on fresh accounts of the server stand-in.
 public class LevelupTests
 {
+	// All cards, the level-up list, the first card's level-up, then its material list.
+	static void OpenMaterialsOfTheFirstCard(GUIListener gl)
+	{
+		CardTests.Click("AllCardBtn");
+		Assert.True(GameHost.RunUntil(delegate { return gl.allCardHeadUI != null; }));
+		CardTests.Click("LevelupBtn");
+		Assert.True(GameHost.RunUntil(delegate { return gl.selectCardLvlup != null; }));
+		Thread.Sleep(1100);
+		CardTests.Click(CardTests.Rows<ItemCardLevelup>(gl.selectCardLvlup.ScrollList)[0].gameObject);
+		Assert.True(GameHost.RunUntil(delegate { return gl.cardLvlup != null; }));
+		CardTests.Click("MatSlots0");
+		Assert.True(GameHost.RunUntil(delegate { return gl.selectSacrificeUI != null; }));
+	}
+
 	// Iron Guard (price factor 10) at level 1 takes two dummies of 50 exp each: 10 + 20 + 30 + 40 exp make level 5,
 	// for 100 silver.
 	[Fact]
@@ -18,15 +32,7 @@ public class LevelupTests
 		GUIListener gl = globals.GUIListener;
 		PlayerProperty p = globals.PlayerManager.GetMainPlayer().m_property;
 
-		CardTests.Click("AllCardBtn");
-		Assert.True(GameHost.RunUntil(delegate { return gl.allCardHeadUI != null; }));
-		CardTests.Click("LevelupBtn");
-		Assert.True(GameHost.RunUntil(delegate { return gl.selectCardLvlup != null; }));
-		Thread.Sleep(1100);
-		CardTests.Click(CardTests.Rows<ItemCardLevelup>(gl.selectCardLvlup.ScrollList)[0].gameObject);
-		Assert.True(GameHost.RunUntil(delegate { return gl.cardLvlup != null; }));
-		CardTests.Click("MatSlots0");
-		Assert.True(GameHost.RunUntil(delegate { return gl.selectSacrificeUI != null; }));
+		OpenMaterialsOfTheFirstCard(gl);
 		foreach (ItemSellCardInfo row in CardTests.Rows<ItemSellCardInfo>(gl.selectSacrificeUI.ScrollList))
 		{
 			CardTests.Click(row.gameObject);
@@ -53,15 +59,7 @@ public class LevelupTests
 		Globals globals = GameHost.LoginAs(a.uid, a.password);
 		GUIListener gl = globals.GUIListener;
 
-		CardTests.Click("AllCardBtn");
-		Assert.True(GameHost.RunUntil(delegate { return gl.allCardHeadUI != null; }));
-		CardTests.Click("LevelupBtn");
-		Assert.True(GameHost.RunUntil(delegate { return gl.selectCardLvlup != null; }));
-		Thread.Sleep(1100);
-		CardTests.Click(CardTests.Rows<ItemCardLevelup>(gl.selectCardLvlup.ScrollList)[0].gameObject);
-		Assert.True(GameHost.RunUntil(delegate { return gl.cardLvlup != null; }));
-		CardTests.Click("MatSlots0");
-		Assert.True(GameHost.RunUntil(delegate { return gl.selectSacrificeUI != null; }));
+		OpenMaterialsOfTheFirstCard(gl);
 		CardTests.Click("OkBtn");
 		Assert.True(GameHost.RunUntil(delegate { return gl.cardLvlup != null && gl.selectSacrificeUI == null; }));
 		CardTests.Click("StartLevelupBtn");
