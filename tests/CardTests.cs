@@ -41,7 +41,7 @@ public class CardTests
 		Assert.Equal("194", bag.TotalSellPriceLabel.text);
 
 		Click("SellOkBtn");
-		Assert.Equal("Sell 1 card(s) for 194 silver?", gl.tipsUI.DescLabel.text);
+		Assert.Equal("Sold 1 card(s) for 194 silver.", gl.tipsUI.DescLabel.text);
 		PlayerProperty p = globals.PlayerManager.GetMainPlayer().m_property;
 		Assert.True(GameHost.RunUntil(delegate { return p.m_mainPro.m_silver == 1194; }));
 		Assert.Equal(1194, a.silver);

@@ -265,9 +265,12 @@ public class ScreenJobsTests
 		// the other players with a team, in the server's order
 		Assert.Equal("Dave", targets[2].NameLabel.text);
 		Assert.Equal("Carol", targets[3].NameLabel.text);
+		ItemConquer iris = System.Array.Find(targets, delegate(ItemConquer t) { return t.NameLabel.text == "Iris"; });
+		Assert.Equal("Ruled by a king", iris.TipLabel.text);
 		ItemConquer bob = targets[1];
 		Assert.Equal("Bob", bob.NameLabel.text);
 		Assert.Equal("General Lv12", bob.DescLabel.text);
+		Assert.Equal(string.Empty, bob.TipLabel.text);
 		Click(bob.gameObject);
 		Assert.True(GameHost.RunUntil(delegate { return gl.pvpUI != null; }));
 		PVPUI ui = gl.pvpUI;

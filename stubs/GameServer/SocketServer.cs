@@ -487,6 +487,7 @@ public class SocketServer
 			t.rank = Math.Min(other.level / 5 + 1, 5);
 			t.leaderCardID = p.leaderCardID;
 			t.leaderCardLevel = p.leaderCardLevel;
+			t.hasKing = other.occupier != 0;
 			foreach(KeyValuePair<int, long> slot in other.sandbox)
 			{
 				int cardId;
