@@ -141,13 +141,15 @@ public class BundleManager : MonoBehaviour
 			WWW www = null;
 			Utility.DebugLog(Application.persistentDataPath, this);
 			Utility.DebugLog(Application.dataPath, this);
-			url = "file://" + "D:/KDProject_Test/build/AssetBundle/" + bundleName+".assetbundle";
+			url = GetBaseURL() + bundleName+".assetbundle";
 			Utility.DebugLog(url, this);
 			www = new WWW(url);
 			while(!www.isDone)
 					yield return 0;
-			if (www.error != null) 
+			if (www.error != null) {
 					Utility.DebugLog("Error: " + www.error, this);
+					www.Dispose();
+			}
 			else {
 					
 					//加载bundle

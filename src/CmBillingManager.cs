@@ -125,9 +125,8 @@ public class CmBillingManager : MonoBehaviour {
 	{
 		System.Text.RegularExpressions.Regex rex = new System.Text.RegularExpressions.Regex(@"^\d+$");
 		result = -1;
-		if (rex.IsMatch(message))
+		if (rex.IsMatch(message) && int.TryParse(message, out result))
 		{
-			result = int.Parse(message);   
 			return true;   
 		}   
 		else

@@ -524,8 +524,8 @@ public class DataAnalysisManager : MonoBehaviour{
 			ExternAPIProxy.LogEvent_ID25(args[0]);
 			break;
 		case DataAnalysisType.ReadMail :
-			// Logs only when the second reward entry is not empty.
-			if(m_ReadMailReward[1] != string.Empty)
+			// Logs only when the second reward entry is set and not empty.
+			if(!string.IsNullOrEmpty(m_ReadMailReward[1]))
 			{
 				ExternAPIProxy.Logevent_ID26(m_ReadMailReward[0], m_ReadMailReward[1], m_ReadMailReward[2], m_ReadMailReward[3]);
 			}

@@ -227,7 +227,7 @@ public class Globals : MonoBehaviour
 	}
 
 	public void Login(string name, string pwd){
-		string url = "http://" + sHost + ":" + sPort + "/pc.ashx";
+		string url = "https://" + sHost + ":" + sPort + "/pc.ashx";
 		StartCoroutine(DoLogin(url, name, pwd));
 
 		Instance.GUIListener.OnReconnectUIShow(true);
@@ -256,7 +256,6 @@ public class Globals : MonoBehaviour
 		else{
 				Utility.DebugLog("Login result received", this);
 				string retData = www.text;
-				m_bServerConnect = 0;
 				m_iLoginStep = 1;
 
 				
@@ -266,6 +265,7 @@ public class Globals : MonoBehaviour
 				if(result == 0)
 				{
 						Utility.DebugLog("password right", this);
+						m_bServerConnect = 0;
 						string ip = (string) hashTable["serverip"];
 						Utility.DebugLog("ip:"+ip, this);
 						int port = int.Parse(hashTable["serverport"].ToString());
@@ -287,6 +287,10 @@ public class Globals : MonoBehaviour
 				{
 					Instance.GUIListener.OnReconnectUIShow(false);
 					Instance.PopupNumberManager.AddElement( ElementProperty.ElePos.EP_Middle, Instance.LangManager.GetString(132));
+				}
+				else
+				{
+					m_iLoginStep = -1;
 				}
 		}
 	}

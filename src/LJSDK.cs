@@ -8,16 +8,22 @@ using LitJson;
 public class LJSDK : MonoBehaviour {
 	//全局静态_instance变量
 	private static LJSDK _instance;
+	private bool m_bExtDataSent = false;
 
 	
 	public static LJSDK Instance{
 		get{
 			//判断是否已经赋值，防止被重置
 			if(_instance == null){
-				_instance = new LJSDK();
+				_instance = new GameObject("LJSDK").AddComponent<LJSDK>();
 			}
 			return _instance;
 		}
+	}
+
+	void Awake(){
+		if(_instance == null)
+			_instance = this;
 	}
 
 	//登录登出
@@ -139,7 +145,7 @@ public class LJSDK : MonoBehaviour {
 
 		// The login service's username is handed to the game server's session endpoint. The
 		// coroutine runs on this component, so it stops if this object is destroyed.
-		string value = string.Format("http://{0}/session/get",LoginUI.Instance.url);
+		string value = string.Format("https://{0}/session/get",LoginUI.Instance.url);
 		StartCoroutine(LoginUI.Instance.DoLogin(value,username));
 		PlayerPrefs.SetString("UserName",username);
 		
@@ -204,6 +210,10 @@ public class LJSDK : MonoBehaviour {
 	//上传区服角色相关信息后的回调
 	private void afterSuccess(string msg){
 		Debug.Log ("afterSuccess=" + msg);
+		// The uploads below answer here too: they go out once, not again on their own answers.
+		if(m_bExtDataSent)
+			return;
+		m_bExtDataSent = true;
 		Instance.setExtData ("enterServer", "13524696", "demoRole", 24, 1, "mutu1qu", 88, 2, "wujintianya");
 		Instance.setExtData ("createRole", "13524696", "demoRole", 24, 1, "mutu1qu", 88, 2, "wujintianya");
 		Instance.setExtData ("levelUp", "13524696", "demoRole", 24, 1, "mutu1qu", 88, 2, "wujintianya");

@@ -147,7 +147,7 @@ public class LoginUI : MonoBehaviour
 	{
 		SetEnterButtonState(false);
 		SetEffectState(false);
-		 StartCoroutine(DoLogin(string.Format("http://{0}/session/get", url), usrName));
+		 StartCoroutine(DoLogin(string.Format("https://{0}/session/get", url), usrName));
 	}
 	
 	public void SetEnterButtonState(bool flag)
@@ -290,6 +290,8 @@ public class LoginUI : MonoBehaviour
 				else
 				{
 					m_iLoginStep = -1;
+					SetEnterButtonState(true);
+					SetEffectState(true);
 				}
 			}
 			else if(result == -1)
@@ -344,7 +346,7 @@ public class LoginUI : MonoBehaviour
 					{
 						PlayerPrefs.SetString("UserName", data);
 						PlayerPrefs.SetString("Password", "1");
-						StartCoroutine(DoLogin(string.Format("http://sdk-login.example/kpsg.php?action=getleyologin&sid="+data)));
+						StartCoroutine(DoLogin(string.Format("https://sdk-login.example/kpsg.php?action=getleyologin&sid="+Uri.EscapeDataString(data))));
 						Destroy(m_Flower_Effect);
 					}
 					else if(m_bCreate)
@@ -405,7 +407,7 @@ public class LoginUI : MonoBehaviour
 					{
 						PlayerPrefs.SetString("UserName", data);
 						PlayerPrefs.SetString("Password", "1");
-						StartCoroutine(DoLogin(string.Format("http://sdk-login.example/kpsg.php?action=getleyologin&sid="+data)));
+						StartCoroutine(DoLogin(string.Format("https://sdk-login.example/kpsg.php?action=getleyologin&sid="+Uri.EscapeDataString(data))));
 						Destroy(m_Flower_Effect);
 					}
 				}  

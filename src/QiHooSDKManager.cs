@@ -174,7 +174,7 @@ public class QiHooSDKManager : MonoBehaviour {
 
 	private void Update()
 	{
-		if(Input.GetKey(KeyCode.Escape))
+		if(Input.GetKeyDown(KeyCode.Escape))
 		{
 			QiHooQuit();
 		}

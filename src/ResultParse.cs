@@ -32,6 +32,8 @@ public class ResultParse {
         foreach (string tem in temp)
         {
             int indexEqual = tem.IndexOf('=');
+            if (indexEqual < 0)
+                continue;
             m_dic.Add(tem.Substring(0, indexEqual), tem.Substring(indexEqual + 1, tem.Length - indexEqual - 1));
         }
         return m_dic;

@@ -75,11 +75,11 @@ public class ShareManager : MonoBehaviour {
 		{
 			// Cleared before sharing so one capture is shared at most once.
 			isNeedShare = false;
+			Coroutine resize = null;
 			if( !isResized )
 			{
-				// The resize coroutine runs on after this call returns, so the share request below
-				// can go out before the rescaled file is written.
-				StartCoroutine(ResizeScreenshot());
+				// The resize coroutine runs on after this call returns; the share below waits for it.
+				resize = StartCoroutine(ResizeScreenshot());
 				isResized = true;
 			}
 			LangManager LM = Globals.Instance.LangManager;
@@ -92,23 +92,30 @@ public class ShareManager : MonoBehaviour {
 				case ShareStage.STAGE_GACHA:
 				case ShareStage.STAGE_PVP_9WIN:
 				case ShareStage.STAGE_CONQUER:
-					// Message ids are laid out from 172 with the stage value added, e.g.
-					// STAGE_CONQUER (5) with idx 1 gives 178; the enum values must keep their
+					// Message ids are laid out from 172 with two per stage value, e.g.
+					// STAGE_CONQUER (5) with idx 1 gives 183; the enum values must keep their
 					// numbers for this to match the language table.
-					strMsg = LM.GetString((int)stage + 172 + idx);
+					strMsg = LM.GetString((int)stage * 2 + 172 + idx);
 					break;
 				case ShareStage.STAGE_DEFEAT_BOSS:
 				case ShareStage.STAGE_RANK_UP:
 				case ShareStage.STAGE_10LEVEL_UP:
 					// These stages format their message with StrAgs, which defaults to null when
 					// the caller passes none.
-					strMsg = LM.GetStringWithArgs( (int)stage + 172 + idx, StrAgs );
+					strMsg = LM.GetStringWithArgs( (int)stage * 2 + 172 + idx, StrAgs );
 					break;
 			}
 			Utility.DebugLogWarning(">>> ShareMsgwithImg : "+stage);
-			ExternAPIProxy.ShareMessageAndImageWithFriends( strMsg, kScreenshotPath );
+			StartCoroutine(ShareAfterResize(resize, strMsg));
 	
 		}
+	}
+
+	IEnumerator ShareAfterResize(Coroutine resize, string strMsg)
+	{
+		if( resize != null )
+			yield return resize;
+		ExternAPIProxy.ShareMessageAndImageWithFriends( strMsg, kScreenshotPath );
 	}
 	
 	/// <summary>
@@ -196,13 +203,16 @@ public class ShareManager : MonoBehaviour {
 		// On a load error the file is left as captured.
 		if (loader.error != null) {
 		} else {
-			Texture2D newScreenshot = ScaleTextureBilinear(loader.texture, scaleFactor);			
+			Texture2D loaded = loader.texture;
+			Texture2D newScreenshot = ScaleTextureBilinear(loaded, scaleFactor);			
 			
 			// Encode texture into PNG
 			byte[] bytes = newScreenshot.EncodeToPNG();
 			
 			// write to file
 			File.WriteAllBytes(kScreenshotPath, bytes);			
+			Destroy(loaded);
+			Destroy(newScreenshot);
 		}
 		
 	}

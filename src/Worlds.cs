@@ -39,15 +39,20 @@ public class Worlds : MonoBehaviour
 	
 	
 	/// <summary>
-	/// Checks only for an exact, case-sensitive match of the whole input against a list entry; a
-	/// name merely containing a listed word is not caught. An empty input matches the empty
-	/// entries.
+	/// Case-sensitive: the input is illegal when it is a list entry or contains a non-empty one. An
+	/// empty input matches the empty entries.
 	/// </summary>
 	public bool isIlegalWord(string inputTxt)
 	{
 		if (words.Contains(inputTxt)) {
 			return true;
 		}		
+		foreach (string word in words)
+		{
+			if (word.Length > 0 && inputTxt.Contains(word)) {
+				return true;
+			}
+		}
 		return false;
 	}
 	

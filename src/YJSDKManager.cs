@@ -20,7 +20,7 @@ public class YJSDKManager : MonoBehaviour
     public Dictionary<string,string> GoodsSheet_Name = new Dictionary<string, string>();
 	public Dictionary<string,string> GoodsSheet_Number = new Dictionary<string, string>();
 
-	private static string SERVER_CHEACK_URL = "http://game-server.example/kpsg.php?action=get1sdklogin";
+	private static string SERVER_CHEACK_URL = "https://game-server.example/kpsg.php?action=get1sdklogin";
 
     private static string CP_PAY_URL = "http://game-server.example/callback/YiJieSDK_callback.php";
 
@@ -197,6 +197,7 @@ public class YJSDKManager : MonoBehaviour
         {
             result = www.text;
         }
+        www.Dispose();
 
         if (onUserLogInCallBack != null)
         {

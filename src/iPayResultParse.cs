@@ -36,13 +36,15 @@ public class iPayResultParse
 
             Dictionary<string,string> dict = new Dictionary<string,string>();
             iPayResultParse.eatWhitespace(result);
-            // Each '|' part must hold '='; without it IndexOf gives -1, so Substring(0,-1) throws.
+            // A '|' part without '=' (such as the empty one after a trailing '|') is skipped.
             // A repeated key makes Add throw.
             string[] subStr = result.Split('|');
             foreach(var subString in subStr) 
             {
                 //只在第一个分隔符处分割     
                 int keyEnd = subString.IndexOf('=');
+                if(keyEnd < 0)
+                    continue;
                 dict.Add(subString.Substring(0,keyEnd),subString.Substring(keyEnd+1,subString.Length-keyEnd -1));
             }
             return dict;

@@ -52,7 +52,7 @@ public class BasicJobsTests
 		Worlds worlds = Worlds.Instance;
 
 		Assert.True(worlds.isIlegalWord("fuck"));
-		Assert.False(worlds.isIlegalWord("fuck1"));
+		Assert.True(worlds.isIlegalWord("fuck1"));
 		Assert.False(worlds.isIlegalWord("Alice"));
 		Assert.True(worlds.HasChineseWord("Al汉"));
 		Assert.False(worlds.HasChineseWord("Alice_01"));
@@ -86,8 +86,17 @@ public class BasicJobsTests
 		GameHost.Step(1);
 		Assert.Equal(new int[] { 640, 960 }, PngSize(path));
 
-		string log = Capture(delegate { share.ShareMsgwithImg(ShareManager.ShareStage.STAGE_DEFEAT_BOSS, new string[] { "Stage 3" }); });
-		Assert.True(log.Contains("share: I defeated the boss of Stage 3! [" + path + "]") || log.Contains("share: Victory is mine! [" + path + "]"), log);
+		// either of the boss's two messages, each with the stage's name
+		string log = Capture(delegate
+		{
+			for (int i = 0; i < 20; i++)
+			{
+				share.isNeedShare = true;
+				share.ShareMsgwithImg(ShareManager.ShareStage.STAGE_DEFEAT_BOSS, new string[] { "Stage 3" });
+				GameHost.Step(1);
+			}
+		});
+		Assert.Equal(20, Count(log, "share: I defeated the boss of Stage 3! [" + path + "]") + Count(log, "share: The boss of Stage 3 has fallen! [" + path + "]"));
 		Assert.False(share.isNeedShare);
 		Assert.DoesNotContain("share: ", Capture(delegate { share.ShareMsgwithImg(ShareManager.ShareStage.STAGE_DEFEAT_BOSS, null); }));
 		Assert.Empty(Player.Errors);
@@ -115,11 +124,13 @@ public class BasicJobsTests
 			share.CaptureScreenshot(ShareManager.ShareStage.STAGE_GACHA);
 			GameHost.Step(1);
 			Assert.Equal(new int[] { 1080, 1920 }, PngSize(path));
-			share.ShareMsgwithImg(ShareManager.ShareStage.STAGE_GACHA);
-			GameHost.Step(20);
+			// the share waits for the shrunk file
+			string log = Capture(delegate { share.ShareMsgwithImg(ShareManager.ShareStage.STAGE_GACHA); GameHost.Step(20); });
 			Assert.Equal(new int[] { 1080, 1920 }, PngSize(path));
-			GameHost.RunUntil(delegate { return PngSize(path)[1] == 1024; });
+			Assert.DoesNotContain("share: ", log);
+			log = Capture(delegate { GameHost.RunUntil(delegate { return PngSize(path)[1] == 1024; }); GameHost.Step(1); });
 			Assert.Equal(new int[] { 576, 1024 }, PngSize(path));
+			Assert.Equal(1, Count(log, "share: "));
 		}
 		finally
 		{

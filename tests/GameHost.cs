@@ -24,8 +24,14 @@ public static class GameHost
 		SocketPort = FreePort();
 		Server = new GameState(Path.Combine(AppContext.BaseDirectory, "accounts.json"));
 		new SocketServer(Server, SocketPort).Start();
-		new LoginServer(Server, HttpPort, SocketPort).Start();
+		LoginServer login = new LoginServer(Server, HttpPort, SocketPort);
+		string certificate = Path.Combine(Path.GetTempPath(), "game-tests-server.pem");
+		login.WriteCertificate(certificate);
+		login.Start();
+		Environment.SetEnvironmentVariable("SSL_CERT_FILE", certificate);
 		Environment.SetEnvironmentVariable("http_proxy", "http://127.0.0.1:" + HttpPort);
+		Environment.SetEnvironmentVariable("https_proxy", "http://127.0.0.1:" + HttpPort);
+		Environment.SetEnvironmentVariable("no_proxy", "127.0.0.1");
 	}
 
 	// A clean engine with fresh player prefs.
@@ -94,7 +100,7 @@ public static class GameHost
 		return null;
 	}
 
-	static int FreePort()
+	public static int FreePort()
 	{
 		TcpListener l = new TcpListener(IPAddress.Loopback, 0);
 		l.Start();

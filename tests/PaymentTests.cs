@@ -90,7 +90,7 @@ public class PaymentTests : IDisposable
 		goods.GoodsSheet["reg1"] = "gold60";
 		GameObject listener = GameHost.Named("iPayListener");
 		listener.GetComponent<iPayListener>().SetTestObj(goods);
-		listener.SendMessage("PaySuccesCallback", "signature=abc|resultInfo=0&reg1&order9");
+		listener.SendMessage("PaySuccesCallback", "signature=abc|resultInfo=0&reg1&order9|");
 		Assert.Contains("ipay: check order order9 goods gold60 (reg1)", Log());
 		Assert.Contains("OREDER_STATUS_TYPE : ORDER_NOT_PAID", Log());
 

@@ -39,6 +39,19 @@ public class SdkLoginTests : IDisposable
 		Assert.Equal(globals.LangManager.GetString(132), Popup(globals));
 		Assert.True(enter.active);
 
+		// the login server answers but its game server is down: the button and the effect come back
+		LoginUI login = globals.GUIListener.loginUI;
+		string url = login.url;
+		int port = GameHost.FreePort();
+		new LoginServer(GameHost.Server, port, GameHost.FreePort()).Start();
+		login.url = "127.0.0.1:" + port;
+		sdk.SendMessage("OnLoginSucceed", "{1001}|{tok}");
+		Assert.True(GameHost.RunUntil(delegate { return !enter.active; }));
+		Assert.True(GameHost.RunUntil(delegate { return enter.active; }));
+		Assert.True(GameHost.Named("UI_Login_Particle").active);
+		Assert.NotEqual(2, globals.ServerIsConnect);
+		login.url = url;
+
 		sdk.SendMessage("OnLoginSucceed", "{1001}|{tok42}");
 		Assert.True(GameHost.RunUntil(delegate { return globals.ServerIsConnect == 2 && globals.GUIListener.mainPageUI != null; }));
 		Assert.Contains("web: GET /kpsg.php?action=get1sdklogintok42", Log());
@@ -54,7 +67,7 @@ public class SdkLoginTests : IDisposable
 	[InlineData("QiHooSDK", "onSDKLogin", "1001", "qihoo_1001")]
 	[InlineData("HeGameListener", "OnLoginResult", "yijie_1001|1", "yijie_1001000000")]
 	[InlineData("LJSDK", "onLoginSuccess", "{\"username\":\"lj_77\",\"uid\":\"77\",\"channelid\":\"c\",\"productcode\":\"p\",\"token\":\"t\",\"channeluid\":\"u\",\"customparams\":\"\"}", "lj_77")]
-	[InlineData("LoginUI", "OnLeGamePaySdkCallback", "{\"callbackType\":\"login\",\"code\":0,\"data\":\"le_77\"}", "le_77")]
+	[InlineData("LoginUI", "OnLeGamePaySdkCallback", "{\"callbackType\":\"login\",\"code\":0,\"data\":\"le+77\"}", "le+77")]
 	public void PlatformLoginCallbackEntersWithItsAccount(string listener, string method, string answer, string uid)
 	{
 		Globals globals = Boot();
@@ -80,6 +93,12 @@ public class SdkLoginTests : IDisposable
 		Assert.Contains("LeGamePaySdk.anonymousLogin", Log());
 		GameHost.Named("LJSDK").SendMessage("onLoginFailed", "{\"failtips\":\"no net\",\"customparams\":\"\"}");
 		Assert.Contains("failtips:no net", Log());
+		// the role uploads answer afterSuccess too; they go out once
+		for (int i = 0; i < 4; i++)
+		{
+			GameHost.Named("LJSDK").SendMessage("afterSuccess", "ok");
+		}
+		Assert.Equal(3, Log().Split("currentActivity.setExtData(").Length - 1);
 		GameHost.Named("QiHooSDK").SendMessage("OnSDKlogout", "bye");
 		Assert.Contains("[OnSDKlogout] : bye", Log());
 

@@ -30,7 +30,7 @@ public class StartTests
 			Assert.Equal(1f, globals.WidthScale);
 			Assert.Equal(568.89, GameObject.Find("Camera").GetComponent<Camera>().orthographicSize, 2);
 
-			Assert.Equal("http://127.0.0.1:" + GameHost.HttpPort + "/", globals.BundleManager.GetBaseURL());
+			Assert.Equal("https://127.0.0.1:" + GameHost.HttpPort + "/", globals.BundleManager.GetBaseURL());
 			Assert.NotNull(((GameObject)globals.BundleManager.LoadActorProto()).GetComponent<Actor>());
 			Assert.False(globals.BundleManager.CheckBundleExist("TransformEffect"));
 

@@ -14,7 +14,7 @@ public class NetManager : MonoBehaviour
 		{
 			return "file://" + Application.dataPath + "/";
 		}
-		return "http://" + globals.sHost + ":" + globals.sPort + "/";
+		return "https://" + globals.sHost + ":" + globals.sPort + "/";
 	}
 
 	void Update()

@@ -1,15 +1,23 @@
-// Stand-in for the game's login web server (pc.ashx, session/get, the SDK check URLs).
+// Stand-in for the game's login web server (pc.ashx, session/get, the SDK check URLs), over HTTPS with a certificate of its own.
 using System;
 using System.IO;
 using System.Net;
+using System.Net.Security;
+using System.Net.Sockets;
+using System.Security.Cryptography;
+using System.Security.Cryptography.X509Certificates;
 using System.Text;
 using System.Threading;
+using System.Threading.Tasks;
 using System.Collections.Specialized;
 using System.Web;
 
 public class LoginServer
 {
 	private HttpListener m_Listener = new HttpListener();
+	private TcpListener m_Front;
+	private int m_InnerPort;
+	private static readonly X509Certificate2 s_Certificate = CreateCertificate();
 	private GameState m_State;
 	private int m_SocketPort;
 
@@ -17,17 +25,100 @@ public class LoginServer
 	{
 		m_State = state;
 		m_SocketPort = socketPort;
+		m_Front = new TcpListener(IPAddress.Loopback, httpPort);
+		TcpListener free = new TcpListener(IPAddress.Loopback, 0);
+		free.Start();
+		m_InnerPort = ((IPEndPoint)free.LocalEndpoint).Port;
+		free.Stop();
 		// Proxy requests carry absolute URIs of other hosts, which only a wildcard prefix accepts;
 		// Serve answers loopback callers only.
-		m_Listener.Prefixes.Add("http://*:" + httpPort + "/");
+		m_Listener.Prefixes.Add("http://*:" + m_InnerPort + "/");
+	}
+
+	// One certificate a process, for this machine and the fixed host names.
+	private static X509Certificate2 CreateCertificate()
+	{
+		using(RSA rsa = RSA.Create(2048))
+		{
+			CertificateRequest request = new CertificateRequest("CN=game server stand-in", rsa, HashAlgorithmName.SHA256, RSASignaturePadding.Pkcs1);
+			SubjectAlternativeNameBuilder names = new SubjectAlternativeNameBuilder();
+			names.AddIpAddress(IPAddress.Loopback);
+			names.AddDnsName("localhost");
+			names.AddDnsName("game-server.example");
+			names.AddDnsName("sdk-login.example");
+			request.CertificateExtensions.Add(names.Build());
+			return request.CreateSelfSigned(DateTimeOffset.UtcNow.AddDays(-1), DateTimeOffset.UtcNow.AddYears(1));
+		}
+	}
+
+	// The game trusts this certificate when SSL_CERT_FILE names the file.
+	public void WriteCertificate(string path)
+	{
+		File.WriteAllText(path, s_Certificate.ExportCertificatePem());
 	}
 
 	public void Start()
 	{
 		m_Listener.Start();
+		m_Front.Start();
 		Thread t = new Thread(Loop);
 		t.IsBackground = true;
 		t.Start();
+		Thread front = new Thread(FrontLoop);
+		front.IsBackground = true;
+		front.Start();
+	}
+
+	private void FrontLoop()
+	{
+		while(true)
+		{
+			TcpClient client = m_Front.AcceptTcpClient();
+			ThreadPool.QueueUserWorkItem(Front, client);
+		}
+	}
+
+	// A TLS hello is answered over TLS, and a CONNECT (https_proxy, for the fixed host names) opens TLS on the same line;
+	// both reach the listener on the inner port. Plain HTTP is refused, as on an HTTPS port.
+	private void Front(object state)
+	{
+		using(TcpClient client = (TcpClient)state)
+		using(TcpClient inner = new TcpClient())
+		{
+			try
+			{
+				inner.Connect(IPAddress.Loopback, m_InnerPort);
+				Stream outer = client.GetStream();
+				byte[] head = new byte[8];
+				int n = client.Client.Receive(head, SocketFlags.Peek);
+				if(head[0] != 0x16)
+				{
+					if(Encoding.ASCII.GetString(head, 0, n) != "CONNECT ")
+					{
+						byte[] refused = Encoding.ASCII.GetBytes("HTTP/1.1 403 Forbidden\r\nContent-Length: 0\r\nConnection: close\r\n\r\n");
+						outer.Write(refused, 0, refused.Length);
+						return;
+					}
+					int matched = 0;
+					while(matched < 4)
+					{
+						int b = outer.ReadByte();
+						if(b < 0)
+							return;
+						matched = b == "\r\n\r\n"[matched] ? matched + 1 : (b == '\r' ? 1 : 0);
+					}
+					byte[] established = Encoding.ASCII.GetBytes("HTTP/1.1 200 Connection established\r\n\r\n");
+					outer.Write(established, 0, established.Length);
+				}
+				SslStream tls = new SslStream(outer);
+				tls.AuthenticateAsServer(s_Certificate);
+				Task.WaitAny(tls.CopyToAsync(inner.GetStream()), inner.GetStream().CopyToAsync(tls));
+			}
+			catch(Exception e)
+			{
+				Console.WriteLine("web: " + e.Message);
+			}
+		}
 	}
 
 	private void Loop()

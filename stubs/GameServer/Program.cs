@@ -11,8 +11,11 @@ public class Program
 		int socketPort = args.Length > 1 ? int.Parse(args[1]) : 8084;
 		GameState state = new GameState(Path.Combine(AppContext.BaseDirectory, "accounts.json"));
 		new SocketServer(state, socketPort).Start();
-		new LoginServer(state, httpPort, socketPort).Start();
-		Console.WriteLine("GameServer ready: http://127.0.0.1:" + httpPort + "/ socket 127.0.0.1:" + socketPort);
+		LoginServer login = new LoginServer(state, httpPort, socketPort);
+		string certificate = Path.Combine(Path.GetTempPath(), "game-server-" + httpPort + ".pem");
+		login.WriteCertificate(certificate);
+		login.Start();
+		Console.WriteLine("GameServer ready: https://127.0.0.1:" + httpPort + "/ (certificate " + certificate + ") socket 127.0.0.1:" + socketPort);
 		Thread.Sleep(Timeout.Infinite);
 	}
 }

@@ -1,8 +1,9 @@
-// Stand-in for Unity's WWW and WWWForm (UnityEngine engine): real HTTP through one HttpClient (honours http_proxy), file:// from disk.
+// Stand-in for Unity's WWW and WWWForm (UnityEngine engine): real HTTP(S) through one HttpClient (honours http_proxy and https_proxy), file:// from disk.
 using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Net.Http;
+using System.Security.Cryptography.X509Certificates;
 using System.Text;
 using System.Threading;
 using System.Threading.Tasks;
@@ -27,7 +28,7 @@ namespace UnityEngine
 	// The request starts on construction and finishes in the background; coroutines wait on isDone.
 	public class WWW : IDisposable
 	{
-		static readonly HttpClient client = new HttpClient(new HttpClientHandler());
+		static readonly HttpClient client = new HttpClient(Handler());
 		readonly CancellationTokenSource cancel = new CancellationTokenSource();
 		byte[] data;
 		string m_Error;
@@ -41,6 +42,21 @@ namespace UnityEngine
 		public WWW(string url, WWWForm form)
 		{
 			Task.Run(delegate { return Fetch(url, form); });
+		}
+
+		// The device's trusted roots: those of the file that SSL_CERT_FILE names, as OpenSSL reads it, else the system's.
+		static SocketsHttpHandler Handler()
+		{
+			SocketsHttpHandler handler = new SocketsHttpHandler();
+			string roots = Environment.GetEnvironmentVariable("SSL_CERT_FILE");
+			if (!string.IsNullOrEmpty(roots) && File.Exists(roots))
+			{
+				X509ChainPolicy policy = new X509ChainPolicy();
+				policy.TrustMode = X509ChainTrustMode.CustomRootTrust;
+				policy.CustomTrustStore.ImportFromPemFile(roots);
+				handler.SslOptions.CertificateChainPolicy = policy;
+			}
+			return handler;
 		}
 
 		async Task Fetch(string url, WWWForm form)
