@@ -140,9 +140,8 @@ public class CardBagUI : CommonUI, IObserver
 		else if(type == BagType.BT_SellCard)
 		{
 			LayoutShow(false, false, false, true);
-			// Entering sell mode clears the collected sale data. The selection only clears when
-			// OnSellCardListShow is called with bClear set.
-			Globals.Instance.DataAnalysisManager.ClearSellCardList();
+			// The selection and the collected sale data only clear when OnSellCardListShow is
+			// called with bClear set.
 		}
 
 		LeftArrow.active = false;
@@ -248,6 +247,7 @@ public class CardBagUI : CommonUI, IObserver
 			SelectSellCardNumLabel.text = "0";
 			TotalSellPriceLabel.text = "0";
 			tempCardList.Clear();
+			Globals.Instance.DataAnalysisManager.ClearSellCardList();
 		}
 
 		SortCardList.Clear();

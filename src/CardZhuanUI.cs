@@ -199,9 +199,12 @@ public class CardZhuanUI : CommonUI, IObserver
         LifeLabel.text = string.Empty;
         SkillLabel.text = string.Empty;
 
-        // effInstance1 is only assigned when a CardIcon child was found, so reaching this line
-        // without one fails.
-        UISpriteAnimation anim = effInstance1.GetComponent<UISpriteAnimation>();
+        // effInstance1 is only assigned when a CardIcon child was found and the effect loaded.
+        UISpriteAnimation anim = null;
+        if (effInstance1 != null)
+        {
+            anim = effInstance1.GetComponent<UISpriteAnimation>();
+        }
         if (anim != null)
         {
             // Holds the sequence until the sprite animation finishes so the effect is removed only
@@ -744,9 +747,12 @@ public class CardZhuanUI : CommonUI, IObserver
                 if (itemData != null)
                 {
                     GameObject icon = Globals.Instance.IconManager.GetHeadIcon(itemData.m_ItemIcon);
-                    icon.name = "MatIcon";
-                    icon.transform.parent = MatSlots[i].transform;
-                    icon.transform.localPosition = new Vector3(0, 0, -0.5f);
+                    if (icon)
+                    {
+                        icon.name = "MatIcon";
+                        icon.transform.parent = MatSlots[i].transform;
+                        icon.transform.localPosition = new Vector3(0, 0, -0.5f);
+                    }
 
                     int itemNum = mainProp.GetItemNum(pairData.Key);
 

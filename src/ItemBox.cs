@@ -18,8 +18,8 @@ public class ItemBox : MonoBehaviour {
 
 	private int m_ItemID = -1;
 	/// <summary>
-	/// Starts true and is only ever set false, so a row reused with a second recipe keeps a failed
-	/// check from the first.
+	/// Whether the player holds every material of the recipe; worked out again each time the row
+	/// shows its materials.
 	/// </summary>
 	private bool m_bEnough = true;
 
@@ -85,6 +85,7 @@ public class ItemBox : MonoBehaviour {
 		Actor player = Globals.Instance.PlayerManager.GetMainPlayer();
 		PlayerPropertyMain playerPro = player.m_property.m_mainPro;
 
+		m_bEnough = true;
 		int n = 0;
 		// Materials fill MatSlots in dictionary order; more materials than slots throws
 		// IndexOutOfRange.
@@ -125,10 +126,10 @@ public class ItemBox : MonoBehaviour {
 				UILabel numLabel =  numObj.GetComponent<UILabel>();
 				if(numLabel)
 				{
-					// A short material shows 0 in red, not the amount actually owned.
+					// A short material shows the amount owned in red.
 					numLabel.text = (num >= kvp.Value ) 
 						                  ? "[ffffff]" + num
-						                  :	"[ff0000]0";
+						                  :	"[ff0000]" + num;
 				}
 			}
 			

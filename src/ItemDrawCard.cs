@@ -15,6 +15,7 @@ public class ItemDrawCard : MonoBehaviour
     public UIAtlas     DrawCardBagAtlas;
 
     private CardBagData m_CardBagData;
+    private float       m_Discount = 1.0f;
     private bool        m_bTwinke;
     public  delegate void OnDrawCard(int id, int type);
     public OnDrawCard m_OnDrawCard;
@@ -152,6 +153,7 @@ public class ItemDrawCard : MonoBehaviour
 
 
         m_CardBagData = data;
+        m_Discount = k;
     }
 
 
@@ -298,9 +300,9 @@ public class ItemDrawCard : MonoBehaviour
         Actor player = Globals.Instance.PlayerManager.GetMainPlayer();
         PlayerPropertyMain playerInfo = player.m_property.m_mainPro;
 
-        // Silver is checked first. If the player cannot afford it, nothing happens at all, with no
-        // message.
-        if (m_CardBagData.m_Silver > 0 && playerInfo.CheckSilver(m_CardBagData.m_Silver))
+        // Silver is checked first, at the price the row shows; a price the player cannot afford
+        // only brings up a note.
+        if (m_CardBagData.m_Silver > 0 && playerInfo.CheckSilver((int)(m_CardBagData.m_Silver * m_Discount)))
         {
             Globals.Instance.GUIListener.OnTipsUIShow(TipsUI.TipType.DrawCard);
             // The confirm callback replaces any earlier handler on the shared tips window. Draw
@@ -315,7 +317,7 @@ public class ItemDrawCard : MonoBehaviour
                 NetSender.Instance.SendDrawCardCmd(m_CardBagData.m_ID, 0);
             };//回调函数
         }
-        else if (m_CardBagData.m_Gold > 0 && playerInfo.CheckGold(m_CardBagData.m_Gold))
+        else if (m_CardBagData.m_Gold > 0 && playerInfo.CheckGold((int)(m_CardBagData.m_Gold * m_Discount)))
         {
             Globals.Instance.GUIListener.OnTipsUIShow(TipsUI.TipType.DrawCard);
             Globals.Instance.GUIListener.tipsUI.m_OnConfirmClick = delegate
@@ -334,7 +336,7 @@ public class ItemDrawCard : MonoBehaviour
         Actor player = Globals.Instance.PlayerManager.GetMainPlayer();
         PlayerPropertyMain playerInfo = player.m_property.m_mainPro;
 
-        if (m_CardBagData.m_SixContSilver > 0 && playerInfo.CheckSilver(m_CardBagData.m_SixContSilver))
+        if (m_CardBagData.m_SixContSilver > 0 && playerInfo.CheckSilver((int)(m_CardBagData.m_SixContSilver * m_Discount)))
         {
             Globals.Instance.GUIListener.OnTipsUIShow(TipsUI.TipType.DrawCard);
             Globals.Instance.GUIListener.tipsUI.m_OnConfirmClick = delegate
@@ -346,7 +348,7 @@ public class ItemDrawCard : MonoBehaviour
                 NetSender.Instance.SendDrawCardCmd(m_CardBagData.m_ID, 2);
             };//回调函数
         }
-        else if (m_CardBagData.m_SixContGold > 0 && playerInfo.CheckGold(m_CardBagData.m_SixContGold))
+        else if (m_CardBagData.m_SixContGold > 0 && playerInfo.CheckGold((int)(m_CardBagData.m_SixContGold * m_Discount)))
         {
             Globals.Instance.GUIListener.OnTipsUIShow(TipsUI.TipType.DrawCard);
             Globals.Instance.GUIListener.tipsUI.m_OnConfirmClick = delegate

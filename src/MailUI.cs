@@ -256,7 +256,8 @@ public class MailUI : CommonUI
 		{
 			RightArrow.active = true;
 			m_bRightArrowTwinkle = true;
-			StartCoroutine(DoRightArrowTwinkle());
+			StopCoroutine("DoRightArrowTwinkle");
+			StartCoroutine("DoRightArrowTwinkle");
 		}
 		else
 		{
@@ -268,7 +269,8 @@ public class MailUI : CommonUI
 		{
 			LeftArrow.active = true;
 			m_bLeftArrowTwinkle = true;
-			StartCoroutine(DoLeftArrowTwinkle());
+			StopCoroutine("DoLeftArrowTwinkle");
+			StartCoroutine("DoLeftArrowTwinkle");
 		}
 		else
 		{

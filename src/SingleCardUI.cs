@@ -498,6 +498,10 @@ public class SingleCardUI : MonoBehaviour {
 				m_Title4.text = string.Empty;
 				m_point[3].gameObject.SetActiveRecursively(false);
 			}
+			else
+			{
+				m_point[3].gameObject.SetActiveRecursively(true);
+			}
 			
 			m_StrAttack.text = lMgr.GetString(146);
 			m_StrGradup.text = lMgr.GetString(142);
@@ -594,10 +598,14 @@ public class SingleCardUI : MonoBehaviour {
 			spriteID = 7;	// 紫
 		}
 		
+		// The last card's flag goes first, so an unknown group ID shows none.
+		for(int i = 0; i < FlagSlot.transform.GetChildCount(); i++)
+		{
+			Destroy(FlagSlot.transform.GetChild(i).gameObject);
+		}
+		
 		if(spriteID != -1)
 		{
-			// The flag sprite is added without clearing the old one, and an unknown group ID adds
-			// none.
 			UISprite sp = NGUITools.AddSprite(FlagSlot, AllCardAtlas, AllCardAtlas.spriteList[spriteID].name);
 			sp.MakePixelPerfect();
 			sp.depth = 3;

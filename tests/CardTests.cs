@@ -139,8 +139,13 @@ public class CardTests
 		Assert.True(GameHost.RunUntil(delegate { return gl.drawCardUI != null; }));
 		Transform silverPack = gl.drawCardUI.ScrollList.transform.GetChild(2);
 		Click(silverPack.Find("DrawCardContinusBtn").gameObject);
+		// Bandits (no leader skill) and Storm Mages (a leader skill and another flag)
+		List<int> pool = GameHost.Server.Data.drawCards;
+		GameHost.Server.Data.drawCards = new List<int> { 15101, 21109 };
 		Click("ConfirmBtn");
-		Assert.True(GameHost.RunUntil(delegate { return gl.singleCardUI != null && gl.singleCardUI.m_NameVal.text != string.Empty; }));
+		bool drawn = GameHost.RunUntil(delegate { return gl.singleCardUI != null && gl.singleCardUI.m_NameVal.text != string.Empty; });
+		GameHost.Server.Data.drawCards = pool;
+		Assert.True(drawn);
 		// The server numbers the six new cards 1 to 6, in the order it drew them.
 		string[] names = new string[6];
 		for (int i = 0; i < 6; i++)
@@ -162,6 +167,19 @@ public class CardTests
 		Assert.Equal("1/" + globals.CardManager.GetCardData(a.cards[2]).m_MaxLevel, view.m_MaxLevel.text);
 		drag.Drag(new Vector3(100f, 0f, 0f));
 		Assert.Equal(names[1], view.m_NameVal.text);
+
+		// back to the start, and round the pages once more: each shows its card's one flag, and the fourth point
+		// with a leader skill
+		drag.Drag(new Vector3(-100f, 0f, 0f));
+		for (int i = 2; i <= 7; i++)
+		{
+			drag.Drag(new Vector3(-200f, 0f, 0f));
+			GameHost.Step(1);
+			CardData cd = globals.CardManager.GetCardData(a.cards[i % 6 + 1]);
+			Assert.Equal(cd.m_CardName, view.m_NameVal.text);
+			Assert.Equal(1, view.FlagSlot.transform.GetChildCount());
+			Assert.Equal(cd.m_MainSkillDesc != string.Empty, view.m_point[3].gameObject.active);
+		}
 		Assert.Empty(Player.Errors);
 	}
 

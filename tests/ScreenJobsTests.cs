@@ -26,7 +26,7 @@ public class ScreenJobsTests
 		Dictionary<int, int> cards = new Dictionary<int, int>(a.cards);
 		List<int> pool = GameHost.Server.Data.drawCards;
 		a.silver = 25000;
-		a.gold = 248;
+		a.gold = 200;
 		try
 		{
 			Globals globals = GameHost.LoginAs("test1", "123456");
@@ -74,17 +74,17 @@ public class ScreenJobsTests
 			Assert.Equal("1/" + globals.CardManager.GetCardData(drawn.id).m_MaxLevel, globals.GUIListener.singleCardUI.m_MaxLevel.text);
 			Assert.NotNull(globals.GUIListener.drawCardScene.CardSlots[0].transform.Find("Card"));
 
-			// the gold pack costs its activity's price and draws its cards of three stars or more (not the two-star
-			// Bandit) or the activity's extra cards
+			// the gold pack costs its activity's price, which the player's gold covers though the full price does not,
+			// and draws its cards of three stars or more (not the two-star Bandit) or the activity's extra cards
 			GameHost.Server.Data.drawCards = new List<int> { 15101 };
 			Click(globals.GUIListener.singleCardUI.DrawCardWnd.transform.Find("ReturnBtn").gameObject);
 			Assert.True(GameHost.RunUntil(delegate { return globals.GUIListener.drawCardUI != null && globals.GUIListener.singleCardUI == null; }));
 			item = globals.GUIListener.drawCardUI.ScrollList.GetComponentsInChildren<ItemDrawCard>()[1];
 			item.transform.Find("DrawCardBtn").gameObject.SendMessage("OnClick", item.gameObject);
 			GameHost.Named("ConfirmBtn").SendMessage("OnClick", null);
-			Assert.True(GameHost.RunUntil(delegate { return player.m_property.m_mainPro.m_gold == 55 && globals.GUIListener.singleCardUI != null && globals.GUIListener.singleCardUI.m_NameVal.text != string.Empty; }));
+			Assert.True(GameHost.RunUntil(delegate { return player.m_property.m_mainPro.m_gold == 7 && globals.GUIListener.singleCardUI != null && globals.GUIListener.singleCardUI.m_NameVal.text != string.Empty; }));
 			Assert.Contains(globals.GUIListener.singleCardUI.m_NameVal.text, new string[] { "Nomad Lord", "Forest Ranger" });
-			Assert.Equal(55, a.gold);
+			Assert.Equal(7, a.gold);
 			Assert.Empty(Player.Errors);
 		}
 		finally
@@ -299,7 +299,7 @@ public class ScreenJobsTests
 			Assert.Equal("[ffffff]4", rows[0].MatSlots[0].transform.Find("num").GetComponent<UILabel>().text);
 			Assert.True(rows[0].ComposeBtn.isEnabled);
 			// 2 seal shards of the 5 needed: the button is off
-			Assert.Equal("[ff0000]0", rows[1].MatSlots[0].transform.Find("num").GetComponent<UILabel>().text);
+			Assert.Equal("[ff0000]2", rows[1].MatSlots[0].transform.Find("num").GetComponent<UILabel>().text);
 			Assert.False(rows[1].ComposeBtn.isEnabled);
 
 			Click(rows[0].ComposeBtn.gameObject);
