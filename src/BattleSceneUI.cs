@@ -28,7 +28,7 @@ public class BattleSceneUI : MonoBehaviour
 	private float yPos;
 	private bool bMove = false;
 	private bool bSandboxFrameTwinkle = false;
-	private bool bEnemyDie = false;
+	private int m_EnemyDieCount = 0;
 	private bool bHasOwnDie = false;
 	private bool bOwnSandboxShow = false;
 	private bool bStartBtnTwinkle = false;
@@ -1207,15 +1207,15 @@ public class BattleSceneUI : MonoBehaviour
 					index = 16;
 				}
 			}
-			
-			sp1 = NGUITools.AddSprite(gameObject, BattleSceneAtlas, BattleSceneAtlas.spriteList[index].name);
+		}
 
-			if( sp1 )
-			{
-				sp1.name = "num1";
-				sp1.MakePixelPerfect();
-				sp1.transform.localPosition = new Vector3(-50, 20, -1);
-			}
+		sp1 = NGUITools.AddSprite(gameObject, BattleSceneAtlas, BattleSceneAtlas.spriteList[index].name);
+
+		if( sp1 )
+		{
+			sp1.name = "num1";
+			sp1.MakePixelPerfect();
+			sp1.transform.localPosition = new Vector3(-50, 20, -1);
 		}
 
 		sp2 = NGUITools.AddSprite(gameObject, BattleSceneAtlas, BattleSceneAtlas.spriteList[15].name);
@@ -1811,13 +1811,6 @@ public class BattleSceneUI : MonoBehaviour
 
 	public void SetBloodbar(int slot, int hp, RewardItemProto reward)
 	{
-		if (hp <= 0)
-		{
-			// Marks a death in progress. DoEnemyDie clears the flag once its fade and box
-			// placement finish.
-			bEnemyDie = true;
-		}
-
 		int maxhp = 0;
 		bool goldBox = false;
 		for(int i = 0, count = m_FighterInfoList.Count; i < count; i++ )
@@ -1861,6 +1854,9 @@ public class BattleSceneUI : MonoBehaviour
 				Transform t = go.transform.Find("ActorProto");
 				if( t )
 				{
+					// Counts a death in progress. DoEnemyDie counts it off once its fade and box
+					// placement finish.
+					m_EnemyDieCount++;
 					StartCoroutine(DoEnemyDie(t, reward, goldBox));
 				}
 
@@ -2043,7 +2039,7 @@ public class BattleSceneUI : MonoBehaviour
 			}
 		}
 
-		bEnemyDie = false;
+		m_EnemyDieCount--;
 
 		yield return 0;
 	}
@@ -2065,9 +2061,9 @@ public class BattleSceneUI : MonoBehaviour
 
 	IEnumerator DoBattleOver()
 	{
-		// Waits for the enemy death fade so its BoxReward sprite exists before the boxes are
+		// Waits for every enemy death fade so their BoxReward sprites exist before the boxes are
 		// counted and flown to the counter.
-		while(bEnemyDie)
+		while(m_EnemyDieCount > 0)
 		{
 			yield return 0;
 		}

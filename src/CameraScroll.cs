@@ -84,7 +84,7 @@ public class CameraScroll : MonoBehaviour
 		}
 		
 		//改变animMover的position和rotation，使animMover做插值滚动表现
-		if(a != t && Mathf.Abs(a - t) > 0.001f){
+		if(!smooth || (a != t && Mathf.Abs(a - t) > 0.001f)){
 			animMover.localPosition = new Vector3(animMover.localPosition.x, Mathf.Lerp(0, targetPosY, a), Mathf.Lerp(0, targetPosZ, a));
 			animMover.localEulerAngles = new Vector3(Mathf.Lerp(0, targetRotX, a), animMover.localEulerAngles.y, animMover.localEulerAngles.z);
 		}

@@ -236,10 +236,13 @@ public class GUIListener : MonoBehaviour
             if (!pf.IsFriend(helper.id))
             {
                 bShow = true;
-                // OnAddConcernUIShow starts its own coroutine. The callback below is assigned
-                // right away, which only reaches the panel if it was created in this same frame,
-                // meaning no GlobalObj had to close first.
+                // OnAddConcernUIShow starts its own coroutine, which may first wait for GlobalObj
+                // to close; the callback is assigned once the panel exists.
                 OnAddConcernUIShow(helper);
+                while (addConcernUI == null)
+                {
+                    yield return 0;
+                }
                 addConcernUI.m_OnAddConcernUIShow =
                     delegate(bool show)
                     {
@@ -1765,8 +1768,12 @@ public class GUIListener : MonoBehaviour
     }
     IEnumerator DoOnCallNormalActivityItemListInside()
     {
-        // This 0.2 s wait is there so that activeUI is assigned first. If closing the previous
-        // panel takes longer, activeUI may still be null here.
+        // activeUI is assigned once the previous panel has closed, which may take a while; the
+        // stages then follow 0.2 s later.
+        while (activeUI == null)
+        {
+            yield return 0;
+        }
         yield return new WaitForSeconds(0.2f);
         activeUI.InitActivityItem(TempNormalActivityItemsProto);
     }

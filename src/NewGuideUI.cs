@@ -512,7 +512,7 @@ Utility.DebugLogWarning(">>>>> DoInit : " + id);
 					GameObject slot1 = new GameObject("slot1");
 					slot1.transform.parent = transform;
 					slot1.transform.localPosition = new Vector3(-5, -160, 0);
-					slot0.transform.localScale = new Vector3(1, 1, 1);
+					slot1.transform.localScale = new Vector3(1, 1, 1);
 					cd = Globals.Instance.CardManager.GetCardData(22110);
 					if (cd != null)
                     {
@@ -1570,8 +1570,7 @@ Utility.DebugLogWarning(">>>>> DoInit : " + id);
 		sp.alpha = 1;
 		float alpha = 1.0f;
 		bool bFlag = true;
-		// The loop runs while the flag is set; this file sets it but never clears it, so the blink
-		// runs until the sprite's object goes away.
+		// The loop runs while the flag is set; step 48's click clears it as it removes the slots.
 		while (bSandboxFrameTwinkle == true)
 		{
 			if (bFlag)
@@ -2384,6 +2383,7 @@ Utility.DebugLogWarning(">>>>> DoInit : " + id);
             }
             else if (m_Id == 48)
             {
+                bSandboxFrameTwinkle = false;
                 Transform trans = transform.Find("slot0");
                 if (trans)
                 {

@@ -18,8 +18,9 @@ public class ShowFPS : MonoBehaviour {
 	// Update is called once per frame
 	void Update () {
 		// Dividing by timeScale keeps the rate in real frames per second while the game is slowed
-		// or sped up; a timeScale of zero makes this divide by zero.
-		m_timer += Time.deltaTime / Time.timeScale;
+		// or sped up; while it is paused (timeScale zero) no time is added.
+		if(Time.timeScale > 0)
+			m_timer += Time.deltaTime / Time.timeScale;
 		m_frameCounter++;
 		
 		if(m_timer > m_updateInterval)

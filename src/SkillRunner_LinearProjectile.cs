@@ -110,9 +110,8 @@ public class SkillRunner_LinearProjectile : SkillRunner {
 		
 		//发射投射体
 		foreach (ParticleData i in data.m_projectileParticle) {
-			// Strict comparisons on both sides mean a particle whose time exactly equals a frame's
-			// timer value is never launched.
-			if (i.particle && i.time > lastTimer && i.time < m_timer) {
+			// Each time falls in exactly one frame's window, from the old timer up to the new one.
+			if (i.particle && i.time >= lastTimer && i.time < m_timer) {
 				ProjectileInfo p = new ProjectileInfo();		
 				p.m_effect = m_actor.m_effectSystem.PlayParticleEffect(i, new Vector3(0, 0, -10), Quaternion.identity);
 				p.m_target = m_target;

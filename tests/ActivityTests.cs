@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
 
@@ -13,7 +14,19 @@ public class ActivityTests
 	public void ActivitiesFromTheServerListAndAPickShowsItsStages()
 	{
 		GameHost.Reset();
-		Globals globals = GameHost.LoginAs("test1", "123456");
+		// three mails, which the mail screen slides away one by one as it closes
+		Account a = GameHost.Server.Find("test1");
+		List<Mail> mails = a.mails;
+		a.mails = new List<Mail>(new Mail[] { mails[0], mails[0], mails[0] });
+		Globals globals;
+		try
+		{
+			globals = GameHost.LoginAs("test1", "123456");
+		}
+		finally
+		{
+			a.mails = mails;
+		}
 		GUIListener gl = globals.GUIListener;
 		GameHost.Named("ActiveBtn").SendMessage("OnClick", null);
 		Assert.True(GameHost.RunUntil(delegate { return gl.activeUI != null && Rows(gl.activeUI.ActivityList).Length == 2; }));
@@ -29,6 +42,18 @@ public class ActivityTests
 		Assert.True(ui.ActivityItemWnd.active);
 		Assert.False(ui.ActivityWnd.active);
 		Assert.Same(ui, gl.activeUI);
+
+		// the stages come while the mail screen is open: they show once its list has slid away
+		GameHost.Named("ActiveBtn").SendMessage("OnClick", null);
+		Assert.True(GameHost.RunUntil(delegate { return ui.ActivityWnd.active; }));
+		lock (GameHost.Server.Lock)
+		{
+			Rows(ui.ActivityList)[1].gameObject.SendMessage("OnClick", null);
+			GameHost.Named("MailBtn").SendMessage("OnClick", null);
+			Assert.True(GameHost.RunUntil(delegate { return gl.mailUI != null && gl.mailUI.PanelScroll.transform.GetChildCount() == 3; }));
+		}
+		Assert.True(GameHost.RunUntil(delegate { return gl.activeUI != null && Rows(gl.activeUI.ActivityItemList).Length == 2; }));
+		ui = gl.activeUI;
 
 		// the chosen stage is the one the server fights: the Lighthouse meets the enemy cards from the third on
 		Rows(ui.ActivityItemList)[1].gameObject.SendMessage("OnClick", null);

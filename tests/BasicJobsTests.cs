@@ -210,6 +210,12 @@ public class BasicJobsTests
 		GameHost.Step(60);
 		Assert.Equal(18.0, cam.renderedFrom.z, 1);
 		Assert.Equal(Vector3.zero, cam.transform.position);
+
+		// without smoothing the camera goes straight to the scrolled place
+		cam.GetComponent<CameraScroll>().smooth = false;
+		Player.SetAxis("Mouse ScrollWheel", -0.2f);
+		GameHost.Step(1);
+		Assert.Equal(12.6, cam.renderedFrom.z, 1);
 		Assert.Empty(Player.Errors);
 	}
 

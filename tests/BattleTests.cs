@@ -260,6 +260,8 @@ public class BattleTests
 		{
 			Globals globals = GameHost.LoginAs("test1", "123456");
 			GUIListener gl = globals.GUIListener;
+			// the strikes' arrow is loosed 0.05 s in, right where their first frame ends
+			((SkillDataBase_LinearProjectile)globals.SkillDataManager.GetSkillData(1)).m_projectileParticle[0].time = 0.05f;
 			NetSender.Instance.SendStageContinueCmd();
 			Assert.True(GameHost.RunUntil(delegate { return gl.battleSceneUI != null && gl.battleSceneUI.StartBattleBtn.gameObject.active; }));
 			BattleSceneUI ui = gl.battleSceneUI;
