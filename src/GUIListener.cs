@@ -1769,13 +1769,14 @@ public class GUIListener : MonoBehaviour
     IEnumerator DoOnCallNormalActivityItemListInside()
     {
         // activeUI is assigned once the previous panel has closed, which may take a while; the
-        // stages then follow 0.2 s later.
+        // stages then follow 0.2 s later, unless another screen has taken its place by then.
         while (activeUI == null)
         {
             yield return 0;
         }
         yield return new WaitForSeconds(0.2f);
-        activeUI.InitActivityItem(TempNormalActivityItemsProto);
+        if (activeUI != null)
+            activeUI.InitActivityItem(TempNormalActivityItemsProto);
     }
     
     /// <summary>
