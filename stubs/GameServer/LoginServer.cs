@@ -87,7 +87,6 @@ public class LoginServer
 		{
 			try
 			{
-				inner.Connect(IPAddress.Loopback, m_InnerPort);
 				Stream outer = client.GetStream();
 				byte[] head = new byte[8];
 				int n = client.Client.Receive(head, SocketFlags.Peek);
@@ -112,6 +111,7 @@ public class LoginServer
 				}
 				SslStream tls = new SslStream(outer);
 				tls.AuthenticateAsServer(s_Certificate);
+				inner.Connect(IPAddress.Loopback, m_InnerPort);
 				Task.WaitAny(tls.CopyToAsync(inner.GetStream()), inner.GetStream().CopyToAsync(tls));
 			}
 			catch(Exception e)
