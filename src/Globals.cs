@@ -178,8 +178,8 @@ public class Globals : MonoBehaviour
 		string name = string.Empty;
 		string pwd = string.Empty;
 
-		name = (string)PlayerPrefs.GetString("UserName", string.Empty);
-		pwd = (string)PlayerPrefs.GetString("Password", string.Empty);
+		name = PlayerPrefs.GetString("UserName", string.Empty);
+		pwd = PlayerPrefs.GetString("Password", string.Empty);
 
 		if(name == string.Empty || pwd == string.Empty){
 			return;
@@ -449,7 +449,7 @@ public class Globals : MonoBehaviour
 	public string GetFormatString(int iNum){
 		string retStr = iNum.ToString();
 		if( iNum/10000 > 0 && iNum/10000000 <= 0 ){
-			retStr = ((int)(iNum/1000)).ToString()+"k";
+			retStr = (iNum/1000).ToString()+"k";
 		}else if(iNum/10000000 > 0){
 			retStr = ( iNum/1000000 ).ToString() + "M";
 		}
