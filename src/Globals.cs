@@ -306,8 +306,8 @@ public class Globals : MonoBehaviour
 		if(m_bServerConnect == 2){
 			return true;
 		}else if(m_bServerConnect == 0){
-			Actor m = this.PlayerManager.GetMainPlayer();
-			PlayerPropertyMain pMain = m.m_property.m_mainPro;
+			Actor mainPlayer = this.PlayerManager.GetMainPlayer();
+			PlayerPropertyMain pMain = mainPlayer.m_property.m_mainPro;
 			if(pMain.m_ReconnectInfo.m_ExpireTime >= pMain.CurTimeMillisecond){
 				ReconnectServer(pMain.m_ReconnectInfo);
 				return false;
@@ -376,16 +376,16 @@ public class Globals : MonoBehaviour
 	}
 
 	IEnumerator DoWaitFromServer(){
-		float val = 0;
+		float waitTime = 0;
 		bool bShow = false;
 		while(m_bWaitFromServer){
-			val += Time.deltaTime;
-			if(val >= 2 && !bShow ){
+			waitTime += Time.deltaTime;
+			if(waitTime >= 2 && !bShow ){
 				Instance.GUIListener.OnReconnectUIShow(true);
 				Instance.GUIListener.reconnectUI.ShowSignalWeakTip();
 				bShow = true;
 			}
-			else if(val >= 12){
+			else if(waitTime >= 12){
 				NetSender.Instance.Close();
 				Instance.GUIListener.OnReconnectUIShow(true);
 				Instance.GUIListener.reconnectUI.ServerDisconnect();
@@ -423,17 +423,17 @@ public class Globals : MonoBehaviour
 			formatTime = h.ToString();
 			formatTime += ":";
 		}
-		float a =  (int)time % 3600 / 60;
-		if(a < 10){
+		float minutes =  (int)time % 3600 / 60;
+		if(minutes < 10){
 			formatTime +=  "0";
 		}
-		formatTime += a;
+		formatTime += minutes;
 		formatTime += ":";
-		int b =  (int)time % 60;
-		if(b < 10){
+		int seconds =  (int)time % 60;
+		if(seconds < 10){
 			formatTime += "0";
 		}
-		formatTime += b;
+		formatTime += seconds;
 		return formatTime;
 	}
 
