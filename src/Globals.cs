@@ -380,7 +380,7 @@ public class Globals : MonoBehaviour
 		bool bShow = false;
 		while(m_bWaitFromServer){
 			waitTime += Time.deltaTime;
-			if(waitTime >= 2 && !bShow ){
+			if(waitTime >= ConstValue.Reconnect_ShowSignalWeak && !bShow ){
 				Instance.GUIListener.OnReconnectUIShow(true);
 				Instance.GUIListener.reconnectUI.ShowSignalWeakTip();
 				bShow = true;
