@@ -150,19 +150,19 @@ public class LoginUI : MonoBehaviour
 		 StartCoroutine(DoLogin(string.Format("https://{0}/session/get", url), usrName));
 	}
 	
-	public void SetEnterButtonState(bool flag)
+	public void SetEnterButtonState(bool active)
 	{
 		// Find skips inactive objects: keep the button found while shown, to show it again
 		if(m_EnterGameBtn == null)
 			m_EnterGameBtn = GameObject.Find("EnterGameBtn");
 		GameObject obj = m_EnterGameBtn;
 		if(obj)
-			obj.SetActive(flag);
+			obj.SetActive(active);
 	}
 	
-	public void SetEffectState(bool flag)
+	public void SetEffectState(bool active)
 	{
-		m_Flower_Effect.SetActive(flag);
+		m_Flower_Effect.SetActive(active);
 	}
 
     void getSidCallback(string parameter)
