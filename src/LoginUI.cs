@@ -155,9 +155,8 @@ public class LoginUI : MonoBehaviour
 		// Find skips inactive objects: keep the button found while shown, to show it again
 		if(m_EnterGameBtn == null)
 			m_EnterGameBtn = GameObject.Find("EnterGameBtn");
-		GameObject obj = m_EnterGameBtn;
-		if(obj)
-			obj.SetActive(active);
+		if(m_EnterGameBtn)
+			m_EnterGameBtn.SetActive(active);
 	}
 	
 	public void SetEffectState(bool active)
