@@ -206,18 +206,18 @@ public class LoginUI : MonoBehaviour
 			Utility.DebugLog("Login result: " + www.text, this);
 			string retData = www.text;
 			m_iLoginStep = 1;
-			Hashtable t = (Hashtable)MiniJSON.JsonDecode(retData);
-			int result = int.Parse(t["result"].ToString());
+			Hashtable hashTable = (Hashtable)MiniJSON.JsonDecode(retData);
+			int result = int.Parse(hashTable["result"].ToString());
 			if (result == 0)
 			{
-				string ip = (string)t["serverip"];
+				string ip = (string)hashTable["serverip"];
 				Utility.DebugLog("ip:" + ip, this);
 				
-				int port = int.Parse(t["serverport"].ToString());
+				int port = int.Parse(hashTable["serverport"].ToString());
 				Utility.DebugLog("port:" + port.ToString(), this);
 				
-				string sessionID = (string)t["sessionid"];
-				long expireTime = long.Parse(t["expiretime"].ToString());
+				string sessionID = (string)hashTable["sessionid"];
+				long expireTime = long.Parse(hashTable["expiretime"].ToString());
 				if (NetSender.Instance.Connect(ip, port))
 				{
 					m_iLoginStep = 2;
@@ -265,18 +265,18 @@ public class LoginUI : MonoBehaviour
 			Utility.DebugLog("Login result: " + www.text, this);
 			string retData = www.text;
 			m_iLoginStep = 1;
-			Hashtable t = (Hashtable)MiniJSON.JsonDecode(retData);
-			int result = int.Parse(t["result"].ToString());
+			Hashtable hashTable = (Hashtable)MiniJSON.JsonDecode(retData);
+			int result = int.Parse(hashTable["result"].ToString());
 			if (result == 0)
 			{
-				string ip = (string)t["serverip"];
+				string ip = (string)hashTable["serverip"];
 				Utility.DebugLog("ip:" + ip, this);
 				
-				int port = int.Parse(t["serverport"].ToString());
+				int port = int.Parse(hashTable["serverport"].ToString());
 				Utility.DebugLog("port:" + port.ToString(), this);
 				
-				string sessionID = (string)t["sessionid"];
-				long expireTime = long.Parse(t["expiretime"].ToString());
+				string sessionID = (string)hashTable["sessionid"];
+				long expireTime = long.Parse(hashTable["expiretime"].ToString());
 				if (NetSender.Instance.Connect(ip, port))				
 				{
 					m_iLoginStep = 2;
