@@ -145,8 +145,8 @@ public class LJSDK : MonoBehaviour {
 
 		// The login service's username is handed to the game server's session endpoint. The
 		// coroutine runs on this component, so it stops if this object is destroyed.
-		string value = string.Format("https://{0}/session/get",LoginUI.Instance.url);
-		StartCoroutine(LoginUI.Instance.DoLogin(value,username));
+		string loginUrl = string.Format("https://{0}/session/get",LoginUI.Instance.url);
+		StartCoroutine(LoginUI.Instance.DoLogin(loginUrl,username));
 		PlayerPrefs.SetString("UserName",username);
 		
 	}

@@ -18,10 +18,10 @@ public class LeGamePaySdkCallBack : MonoBehaviour {
 	//回调方法的统一接口
 	public void OnLeGamePaySdkCallback(string jsonstr){
 		log ("OnLeGamePaySdkCallback:" + jsonstr);
-		JsonData strReceive = JsonMapper.ToObject(jsonstr);
-		string callback = (string)strReceive["callbackType"];
-		int code = (int)strReceive["code"];
-		string data = (string)strReceive["data"];
+		JsonData jd = JsonMapper.ToObject(jsonstr);
+		string callback = (string)jd["callbackType"];
+		int code = (int)jd["code"];
+		string data = (string)jd["data"];
 		switch (callback)
 		{
 

@@ -99,9 +99,9 @@ public class YJSDKManager : MonoBehaviour
 
     void OnLoginSucceed(string info)
     {
-        string[] str = info.Split('|');
-        UserID = str[0].Replace("{", string.Empty).Replace("}", string.Empty).ToString();
-        string token = str[1].Replace("{", string.Empty).Replace("}", string.Empty).ToString();
+        string[] parts = info.Split('|');
+        UserID = parts[0].Replace("{", string.Empty).Replace("}", string.Empty).ToString();
+        string token = parts[1].Replace("{", string.Empty).Replace("}", string.Empty).ToString();
 
         Debug.LogError("OnLoginSucceed : " + UserID);
 
