@@ -11,10 +11,10 @@ public class ResultParse {
     {
         string strValue = string.Empty;
 
-        Dictionary<string, string> temp = Parse(result);
+        Dictionary<string, string> dict = Parse(result);
 
-        if (temp != null)
-            temp.TryGetValue(key, out strValue);
+        if (dict != null)
+            dict.TryGetValue(key, out strValue);
         
         return strValue;
     }
@@ -26,17 +26,17 @@ public class ResultParse {
 
         eatWhitespace(result);
 
-        Dictionary<string, string> m_dic = new Dictionary<string, string>();
+        Dictionary<string, string> dict = new Dictionary<string, string>();
 
-        string[] temp = result.Split('&');
-        foreach (string tem in temp)
+        string[] pairs = result.Split('&');
+        foreach (string pair in pairs)
         {
-            int indexEqual = tem.IndexOf('=');
+            int indexEqual = pair.IndexOf('=');
             if (indexEqual < 0)
                 continue;
-            m_dic.Add(tem.Substring(0, indexEqual), tem.Substring(indexEqual + 1, tem.Length - indexEqual - 1));
+            dict.Add(pair.Substring(0, indexEqual), pair.Substring(indexEqual + 1, pair.Length - indexEqual - 1));
         }
-        return m_dic;
+        return dict;
     }
     protected static void eatWhitespace(string strTemp)
     {
