@@ -129,7 +129,6 @@ public class LJSDK : MonoBehaviour {
 		string token = (string)jd ["token"];
 		string channeluid = (string)jd ["channeluid"];
 		string customparams = (string)jd ["customparams"];
-		string st = jd.ToJson ();
 
 		//显示成功登录的提示
 		showAndroidToast (msg
