@@ -130,9 +130,9 @@ public class DataAnalysisManager : MonoBehaviour{
 		m_NormalpvpTarget = id.ToString();
 	}	
 	bool isStrengthenPVPBattle = false;
-	public void CollectPVPFlag(bool flag)
+	public void CollectPVPFlag(bool isStrengthen)
 	{
-		isStrengthenPVPBattle = flag;
+		isStrengthenPVPBattle = isStrengthen;
 	}	
 	public void CollectData_NormalPVP(string result){
 		// Which event is logged depends on the flag from CollectPVPFlag, which stays set until
