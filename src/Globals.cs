@@ -43,7 +43,7 @@ public class Globals : MonoBehaviour
 	private DataAnalysisManager m_DataAnalysisManager = null;
 	private PaymentManager m_PaymentManager = null;
 
-	private int m_bServerConnect = -1;			// -1失去连接，0密码成功待连接能力，1连接成功待验证，2成功连接
+	private int m_iServerConnect = -1;			// -1失去连接，0密码成功待连接能力，1连接成功待验证，2成功连接
 	private int m_iLoginStep = 0;			// 0等待服务器返回，1返回结果处理，2连接服务器
 	public float WidthScale = 1;
 
@@ -195,7 +195,7 @@ public class Globals : MonoBehaviour
 	IEnumerator DoReconnectServer(ReconnectInfo info){
 		NetSender.Instance.Close();
 		if(NetSender.Instance.Connect(info.m_ServerIp, info.m_Port)){			
-			m_bServerConnect = 1;
+			m_iServerConnect = 1;
 			Utility.DebugLog("Send Reconnect Session", this);
 			NetSender.Instance.SendCheckSessionID(info.m_SessionID);
 		}else{
@@ -265,7 +265,7 @@ public class Globals : MonoBehaviour
 				if(result == 0)
 				{
 						Utility.DebugLog("password right", this);
-						m_bServerConnect = 0;
+						m_iServerConnect = 0;
 						string ip = (string) hashTable["serverip"];
 						Utility.DebugLog("ip:"+ip, this);
 						int port = int.Parse(hashTable["serverport"].ToString());
@@ -275,7 +275,7 @@ public class Globals : MonoBehaviour
 			
 						if(NetSender.Instance.Connect(ip, port)){
 								m_iLoginStep = 2;
-								m_bServerConnect = 1;
+								m_iServerConnect = 1;
 								SetMainPlayerSessionID(ip, port, sessionID, expireTime);
 								Utility.DebugLog("Send Session", this);
 								NetSender.Instance.SendCheckSessionID(sessionID);
@@ -303,9 +303,9 @@ public class Globals : MonoBehaviour
 
 	public bool CheckServerConnect(){
 
-		if(m_bServerConnect == 2){
+		if(m_iServerConnect == 2){
 			return true;
-		}else if(m_bServerConnect == 0){
+		}else if(m_iServerConnect == 0){
 			Actor mainPlayer = this.PlayerManager.GetMainPlayer();
 			PlayerPropertyMain pMain = mainPlayer.m_property.m_mainPro;
 			if(pMain.m_ReconnectInfo.m_ExpireTime >= pMain.CurTimeMillisecond){
@@ -313,7 +313,7 @@ public class Globals : MonoBehaviour
 				return false;
 			}
 			ReconnectServer();
-		}else if(m_bServerConnect == -1){
+		}else if(m_iServerConnect == -1){
 			ReconnectServer();
 		}
 
@@ -347,9 +347,9 @@ public class Globals : MonoBehaviour
 
 	public void ServerDisconnect(){
 		m_bWaitFromServer = false;
-		if(m_bServerConnect == 2){
+		if(m_iServerConnect == 2){
 			ServerIsConnect = 0;
-		}else if(m_bServerConnect == 1){
+		}else if(m_iServerConnect == 1){
 			ServerIsConnect = -1;
 			CheckServerConnect();
 			return;
@@ -392,7 +392,7 @@ public class Globals : MonoBehaviour
 				m_bWaitFromServer = false;
 
 				//由于连接问题导致断开，死活连接不上
-				m_bServerConnect = 0;
+				m_iServerConnect = 0;
 				break;
 			}
 			yield return 0;
@@ -559,8 +559,8 @@ public class Globals : MonoBehaviour
 	/// 端口的连接
 	/// </summary>
 	public int ServerIsConnect {
-		set { m_bServerConnect = value;}
-		get { return m_bServerConnect; }
+		set { m_iServerConnect = value;}
+		get { return m_iServerConnect; }
 	}
 
 	public SoundManager SoundManager {
