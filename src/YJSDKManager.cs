@@ -100,8 +100,8 @@ public class YJSDKManager : MonoBehaviour
     void OnLoginSucceed(string info)
     {
         string[] parts = info.Split('|');
-        UserID = parts[0].Replace("{", string.Empty).Replace("}", string.Empty).ToString();
-        string token = parts[1].Replace("{", string.Empty).Replace("}", string.Empty).ToString();
+        UserID = parts[0].Replace("{", string.Empty).Replace("}", string.Empty);
+        string token = parts[1].Replace("{", string.Empty).Replace("}", string.Empty);
 
         Debug.LogError("OnLoginSucceed : " + UserID);
 
