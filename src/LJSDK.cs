@@ -129,7 +129,6 @@ public class LJSDK : MonoBehaviour {
 		string token = (string)jd ["token"];
 		string channeluid = (string)jd ["channeluid"];
 		string customparams = (string)jd ["customparams"];
-		string st = jd.ToJson ();
 
 		//显示成功登录的提示
 		showAndroidToast (msg
@@ -145,8 +144,8 @@ public class LJSDK : MonoBehaviour {
 
 		// The login service's username is handed to the game server's session endpoint. The
 		// coroutine runs on this component, so it stops if this object is destroyed.
-		string value = string.Format("https://{0}/session/get",LoginUI.Instance.url);
-		StartCoroutine(LoginUI.Instance.DoLogin(value,username));
+		string loginUrl = string.Format("https://{0}/session/get",LoginUI.Instance.url);
+		StartCoroutine(LoginUI.Instance.DoLogin(loginUrl,username));
 		PlayerPrefs.SetString("UserName",username);
 		
 	}

@@ -150,19 +150,18 @@ public class LoginUI : MonoBehaviour
 		 StartCoroutine(DoLogin(string.Format("https://{0}/session/get", url), usrName));
 	}
 	
-	public void SetEnterButtonState(bool flag)
+	public void SetEnterButtonState(bool active)
 	{
 		// Find skips inactive objects: keep the button found while shown, to show it again
 		if(m_EnterGameBtn == null)
 			m_EnterGameBtn = GameObject.Find("EnterGameBtn");
-		GameObject obj = m_EnterGameBtn;
-		if(obj)
-			obj.SetActive(flag);
+		if(m_EnterGameBtn)
+			m_EnterGameBtn.SetActive(active);
 	}
 	
-	public void SetEffectState(bool flag)
+	public void SetEffectState(bool active)
 	{
-		m_Flower_Effect.SetActive(flag);
+		m_Flower_Effect.SetActive(active);
 	}
 
     void getSidCallback(string parameter)
@@ -207,18 +206,18 @@ public class LoginUI : MonoBehaviour
 			Utility.DebugLog("Login result: " + www.text, this);
 			string retData = www.text;
 			m_iLoginStep = 1;
-			Hashtable t = (Hashtable)MiniJSON.JsonDecode(retData);
-			int result = int.Parse(t["result"].ToString());
+			Hashtable hashTable = (Hashtable)MiniJSON.JsonDecode(retData);
+			int result = int.Parse(hashTable["result"].ToString());
 			if (result == 0)
 			{
-				string ip = (string)t["serverip"];
+				string ip = (string)hashTable["serverip"];
 				Utility.DebugLog("ip:" + ip, this);
 				
-				int port = int.Parse(t["serverport"].ToString());
+				int port = int.Parse(hashTable["serverport"].ToString());
 				Utility.DebugLog("port:" + port.ToString(), this);
 				
-				string sessionID = (string)t["sessionid"];
-				long expireTime = long.Parse(t["expiretime"].ToString());
+				string sessionID = (string)hashTable["sessionid"];
+				long expireTime = long.Parse(hashTable["expiretime"].ToString());
 				if (NetSender.Instance.Connect(ip, port))
 				{
 					m_iLoginStep = 2;
@@ -266,18 +265,18 @@ public class LoginUI : MonoBehaviour
 			Utility.DebugLog("Login result: " + www.text, this);
 			string retData = www.text;
 			m_iLoginStep = 1;
-			Hashtable t = (Hashtable)MiniJSON.JsonDecode(retData);
-			int result = int.Parse(t["result"].ToString());
+			Hashtable hashTable = (Hashtable)MiniJSON.JsonDecode(retData);
+			int result = int.Parse(hashTable["result"].ToString());
 			if (result == 0)
 			{
-				string ip = (string)t["serverip"];
+				string ip = (string)hashTable["serverip"];
 				Utility.DebugLog("ip:" + ip, this);
 				
-				int port = int.Parse(t["serverport"].ToString());
+				int port = int.Parse(hashTable["serverport"].ToString());
 				Utility.DebugLog("port:" + port.ToString(), this);
 				
-				string sessionID = (string)t["sessionid"];
-				long expireTime = long.Parse(t["expiretime"].ToString());
+				string sessionID = (string)hashTable["sessionid"];
+				long expireTime = long.Parse(hashTable["expiretime"].ToString());
 				if (NetSender.Instance.Connect(ip, port))				
 				{
 					m_iLoginStep = 2;
