@@ -241,7 +241,7 @@ public class CardZhuanUI : CommonUI, IObserver
             // in front of the card at z -3.
             go.AddComponent<UIPanel>();
 
-            sp = NGUITools.AddSprite(go, CardLevelupAtlas, CardLevelupAtlas.spriteList[26].name);
+            sp = NGUITools.AddSprite(go, CardLevelupAtlas, CardLevelupAtlas.spriteList[ConstValue.CardTransformEffect].name);
             if (sp != null)
             {
                 sp.MakePixelPerfect();
@@ -553,19 +553,19 @@ public class CardZhuanUI : CommonUI, IObserver
         switch (zhuanVal)
         {
             case 1:
-                index = 7;
+                index = ConstValue.MAINPAGETRANSFORM_ONE;
                 break;
             case 2:
-                index = 12;
+                index = ConstValue.MAINPAGETRANSFORM_TWO;
                 break;
             case 3:
-                index = 10; 
+                index = ConstValue.MAINPAGETRANSFORM_THREE; 
                 break;
             case 4:
-                index = 11;
+                index = ConstValue.MAINPAGETRANSFORM_FOUR;
                 break;
             case 5:
-                index = 8;
+                index = ConstValue.MAINPAGETRANSFORM_MAX;
                 break;
         }
 
@@ -582,7 +582,7 @@ public class CardZhuanUI : CommonUI, IObserver
         }
         else
         {
-            UISprite sp = NGUITools.AddSprite(TransformSlots[slot], m_MainPageAtlas, m_MainPageAtlas.spriteList[9].name);
+            UISprite sp = NGUITools.AddSprite(TransformSlots[slot], m_MainPageAtlas, m_MainPageAtlas.spriteList[ConstValue.MAINPAGETRANSFORM_ADD].name);
             if (sp)
             {
                 sp.name = "add";

@@ -657,23 +657,23 @@ public class SingleCardUI : MonoBehaviour {
 		switch(zhuanVal)
 		{
 		case 1:
-			index = 7; 	// 射手
+			index = ConstValue.MAINPAGETRANSFORM_ONE; 	// 射手
 			break;
 			
 		case 2:
-			index = 12; // 水瓶
+			index = ConstValue.MAINPAGETRANSFORM_TWO; // 水瓶
 			break;
 		
 		case 3:
-			index = 10; // 天蝎
+			index = ConstValue.MAINPAGETRANSFORM_THREE; // 天蝎
 			break;
 	
 		case 4:
-			index = 11; // 双子
+			index = ConstValue.MAINPAGETRANSFORM_FOUR; // 双子
 			break;
 		
 		case 5:
-			index = 8; 	// 狮子
+			index = ConstValue.MAINPAGETRANSFORM_MAX; 	// 狮子
 			break;
 		}
 		
@@ -692,7 +692,7 @@ public class SingleCardUI : MonoBehaviour {
 		else
 		{
 			// 添加一个转数字母
-			UISprite sp = NGUITools.AddSprite(TransformSlot, m_MainPageAtlas, m_MainPageAtlas.spriteList[9].name);
+			UISprite sp = NGUITools.AddSprite(TransformSlot, m_MainPageAtlas, m_MainPageAtlas.spriteList[ConstValue.MAINPAGETRANSFORM_ADD].name);
 			if(sp)
 			{
 				sp.MakePixelPerfect();
