@@ -816,7 +816,7 @@ public class CardZhuanUI : CommonUI, IObserver
         {
             if (bLeft)
             {
-                UISprite sp = NGUITools.AddSprite(StarSlots[i], m_Atlas, m_Atlas.spriteList[3].name);
+                UISprite sp = NGUITools.AddSprite(StarSlots[i], m_Atlas, m_Atlas.spriteList[ConstValue.StarFlag].name);
                 if (sp)
                 {
                     sp.MakePixelPerfect();
@@ -824,7 +824,7 @@ public class CardZhuanUI : CommonUI, IObserver
             }
             else
             {
-                UISprite sp = NGUITools.AddSprite(StarSlots1[i], m_Atlas, m_Atlas.spriteList[3].name);
+                UISprite sp = NGUITools.AddSprite(StarSlots1[i], m_Atlas, m_Atlas.spriteList[ConstValue.StarFlag].name);
                 if (sp)
                 {
                     sp.MakePixelPerfect();

@@ -564,7 +564,7 @@ public class SingleCardUI : MonoBehaviour {
 			// 画星星
 			if(i < level)
 			{
-				sp = NGUITools.AddSprite(StarSlots[i], m_Atlas, m_Atlas.spriteList[3].name);
+				sp = NGUITools.AddSprite(StarSlots[i], m_Atlas, m_Atlas.spriteList[ConstValue.StarFlag].name);
 				if(sp)
 				{
 					sp.name = "star";
@@ -583,19 +583,19 @@ public class SingleCardUI : MonoBehaviour {
 		int spriteID = -1;
 		if(id == 0)
 		{
-			spriteID = 3;	// 黑
+			spriteID = ConstValue.SHUFLAG_ATLAS_INDEX;	// 黑
 		}
 		else if(id == 1)
 		{
-			spriteID = 2;	// 银
+			spriteID = ConstValue.WUFLAG_ATLAS_INDEX;	// 银
 		}
 		else if(id == 2)
 		{
-			spriteID = 4;	// 金
+			spriteID = ConstValue.WEIFLAG_ATLAS_INDEX;	// 金
 		}
 		else if(id == 3)
 		{
-			spriteID = 7;	// 紫
+			spriteID = ConstValue.QUNFLAG_ATLAS_INDEX;	// 紫
 		}
 		
 		// The last card's flag goes first, so an unknown group ID shows none.
