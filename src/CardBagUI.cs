@@ -336,7 +336,7 @@ public class CardBagUI : CommonUI, IObserver
 				yield return new WaitForSeconds(0.03f);
 			}
 
-			CardData cd = Globals.Instance.CardManager.GetCardData((int)SortCardList[i].id);
+			CardData cd = Globals.Instance.CardManager.GetCardData(SortCardList[i].id);
 			if(cd != null)
 			{
 				ItemSellCardInfo info = go.GetComponent<ItemSellCardInfo>();
@@ -540,7 +540,7 @@ public class CardBagUI : CommonUI, IObserver
 			go.transform.localPosition = new Vector3(0, -j * 135, 0);
 			go.transform.localScale = new Vector3(1.0f, 1.0f, 1.0f);
 			
-			CardData cd = Globals.Instance.CardManager.GetCardData((int)cards[i].id);
+			CardData cd = Globals.Instance.CardManager.GetCardData(cards[i].id);
 			if(type == BagType.BT_Jiangxin)
 			{
 				ItemJiangxinCard slot = go.GetComponent<ItemJiangxinCard>();
