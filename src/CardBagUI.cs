@@ -772,7 +772,7 @@ public class CardBagUI : CommonUI, IObserver
 			int index = 0;
 			// New cards fill empty slots 0 to 5 in order, skipping the friend slot. Cards beyond
 			// the free slots are dropped.
-			for(int i = 0; i < 6; ++i)
+			for(int i = 0; i < UIMainPage.SLOT_NUM; ++i)
 			{
 				if(i == pm.m_SandboxInfo.friend)
 					continue;
