@@ -66,9 +66,9 @@ public class CardBagUI : CommonUI, IObserver
 		CardScrollList.transform.localScale = new Vector3(Globals.Instance.WidthScale, 1, 1);
 
 		m_Panel = DragPanel.GetComponent<UIPanel>();
-		Vector4 temp = m_Panel.clipRange;
-		temp.z *= Globals.Instance.WidthScale;
-		m_Panel.clipRange = temp;
+		Vector4 clipRange = m_Panel.clipRange;
+		clipRange.z *= Globals.Instance.WidthScale;
+		m_Panel.clipRange = clipRange;
 
 		m_DragPanel = DragPanel.GetComponent<UIDraggablePanel>();
 	}
@@ -195,11 +195,11 @@ public class CardBagUI : CommonUI, IObserver
 
 	private void ResetPanel()
 	{
-		UIPanel UIPanel = DragPanel.GetComponent<UIPanel>();
+		UIPanel panel = DragPanel.GetComponent<UIPanel>();
 
-		if(UIPanel != null)
+		if(panel != null)
 		{
-			UIPanel.clipRange = new Vector4(0.0f, 0.0f, UIPanel.clipRange.z, UIPanel.clipRange.w);
+			panel.clipRange = new Vector4(0.0f, 0.0f, panel.clipRange.z, panel.clipRange.w);
 		}
 
 		DragPanel.transform.localPosition = new Vector3(0, -80, 0);
@@ -265,39 +265,39 @@ public class CardBagUI : CommonUI, IObserver
 		PlayerPropertyBeachHead pbh = player.m_property.m_BeachHeadPro;
 		PlayerPropertyMain pm = player.m_property.m_mainPro;
 
-		List<CardInfo> TempList = new List<CardInfo>();
-		List<CardInfo> TempList1 = new List<CardInfo>();
-		List<CardInfo> TempList2 = new List<CardInfo>();
+		List<CardInfo> freeCards = new List<CardInfo>();
+		List<CardInfo> buildCards = new List<CardInfo>();
+		List<CardInfo> teamCards = new List<CardInfo>();
 		// Sell order: free cards sorted first, then cards in a build, then cards already in the
 		// team, so the ones most likely to be sold come first.
 		foreach(var card in pc.m_CardList)
 		{
 			if(pm.HasCard(card.Value.instId))
 			{
-				TempList2.Add(card.Value);
+				teamCards.Add(card.Value);
 			}
 			else if(pbh.HasCardInBuild(card.Key))
 			{
-				TempList1.Add(card.Value);
+				buildCards.Add(card.Value);
 			}
 			else
 			{
-				TempList.Add(card.Value);
+				freeCards.Add(card.Value);
 			}
 		}
 
-		if(TempList.Count > 0)
+		if(freeCards.Count > 0)
 		{
-			TempList.Sort(new CompareCardByScariface());
-			SortCardList.AddRange(TempList);
+			freeCards.Sort(new CompareCardByScariface());
+			SortCardList.AddRange(freeCards);
 		}
-		if(TempList1.Count > 0)
+		if(buildCards.Count > 0)
 		{
-			SortCardList.AddRange(TempList1);
+			SortCardList.AddRange(buildCards);
 		}
-		if(TempList2.Count > 0)
+		if(teamCards.Count > 0)
 		{
-			SortCardList.AddRange(TempList2);
+			SortCardList.AddRange(teamCards);
 		}
 
 		UIDraggablePanel dpanel = DragPanel.GetComponent<UIDraggablePanel>();
@@ -310,12 +310,12 @@ public class CardBagUI : CommonUI, IObserver
 
 		int count = SortCardList.Count;
 		// Ceiling division for the page count, e.g. 41 cards gives 3 pages and 40 gives 2. When
-		// there are no cards, page1 is 0 and page becomes -1, so the loop below starts at -20 and
+		// there are no cards, pageCount is 0 and page becomes -1, so the loop below starts at -20 and
 		// stops at once because count is 0.
-		int page1 = count%20 == 0 ? count/20 : count/20 + 1;
-		if(page1 - 1 < page)
+		int pageCount = count%20 == 0 ? count/20 : count/20 + 1;
+		if(pageCount - 1 < page)
 		{
-			page = page1 - 1;
+			page = pageCount - 1;
 		}
 
 		ShowPage(page, count);
@@ -400,14 +400,14 @@ public class CardBagUI : CommonUI, IObserver
 		Actor player = Globals.Instance.PlayerManager.GetMainPlayer();
 		//	设置当前卡牌数量
 		PlayerPropertyMain pm = player.m_property.m_mainPro;
-		string temp = count.ToString();
+		string cardNumText = count.ToString();
 		// Level data is looked up by level minus 1, so level 1 maps to index 0. Slot capacity is
 		// the VIP bonus plus the level's base slots.
 		LevelData ld = Globals.Instance.LevelManager.GetLevelData(pm.m_level - 1);
 		VipData vipData = Globals.Instance.OtherDataManager.GetVipData(pm.m_VipInfo.level);
 		if(vipData != null)
 		{
-			temp += "/" + (vipData.m_MaxSlot+ld.baseSlots);
+			cardNumText += "/" + (vipData.m_MaxSlot+ld.baseSlots);
 		}
 
 		m_Page = page;
@@ -419,7 +419,7 @@ public class CardBagUI : CommonUI, IObserver
 		}
 		PageLabel.text = (m_Page+1) + "/" + m_TotalPage;
 
-		TotalCardNumLabel.text = temp;
+		TotalCardNumLabel.text = cardNumText;
 
 		//	左右箭头
 		if(m_Page+1 < m_TotalPage)
@@ -466,11 +466,11 @@ public class CardBagUI : CommonUI, IObserver
 		// card.
 		int mainInstID = (int)pm.m_SandboxInfo.slots[leader];
 		SortCardList.Clear();
-		List<CardInfo> TempList = new List<CardInfo>();
-		List<CardInfo> TempList1 = null;
+		List<CardInfo> otherCards = new List<CardInfo>();
+		List<CardInfo> buildCards = null;
 		if(type == BagType.BT_SelectMainCard || type == BagType.BT_SelectMember)
 		{
-			TempList1 = new List<CardInfo>();
+			buildCards = new List<CardInfo>();
 		}
 		foreach(var card in pc.m_CardList)
 		{
@@ -484,25 +484,25 @@ public class CardBagUI : CommonUI, IObserver
 			{
 				if(pbh.HasCardInBuild(card.Key))
 				{
-					TempList1.Add(card.Value);
+					buildCards.Add(card.Value);
 					continue;
 				}
 			}
 
-			TempList.Add(card.Value);
+			otherCards.Add(card.Value);
 		}
 		
-		if(TempList.Count > 0)
+		if(otherCards.Count > 0)
 		{
-			TempList.Sort(new CompareCardByJiangxin());
-			TempList.Reverse();
-			SortCardList.AddRange(TempList);
+			otherCards.Sort(new CompareCardByJiangxin());
+			otherCards.Reverse();
+			SortCardList.AddRange(otherCards);
 		}
 		if(type == BagType.BT_SelectMainCard || type == BagType.BT_SelectMember)
 		{
-			if(TempList1.Count > 0)
+			if(buildCards.Count > 0)
 			{
-				SortCardList.AddRange(TempList1);
+				SortCardList.AddRange(buildCards);
 			}
 		}
 
@@ -521,21 +521,21 @@ public class CardBagUI : CommonUI, IObserver
 		int leader = pm.m_SandboxInfo.leader;
 		int mainInstID = (int)pm.m_SandboxInfo.slots[leader];
 
-		GameObject tempPrefab = null;
+		GameObject rowPrefab = null;
 		if(type == BagType.BT_Jiangxin)
 		{
-			tempPrefab = ItemJiangxinPerfab;
+			rowPrefab = ItemJiangxinPerfab;
 		}
 		else
 		{
-			tempPrefab = ItemSelectCardPrefab;
+			rowPrefab = ItemSelectCardPrefab;
 		}
 		
 		int count = cards.Count;
 		int beginIndex = 0;
 		for(int i = page*20, j = 0; i < count && j < 20; ++i, ++j)
 		{
-			GameObject go = Instantiate(tempPrefab) as GameObject;
+			GameObject go = Instantiate(rowPrefab) as GameObject;
 			go.transform.parent = CardScrollList.transform;
 			go.transform.localPosition = new Vector3(0, -j * 135, 0);
 			go.transform.localScale = new Vector3(1.0f, 1.0f, 1.0f);
