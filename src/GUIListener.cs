@@ -427,12 +427,12 @@ public class GUIListener : MonoBehaviour
     /// Enabling calls Init again, so the panel refreshes every time it is shown. Disabling only
     /// deactivates it.
     /// </summary>
-    public void SetEnableFuncBtnUI(bool flag)
+    public void SetEnableFuncBtnUI(bool bEnable)
     {
         if (funcBtnUI != null)
         {
-            funcBtnUI.gameObject.SetActiveRecursively(flag);
-            if (flag)
+            funcBtnUI.gameObject.SetActiveRecursively(bEnable);
+            if (bEnable)
             {
                 funcBtnUI.Init();
             }
@@ -457,12 +457,12 @@ public class GUIListener : MonoBehaviour
     /// Works the same way as SetEnableFuncBtnUI: OnShow runs each time the info bar is turned on. A
     /// panel that does not exist yet is ignored.
     /// </summary>
-    public void SetEnableMainInfoUI(bool flag)
+    public void SetEnableMainInfoUI(bool bEnable)
     {
         if (mainInfoUI != null)
         {
-            mainInfoUI.gameObject.SetActiveRecursively(flag);
-            if (flag)
+            mainInfoUI.gameObject.SetActiveRecursively(bEnable);
+            if (bEnable)
             {
                 mainInfoUI.OnShow();
             }
@@ -473,9 +473,9 @@ public class GUIListener : MonoBehaviour
     /// Creating the battle scene panel first clears sound effects that are still playing from the
     /// previous screen.
     /// </summary>
-    public void OnBattleSceneUIShow(bool flag= true)
+    public void OnBattleSceneUIShow(bool bShow= true)
     {
-        if (flag)
+        if (bShow)
         {
             if (battleSceneUI == null)
             {
@@ -1594,22 +1594,22 @@ public class GUIListener : MonoBehaviour
     {
         if (bulletinUI == null)
         {
-            UnityEngine.Object prefeb = Resources.Load("GUI/BulletinUI");
-            GameObject go = Instantiate(prefeb) as GameObject;
+            UnityEngine.Object prefab = Resources.Load("GUI/BulletinUI");
+            GameObject go = Instantiate(prefab) as GameObject;
             go.transform.parent = GameObject.Find("Anchor").transform;
             go.transform.localPosition = new Vector3(0, 0, 10);
             bulletinUI = go.GetComponent<BulletinUI>();
             bulletinUI.Init(type);
-            prefeb = null;
+            prefab = null;
         }
     }
 
-    public void OnFriendDetailShow(BriefPlayersInfo m_PlayerInfo)
+    public void OnFriendDetailShow(BriefPlayersInfo info)
     {
-        StartCoroutine(DoOnFriendDetailShow(m_PlayerInfo));
+        StartCoroutine(DoOnFriendDetailShow(info));
     }
 
-    IEnumerator DoOnFriendDetailShow(BriefPlayersInfo m_PlayerInfo)
+    IEnumerator DoOnFriendDetailShow(BriefPlayersInfo info)
     {
         if (friendDetailUI == null)
         {
@@ -1622,7 +1622,7 @@ public class GUIListener : MonoBehaviour
             go.transform.parent = GameObject.Find("Anchor").transform;
             go.transform.localPosition = new Vector3(0, 0, 20);
             friendDetailUI = go.GetComponent<FriendDetailUI>();
-            friendDetailUI.Init(m_PlayerInfo);
+            friendDetailUI.Init(info);
 
             GlobalObj = friendDetailUI;
         }
