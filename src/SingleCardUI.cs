@@ -159,14 +159,14 @@ public class SingleCardUI : MonoBehaviour {
 		// A bag ID or type of -1 means no draw to repeat, so the button is left as it is.
 		if(propCard.m_CardBagID != -1 && propCard.m_CardType != -1)
 		{
-			bool bFlag = true;
+			bool bEnough = true;
 			// Price per card type: 0 costs 20000 silver, 2 costs 100000 silver, and 1 and 3 cost
 			// gold, more for bag IDs 1 to 4.
 			if(propCard.m_CardType == 0)
 			{
 				if(propMain.CheckSilver(20000, false) == false)
 				{
-					bFlag = false;
+					bEnough = false;
 				}
 			}
 			
@@ -174,7 +174,7 @@ public class SingleCardUI : MonoBehaviour {
 			{
 				if(propMain.CheckSilver(100000, false) == false)
 				{
-					bFlag = false;
+					bEnough = false;
 				}
 			}
 			
@@ -184,14 +184,14 @@ public class SingleCardUI : MonoBehaviour {
 				{
 					if(propMain.CheckGold(298, false) == false)
 					{
-						bFlag = false;
+						bEnough = false;
 					}
 				}
 				else
 				{
 					if(propMain.CheckGold(248, false) == false)
 					{
-						bFlag = false;
+						bEnough = false;
 					}
 				}
 			}
@@ -202,40 +202,40 @@ public class SingleCardUI : MonoBehaviour {
 				{
 					if(propMain.CheckGold(1488, false) == false)
 					{
-						bFlag = false;
+						bEnough = false;
 					}
 				}
 				else
 				{
 					if(propMain.CheckGold(1288, false) == false)
 					{
-						bFlag = false;
+						bEnough = false;
 					}
 				}
 			}
 
 			// This only ever disables the button; it is never re-enabled here.
-			if(bFlag == false)
+			if(bEnough == false)
 			{
 				SetBtnEnable(m_GachaAgainBtn, false);
 			}
 		}		
 	}
 	
-	private void SetBtnEnable(UIButton btn, bool flag)
+	private void SetBtnEnable(UIButton btn, bool bEnable)
 	{
 		Color defaultColor = btn.defaultColor;
 		Color disableColor = btn.disabledColor;
 		UISprite[] sprite = btn.GetComponentsInChildren<UISprite>();
 		
-		btn.isEnabled = flag;
+		btn.isEnabled = bEnable;
 		foreach(UISprite n in sprite)
 		{
 			// The sprite named "Background" keeps its own color; only the other sprites take on
 			// the enabled or disabled tint.
 			if(n.name != "Background")
 			{
-				if(flag)
+				if(bEnable)
 				{
 					n.color = defaultColor;
 				}
