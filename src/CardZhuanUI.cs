@@ -138,8 +138,8 @@ public class CardZhuanUI : CommonUI, IObserver
         Object transformEffect = Resources.Load("UIEffect/TransformEffect1");
         Object transformMatEffect = Resources.Load("UIEffect/TransformEffect2");
 
-        GameObject effInstance = null;
-        GameObject effInstance1 = null;
+        GameObject matEffectInstance = null;
+        GameObject cardEffectInstance = null;
 
         // Only the first five material slots hold icons, matching the five slots ShowMaterial
         // fills.
@@ -150,12 +150,12 @@ public class CardZhuanUI : CommonUI, IObserver
             {
                 // The delay lets the material effect appear before the icon disappears.
                 GameObject.DestroyObject(effObj.gameObject, 0.4f);
-                effInstance = GameObject.Instantiate(transformMatEffect) as GameObject;
-                if (effInstance != null)
+                matEffectInstance = GameObject.Instantiate(transformMatEffect) as GameObject;
+                if (matEffectInstance != null)
                 {
-                    effInstance.name = "Effect";
-                    effInstance.transform.parent = MatSlots[i].transform;
-                    effInstance.transform.localPosition = new Vector3(0, 0, -1);
+                    matEffectInstance.name = "Effect";
+                    matEffectInstance.transform.parent = MatSlots[i].transform;
+                    matEffectInstance.transform.localPosition = new Vector3(0, 0, -1);
                 }
             }
 
@@ -184,12 +184,12 @@ public class CardZhuanUI : CommonUI, IObserver
             {
                 GameObject.DestroyObject(effObj.gameObject, 0.8f);
 
-                effInstance1 = GameObject.Instantiate(transformEffect) as GameObject;
-                if (effInstance1 != null)
+                cardEffectInstance = GameObject.Instantiate(transformEffect) as GameObject;
+                if (cardEffectInstance != null)
                 {
-                    effInstance1.name = "Effect";
-                    effInstance1.transform.parent = CardSlot.transform;
-                    effInstance1.transform.localPosition = new Vector3(0, 0, -3);
+                    cardEffectInstance.name = "Effect";
+                    cardEffectInstance.transform.parent = CardSlot.transform;
+                    cardEffectInstance.transform.localPosition = new Vector3(0, 0, -3);
                 }
             }
         }
@@ -199,11 +199,11 @@ public class CardZhuanUI : CommonUI, IObserver
         LifeLabel.text = string.Empty;
         SkillLabel.text = string.Empty;
 
-        // effInstance1 is only assigned when a CardIcon child was found and the effect loaded.
+        // cardEffectInstance is only assigned when a CardIcon child was found and the effect loaded.
         UISpriteAnimation anim = null;
-        if (effInstance1 != null)
+        if (cardEffectInstance != null)
         {
-            anim = effInstance1.GetComponent<UISpriteAnimation>();
+            anim = cardEffectInstance.GetComponent<UISpriteAnimation>();
         }
         if (anim != null)
         {
