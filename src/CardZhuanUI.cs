@@ -300,12 +300,12 @@ public class CardZhuanUI : CommonUI, IObserver
     /// </summary>
     IEnumerator DoSpriteFadeInAndOut(UISprite sp)
     {
-        bool bFlag = false;
+        bool bFadeOut = false;
         float alpha = 0;
 
         while(true)
         {
-            if (!bFlag)
+            if (!bFadeOut)
             {
                 alpha += Time.deltaTime * 6;
             }
@@ -316,11 +316,11 @@ public class CardZhuanUI : CommonUI, IObserver
 
             sp.alpha = alpha;
 
-            if (!bFlag)
+            if (!bFadeOut)
             {
                 if (alpha >= 1.0f)
                 {
-                    bFlag = true;
+                    bFadeOut = true;
                 }
             }
             else
@@ -345,12 +345,12 @@ public class CardZhuanUI : CommonUI, IObserver
     {
         UISprite sp = go.GetComponent<UISprite>();
 
-        bool bFlag = true;
+        bool bFadeOut = true;
         float alpha = 1.0f;
 
         while (true)
         {
-            if (bFlag)
+            if (bFadeOut)
             {
                 alpha -= Time.deltaTime;
             }
@@ -361,18 +361,18 @@ public class CardZhuanUI : CommonUI, IObserver
 
             sp.alpha = alpha;
 
-            if (!bFlag)
+            if (!bFadeOut)
             {
                 if (alpha >= 1.0f)
                 {
-                    bFlag = true;
+                    bFadeOut = true;
                 }
             }
             else
             {
                 if (alpha <= 0.0f)
                 {
-                    bFlag = false;
+                    bFadeOut = false;
                 }
             }
 
@@ -615,10 +615,10 @@ public class CardZhuanUI : CommonUI, IObserver
     {
         yield return new WaitForSeconds(2.0f);
         float alpha = 1.0f;
-        bool bFlag = true;
+        bool bFadeOut = true;
         while(true)
         {
-            if (bFlag)
+            if (bFadeOut)
             {
                 alpha -= Time.deltaTime;
             }
@@ -640,11 +640,11 @@ public class CardZhuanUI : CommonUI, IObserver
                 }
             }
 
-            if (!bFlag)
+            if (!bFadeOut)
             {
                 if (alpha >= 1.0f)
                 {
-                    bFlag = true;
+                    bFadeOut = true;
                     yield return new WaitForSeconds(0.5f);
                 }
             }
@@ -652,7 +652,7 @@ public class CardZhuanUI : CommonUI, IObserver
             {
                 if (alpha <= 0.0f)
                 {
-                    bFlag = false;
+                    bFadeOut = false;
                 }
             }
 

@@ -355,14 +355,14 @@ public class SingleCardUI : MonoBehaviour {
 		yield return new WaitForSeconds(0.3f);
 		
 		float alpha = 1.0f;
-		bool bFlag = true;
+		bool bFadeOut = true;
 		UISprite sp = LeftArrow.GetComponent<UISprite>();
 		
 		// Fades between 1 and 0 at one unit per second, so a full blink takes about two seconds,
 		// until the flag is cleared.
 		while(m_bLeftArrowTwinkle)
 		{
-			if(bFlag)
+			if(bFadeOut)
 			{
 				alpha -= Time.deltaTime;
 			}
@@ -376,18 +376,18 @@ public class SingleCardUI : MonoBehaviour {
 				sp.alpha = alpha;
 			}
 			
-			if(bFlag == false)
+			if(bFadeOut == false)
 			{
 				if(alpha >= 1.0f)
 				{
-					bFlag = true;
+					bFadeOut = true;
 				}
 			}
 			else
 			{
 				if(alpha <= 0.0f)
 				{
-					bFlag = false;
+					bFadeOut = false;
 				}
 			}
 			
@@ -403,12 +403,12 @@ public class SingleCardUI : MonoBehaviour {
 		yield return new WaitForSeconds(0.3f);
 		
 		float alpha = 1.0f;
-		bool bFlag = true;
+		bool bFadeOut = true;
 		UISprite sp = RightArrow.GetComponent<UISprite>();
 		
 		while(m_bRightArrowTwinkle)
 		{
-			if(bFlag)
+			if(bFadeOut)
 			{
 				alpha -= Time.deltaTime;
 			}
@@ -422,18 +422,18 @@ public class SingleCardUI : MonoBehaviour {
 				sp.alpha = alpha;
 			}
 			
-			if(bFlag == false)
+			if(bFadeOut == false)
 			{
 				if(alpha >= 1.0f)
 				{
-					bFlag = true;
+					bFadeOut = true;
 				}
 			}
 			else
 			{
 				if(alpha <= 0.0f)
 				{
-					bFlag = false;
+					bFadeOut = false;
 				}
 			}
 			
@@ -715,12 +715,12 @@ public class SingleCardUI : MonoBehaviour {
 		yield return new WaitForSeconds(2.0f);
 		
 		float alpha = 1.0f;
-		bool bFlag = true;
+		bool bFadeOut = true;
 		// Runs until StopCoroutine or until the object is destroyed, and pauses 0.5 s each time it
 		// is fully visible again.
 		while(true)
 		{
-			if(bFlag)
+			if(bFadeOut)
 			{
 				alpha -= Time.deltaTime;
 			}
@@ -739,11 +739,11 @@ public class SingleCardUI : MonoBehaviour {
 				}
 			}
 			
-			if(bFlag == false)
+			if(bFadeOut == false)
 			{
 				if(alpha >= 1.0f)
 				{
-					bFlag = true;
+					bFadeOut = true;
 					yield return new WaitForSeconds(0.5f);					
 				}
 			}
@@ -751,7 +751,7 @@ public class SingleCardUI : MonoBehaviour {
 			{
 				if(alpha <= 0.0f)
 				{
-					bFlag = false;
+					bFadeOut = false;
 				}
 			}
 			
