@@ -138,8 +138,8 @@ public class CardZhuanUI : CommonUI, IObserver
         Object transformEffect = Resources.Load("UIEffect/TransformEffect1");
         Object transformMatEffect = Resources.Load("UIEffect/TransformEffect2");
 
-        GameObject effInstance = null;
-        GameObject effInstance1 = null;
+        GameObject matEffectInstance = null;
+        GameObject cardEffectInstance = null;
 
         // Only the first five material slots hold icons, matching the five slots ShowMaterial
         // fills.
@@ -150,12 +150,12 @@ public class CardZhuanUI : CommonUI, IObserver
             {
                 // The delay lets the material effect appear before the icon disappears.
                 GameObject.DestroyObject(effObj.gameObject, 0.4f);
-                effInstance = GameObject.Instantiate(transformMatEffect) as GameObject;
-                if (effInstance != null)
+                matEffectInstance = GameObject.Instantiate(transformMatEffect) as GameObject;
+                if (matEffectInstance != null)
                 {
-                    effInstance.name = "Effect";
-                    effInstance.transform.parent = MatSlots[i].transform;
-                    effInstance.transform.localPosition = new Vector3(0, 0, -1);
+                    matEffectInstance.name = "Effect";
+                    matEffectInstance.transform.parent = MatSlots[i].transform;
+                    matEffectInstance.transform.localPosition = new Vector3(0, 0, -1);
                 }
             }
 
@@ -184,12 +184,12 @@ public class CardZhuanUI : CommonUI, IObserver
             {
                 GameObject.DestroyObject(effObj.gameObject, 0.8f);
 
-                effInstance1 = GameObject.Instantiate(transformEffect) as GameObject;
-                if (effInstance1 != null)
+                cardEffectInstance = GameObject.Instantiate(transformEffect) as GameObject;
+                if (cardEffectInstance != null)
                 {
-                    effInstance1.name = "Effect";
-                    effInstance1.transform.parent = CardSlot.transform;
-                    effInstance1.transform.localPosition = new Vector3(0, 0, -3);
+                    cardEffectInstance.name = "Effect";
+                    cardEffectInstance.transform.parent = CardSlot.transform;
+                    cardEffectInstance.transform.localPosition = new Vector3(0, 0, -3);
                 }
             }
         }
@@ -199,11 +199,11 @@ public class CardZhuanUI : CommonUI, IObserver
         LifeLabel.text = string.Empty;
         SkillLabel.text = string.Empty;
 
-        // effInstance1 is only assigned when a CardIcon child was found and the effect loaded.
+        // cardEffectInstance is only assigned when a CardIcon child was found and the effect loaded.
         UISpriteAnimation anim = null;
-        if (effInstance1 != null)
+        if (cardEffectInstance != null)
         {
-            anim = effInstance1.GetComponent<UISpriteAnimation>();
+            anim = cardEffectInstance.GetComponent<UISpriteAnimation>();
         }
         if (anim != null)
         {
@@ -241,7 +241,7 @@ public class CardZhuanUI : CommonUI, IObserver
             // in front of the card at z -3.
             go.AddComponent<UIPanel>();
 
-            sp = NGUITools.AddSprite(go, CardLevelupAtlas, CardLevelupAtlas.spriteList[26].name);
+            sp = NGUITools.AddSprite(go, CardLevelupAtlas, CardLevelupAtlas.spriteList[ConstValue.CardTransformEffect].name);
             if (sp != null)
             {
                 sp.MakePixelPerfect();
@@ -300,12 +300,12 @@ public class CardZhuanUI : CommonUI, IObserver
     /// </summary>
     IEnumerator DoSpriteFadeInAndOut(UISprite sp)
     {
-        bool bFlag = false;
+        bool bFadeOut = false;
         float alpha = 0;
 
         while(true)
         {
-            if (!bFlag)
+            if (!bFadeOut)
             {
                 alpha += Time.deltaTime * 6;
             }
@@ -316,11 +316,11 @@ public class CardZhuanUI : CommonUI, IObserver
 
             sp.alpha = alpha;
 
-            if (!bFlag)
+            if (!bFadeOut)
             {
                 if (alpha >= 1.0f)
                 {
-                    bFlag = true;
+                    bFadeOut = true;
                 }
             }
             else
@@ -345,12 +345,12 @@ public class CardZhuanUI : CommonUI, IObserver
     {
         UISprite sp = go.GetComponent<UISprite>();
 
-        bool bFlag = true;
+        bool bFadeOut = true;
         float alpha = 1.0f;
 
         while (true)
         {
-            if (bFlag)
+            if (bFadeOut)
             {
                 alpha -= Time.deltaTime;
             }
@@ -361,18 +361,18 @@ public class CardZhuanUI : CommonUI, IObserver
 
             sp.alpha = alpha;
 
-            if (!bFlag)
+            if (!bFadeOut)
             {
                 if (alpha >= 1.0f)
                 {
-                    bFlag = true;
+                    bFadeOut = true;
                 }
             }
             else
             {
                 if (alpha <= 0.0f)
                 {
-                    bFlag = false;
+                    bFadeOut = false;
                 }
             }
 
@@ -553,19 +553,19 @@ public class CardZhuanUI : CommonUI, IObserver
         switch (zhuanVal)
         {
             case 1:
-                index = 7;
+                index = ConstValue.MAINPAGETRANSFORM_ONE;
                 break;
             case 2:
-                index = 12;
+                index = ConstValue.MAINPAGETRANSFORM_TWO;
                 break;
             case 3:
-                index = 10; 
+                index = ConstValue.MAINPAGETRANSFORM_THREE; 
                 break;
             case 4:
-                index = 11;
+                index = ConstValue.MAINPAGETRANSFORM_FOUR;
                 break;
             case 5:
-                index = 8;
+                index = ConstValue.MAINPAGETRANSFORM_MAX;
                 break;
         }
 
@@ -582,7 +582,7 @@ public class CardZhuanUI : CommonUI, IObserver
         }
         else
         {
-            UISprite sp = NGUITools.AddSprite(TransformSlots[slot], m_MainPageAtlas, m_MainPageAtlas.spriteList[9].name);
+            UISprite sp = NGUITools.AddSprite(TransformSlots[slot], m_MainPageAtlas, m_MainPageAtlas.spriteList[ConstValue.MAINPAGETRANSFORM_ADD].name);
             if (sp)
             {
                 sp.name = "add";
@@ -615,10 +615,10 @@ public class CardZhuanUI : CommonUI, IObserver
     {
         yield return new WaitForSeconds(2.0f);
         float alpha = 1.0f;
-        bool bFlag = true;
+        bool bFadeOut = true;
         while(true)
         {
-            if (bFlag)
+            if (bFadeOut)
             {
                 alpha -= Time.deltaTime;
             }
@@ -640,11 +640,11 @@ public class CardZhuanUI : CommonUI, IObserver
                 }
             }
 
-            if (!bFlag)
+            if (!bFadeOut)
             {
                 if (alpha >= 1.0f)
                 {
-                    bFlag = true;
+                    bFadeOut = true;
                     yield return new WaitForSeconds(0.5f);
                 }
             }
@@ -652,7 +652,7 @@ public class CardZhuanUI : CommonUI, IObserver
             {
                 if (alpha <= 0.0f)
                 {
-                    bFlag = false;
+                    bFadeOut = false;
                 }
             }
 
@@ -816,7 +816,7 @@ public class CardZhuanUI : CommonUI, IObserver
         {
             if (bLeft)
             {
-                UISprite sp = NGUITools.AddSprite(StarSlots[i], m_Atlas, m_Atlas.spriteList[3].name);
+                UISprite sp = NGUITools.AddSprite(StarSlots[i], m_Atlas, m_Atlas.spriteList[ConstValue.StarFlag].name);
                 if (sp)
                 {
                     sp.MakePixelPerfect();
@@ -824,7 +824,7 @@ public class CardZhuanUI : CommonUI, IObserver
             }
             else
             {
-                UISprite sp = NGUITools.AddSprite(StarSlots1[i], m_Atlas, m_Atlas.spriteList[3].name);
+                UISprite sp = NGUITools.AddSprite(StarSlots1[i], m_Atlas, m_Atlas.spriteList[ConstValue.StarFlag].name);
                 if (sp)
                 {
                     sp.MakePixelPerfect();

@@ -159,14 +159,14 @@ public class SingleCardUI : MonoBehaviour {
 		// A bag ID or type of -1 means no draw to repeat, so the button is left as it is.
 		if(propCard.m_CardBagID != -1 && propCard.m_CardType != -1)
 		{
-			bool bFlag = true;
+			bool bEnough = true;
 			// Price per card type: 0 costs 20000 silver, 2 costs 100000 silver, and 1 and 3 cost
 			// gold, more for bag IDs 1 to 4.
 			if(propCard.m_CardType == 0)
 			{
 				if(propMain.CheckSilver(20000, false) == false)
 				{
-					bFlag = false;
+					bEnough = false;
 				}
 			}
 			
@@ -174,7 +174,7 @@ public class SingleCardUI : MonoBehaviour {
 			{
 				if(propMain.CheckSilver(100000, false) == false)
 				{
-					bFlag = false;
+					bEnough = false;
 				}
 			}
 			
@@ -184,14 +184,14 @@ public class SingleCardUI : MonoBehaviour {
 				{
 					if(propMain.CheckGold(298, false) == false)
 					{
-						bFlag = false;
+						bEnough = false;
 					}
 				}
 				else
 				{
 					if(propMain.CheckGold(248, false) == false)
 					{
-						bFlag = false;
+						bEnough = false;
 					}
 				}
 			}
@@ -202,40 +202,40 @@ public class SingleCardUI : MonoBehaviour {
 				{
 					if(propMain.CheckGold(1488, false) == false)
 					{
-						bFlag = false;
+						bEnough = false;
 					}
 				}
 				else
 				{
 					if(propMain.CheckGold(1288, false) == false)
 					{
-						bFlag = false;
+						bEnough = false;
 					}
 				}
 			}
 
 			// This only ever disables the button; it is never re-enabled here.
-			if(bFlag == false)
+			if(bEnough == false)
 			{
 				SetBtnEnable(m_GachaAgainBtn, false);
 			}
 		}		
 	}
 	
-	private void SetBtnEnable(UIButton btn, bool flag)
+	private void SetBtnEnable(UIButton btn, bool bEnable)
 	{
 		Color defaultColor = btn.defaultColor;
 		Color disableColor = btn.disabledColor;
 		UISprite[] sprite = btn.GetComponentsInChildren<UISprite>();
 		
-		btn.isEnabled = flag;
+		btn.isEnabled = bEnable;
 		foreach(UISprite n in sprite)
 		{
 			// The sprite named "Background" keeps its own color; only the other sprites take on
 			// the enabled or disabled tint.
 			if(n.name != "Background")
 			{
-				if(flag)
+				if(bEnable)
 				{
 					n.color = defaultColor;
 				}
@@ -355,14 +355,14 @@ public class SingleCardUI : MonoBehaviour {
 		yield return new WaitForSeconds(0.3f);
 		
 		float alpha = 1.0f;
-		bool bFlag = true;
+		bool bFadeOut = true;
 		UISprite sp = LeftArrow.GetComponent<UISprite>();
 		
 		// Fades between 1 and 0 at one unit per second, so a full blink takes about two seconds,
 		// until the flag is cleared.
 		while(m_bLeftArrowTwinkle)
 		{
-			if(bFlag)
+			if(bFadeOut)
 			{
 				alpha -= Time.deltaTime;
 			}
@@ -376,18 +376,18 @@ public class SingleCardUI : MonoBehaviour {
 				sp.alpha = alpha;
 			}
 			
-			if(bFlag == false)
+			if(bFadeOut == false)
 			{
 				if(alpha >= 1.0f)
 				{
-					bFlag = true;
+					bFadeOut = true;
 				}
 			}
 			else
 			{
 				if(alpha <= 0.0f)
 				{
-					bFlag = false;
+					bFadeOut = false;
 				}
 			}
 			
@@ -403,12 +403,12 @@ public class SingleCardUI : MonoBehaviour {
 		yield return new WaitForSeconds(0.3f);
 		
 		float alpha = 1.0f;
-		bool bFlag = true;
+		bool bFadeOut = true;
 		UISprite sp = RightArrow.GetComponent<UISprite>();
 		
 		while(m_bRightArrowTwinkle)
 		{
-			if(bFlag)
+			if(bFadeOut)
 			{
 				alpha -= Time.deltaTime;
 			}
@@ -422,18 +422,18 @@ public class SingleCardUI : MonoBehaviour {
 				sp.alpha = alpha;
 			}
 			
-			if(bFlag == false)
+			if(bFadeOut == false)
 			{
 				if(alpha >= 1.0f)
 				{
-					bFlag = true;
+					bFadeOut = true;
 				}
 			}
 			else
 			{
 				if(alpha <= 0.0f)
 				{
-					bFlag = false;
+					bFadeOut = false;
 				}
 			}
 			
@@ -564,7 +564,7 @@ public class SingleCardUI : MonoBehaviour {
 			// 画星星
 			if(i < level)
 			{
-				sp = NGUITools.AddSprite(StarSlots[i], m_Atlas, m_Atlas.spriteList[3].name);
+				sp = NGUITools.AddSprite(StarSlots[i], m_Atlas, m_Atlas.spriteList[ConstValue.StarFlag].name);
 				if(sp)
 				{
 					sp.name = "star";
@@ -583,19 +583,19 @@ public class SingleCardUI : MonoBehaviour {
 		int spriteID = -1;
 		if(id == 0)
 		{
-			spriteID = 3;	// 黑
+			spriteID = ConstValue.SHUFLAG_ATLAS_INDEX;	// 黑
 		}
 		else if(id == 1)
 		{
-			spriteID = 2;	// 银
+			spriteID = ConstValue.WUFLAG_ATLAS_INDEX;	// 银
 		}
 		else if(id == 2)
 		{
-			spriteID = 4;	// 金
+			spriteID = ConstValue.WEIFLAG_ATLAS_INDEX;	// 金
 		}
 		else if(id == 3)
 		{
-			spriteID = 7;	// 紫
+			spriteID = ConstValue.QUNFLAG_ATLAS_INDEX;	// 紫
 		}
 		
 		// The last card's flag goes first, so an unknown group ID shows none.
@@ -657,23 +657,23 @@ public class SingleCardUI : MonoBehaviour {
 		switch(zhuanVal)
 		{
 		case 1:
-			index = 7; 	// 射手
+			index = ConstValue.MAINPAGETRANSFORM_ONE; 	// 射手
 			break;
 			
 		case 2:
-			index = 12; // 水瓶
+			index = ConstValue.MAINPAGETRANSFORM_TWO; // 水瓶
 			break;
 		
 		case 3:
-			index = 10; // 天蝎
+			index = ConstValue.MAINPAGETRANSFORM_THREE; // 天蝎
 			break;
 	
 		case 4:
-			index = 11; // 双子
+			index = ConstValue.MAINPAGETRANSFORM_FOUR; // 双子
 			break;
 		
 		case 5:
-			index = 8; 	// 狮子
+			index = ConstValue.MAINPAGETRANSFORM_MAX; 	// 狮子
 			break;
 		}
 		
@@ -692,7 +692,7 @@ public class SingleCardUI : MonoBehaviour {
 		else
 		{
 			// 添加一个转数字母
-			UISprite sp = NGUITools.AddSprite(TransformSlot, m_MainPageAtlas, m_MainPageAtlas.spriteList[9].name);
+			UISprite sp = NGUITools.AddSprite(TransformSlot, m_MainPageAtlas, m_MainPageAtlas.spriteList[ConstValue.MAINPAGETRANSFORM_ADD].name);
 			if(sp)
 			{
 				sp.MakePixelPerfect();
@@ -715,12 +715,12 @@ public class SingleCardUI : MonoBehaviour {
 		yield return new WaitForSeconds(2.0f);
 		
 		float alpha = 1.0f;
-		bool bFlag = true;
+		bool bFadeOut = true;
 		// Runs until StopCoroutine or until the object is destroyed, and pauses 0.5 s each time it
 		// is fully visible again.
 		while(true)
 		{
-			if(bFlag)
+			if(bFadeOut)
 			{
 				alpha -= Time.deltaTime;
 			}
@@ -739,11 +739,11 @@ public class SingleCardUI : MonoBehaviour {
 				}
 			}
 			
-			if(bFlag == false)
+			if(bFadeOut == false)
 			{
 				if(alpha >= 1.0f)
 				{
-					bFlag = true;
+					bFadeOut = true;
 					yield return new WaitForSeconds(0.5f);					
 				}
 			}
@@ -751,7 +751,7 @@ public class SingleCardUI : MonoBehaviour {
 			{
 				if(alpha <= 0.0f)
 				{
-					bFlag = false;
+					bFadeOut = false;
 				}
 			}
 			
