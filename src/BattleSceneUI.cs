@@ -821,12 +821,12 @@ public class BattleSceneUI : MonoBehaviour
 	{
 		yield return new WaitForSeconds(0.2f);
 	
-		int index = 3;
-		int index1 = 2;
+		int index = ConstValue.Battle_EnenyComing_Background;
+		int index1 = ConstValue.Battle_EnenyComing;
 		if( bChangeCard )
 		{
-			index = 6;
-			index1 = 1;
+			index = ConstValue.Battle_ChangeCard_Background;
+			index1 = ConstValue.Battle_ChangeCard;
 		}
 		UISprite sp = NGUITools.AddSprite(gameObject, BattleSceneAtlas, BattleSceneAtlas.spriteList[index].name);
 		UISprite sp1 = NGUITools.AddSprite(gameObject, BattleSceneAtlas, BattleSceneAtlas.spriteList[index1].name);
@@ -1035,17 +1035,17 @@ public class BattleSceneUI : MonoBehaviour
 		{
 		case 0:		//normal
 		{
-			speedupSprite.spriteName = BattleAtlas.spriteList[43].name;
+			speedupSprite.spriteName = BattleAtlas.spriteList[ConstValue.BattleSpeedup_1].name;
 			break;
 		}
 		case 1:		//one and half
 		{
-			speedupSprite.spriteName = BattleAtlas.spriteList[26].name;
+			speedupSprite.spriteName = BattleAtlas.spriteList[ConstValue.BattleSpeedup_2].name;
 			break;
 		}
 		case 2:		//double
 		{
-			speedupSprite.spriteName = BattleAtlas.spriteList[44].name;
+			speedupSprite.spriteName = BattleAtlas.spriteList[ConstValue.BattleSpeedup_3].name;
 			break;
 		}
 		default:
@@ -1175,7 +1175,7 @@ public class BattleSceneUI : MonoBehaviour
 
 		// 13 is the fallback when no round is known. Rounds 1, 2 and 3 use 13, 14 and 16, and old
 		// saves derive the round from currentBattleId.
-		int index = 13;
+		int index = ConstValue.BattleRound_1;
 		if (m_StageStateProto != null)
 		{
 			if (num == -1)
@@ -1183,11 +1183,11 @@ public class BattleSceneUI : MonoBehaviour
 				//it is a old save data
 				if (m_StageStateProto.currentBattleId == 1)
 				{
-					index = 14;
+					index = ConstValue.BattleRound_2;
 				}
 				else if (m_StageStateProto.currentBattleId == 2)
 				{
-					index = 16;
+					index = ConstValue.BattleRound_3;
 				}
 				
 			}
@@ -1196,15 +1196,15 @@ public class BattleSceneUI : MonoBehaviour
 				//set round number
 				if (num == 1)
 				{
-					index = 13;
+					index = ConstValue.BattleRound_1;
 				}
 				else if (num == 2)
 				{
-					index = 14;
+					index = ConstValue.BattleRound_2;
 				}
 				else if (num == 3)
 				{
-					index = 16;
+					index = ConstValue.BattleRound_3;
 				}
 			}
 		}
@@ -1218,7 +1218,7 @@ public class BattleSceneUI : MonoBehaviour
 			sp1.transform.localPosition = new Vector3(-50, 20, -1);
 		}
 
-		sp2 = NGUITools.AddSprite(gameObject, BattleSceneAtlas, BattleSceneAtlas.spriteList[15].name);
+		sp2 = NGUITools.AddSprite(gameObject, BattleSceneAtlas, BattleSceneAtlas.spriteList[ConstValue.BattleRound_Seperate].name);
 		if( sp2 )
 		{
 			sp2.name = "sep";
@@ -1227,7 +1227,7 @@ public class BattleSceneUI : MonoBehaviour
 			sp2.transform.localPosition = new Vector3(0, 0, -1);
 		}
 
-		sp3 = NGUITools.AddSprite(gameObject, BattleSceneAtlas, BattleSceneAtlas.spriteList[16].name);
+		sp3 = NGUITools.AddSprite(gameObject, BattleSceneAtlas, BattleSceneAtlas.spriteList[ConstValue.BattleRound_3].name);
 		if( sp3 )
 		{
 			sp3.name = "num2";
@@ -1424,7 +1424,7 @@ public class BattleSceneUI : MonoBehaviour
 	IEnumerator DoShowStimulate()
 	{
 		int index = 6;
-		int index1 = 13;
+		int index1 = ConstValue.PVP_StimulateBattle;
 
 		UISprite sp = NGUITools.AddSprite(gameObject, BattleSceneAtlas, BattleSceneAtlas.spriteList[index].name);
 		if( sp )
@@ -1891,7 +1891,7 @@ public class BattleSceneUI : MonoBehaviour
 		// Once any own card has died, the next ShowOwnSandbox rebuilds the slots instead of only
 		// refilling the bars.
 		bHasOwnDie = true;
-		UISprite sp = NGUITools.AddSprite(t.gameObject, BattleSceneAtlas, BattleSceneAtlas.spriteList[12].name);
+		UISprite sp = NGUITools.AddSprite(t.gameObject, BattleSceneAtlas, BattleSceneAtlas.spriteList[ConstValue.Battle_Die].name);
 		if( sp )
 		{
 			sp.name = "sprite0";
@@ -1900,7 +1900,7 @@ public class BattleSceneUI : MonoBehaviour
 			sp.transform.localScale *= SCALE_FACTOR;
 		}
 		
-		UISprite sp1 = NGUITools.AddSprite(t.gameObject, BattleSceneAtlas, BattleSceneAtlas.spriteList[11].name);
+		UISprite sp1 = NGUITools.AddSprite(t.gameObject, BattleSceneAtlas, BattleSceneAtlas.spriteList[ConstValue.Battle_Die_Zhen].name);
 		if( sp1 )
 		{
 			sp1.name = "sprite0";
@@ -1909,7 +1909,7 @@ public class BattleSceneUI : MonoBehaviour
 			sp1.alpha = 0;
 		}
 		
-		UISprite sp2 = NGUITools.AddSprite(t.gameObject, BattleSceneAtlas, BattleSceneAtlas.spriteList[10].name);
+		UISprite sp2 = NGUITools.AddSprite(t.gameObject, BattleSceneAtlas, BattleSceneAtlas.spriteList[ConstValue.Battle_Die_Wang].name);
 		if( sp2 )
 		{
 			sp2.name = "sprite0";
@@ -2025,11 +2025,11 @@ public class BattleSceneUI : MonoBehaviour
 			UISprite us = null;
 			if (goldBox)
 			{
-				us = NGUITools.AddSprite(t.gameObject, BattleAtlas, BattleAtlas.spriteList[27].name);
+				us = NGUITools.AddSprite(t.gameObject, BattleAtlas, BattleAtlas.spriteList[ConstValue.BATTLESCENE_BOXDROP_BATTLEATLASINDEX].name);
 			}
 			else
 			{
-				us = NGUITools.AddSprite(t.gameObject, BattleAtlas, BattleAtlas.spriteList[41].name);
+				us = NGUITools.AddSprite(t.gameObject, BattleAtlas, BattleAtlas.spriteList[ConstValue.BATTLESCENE_SILVERBOXDROP].name);
 			}
 
 			if( us )

@@ -621,7 +621,7 @@ Utility.DebugLogWarning(">>>>> DoInit : " + id);
 					label.transform.localPosition = new Vector3(-220, 444, -1);
 				}
 
-				UISprite sp = NGUITools.AddSprite(gameObject, BattleAtlas, BattleAtlas.spriteList[35].name);
+				UISprite sp = NGUITools.AddSprite(gameObject, BattleAtlas, BattleAtlas.spriteList[ConstValue.BattleAtlas_Box].name);
 				if (sp)
 				{
 					sp.name = "box";
