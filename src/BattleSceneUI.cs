@@ -1783,10 +1783,10 @@ public class BattleSceneUI : MonoBehaviour
 		BattleArgs args = new BattleArgs();
 		// The server sends a positive amount in both cases. It is negated for attacks so that
 		// args.changeHp is signed: healing adds and damage subtracts.
-		args.changeHp = (int)(bCure ? info.changeHp : -info.changeHp);
+		args.changeHp = bCure ? info.changeHp : -info.changeHp;
 		args.type = info.type;
 		args.slot = slot;
-		args.hp = (int)info.curHp;
+		args.hp = info.curHp;
 		args.reward = info.reward;
 		args.bCure = bCure;
 		args.hitPoint = info.hitPoint;

@@ -533,7 +533,7 @@ Utility.DebugLogWarning(">>>>> DoInit : " + id);
 				}
 				EnterBattleScene(id);
 				Globals.Instance.SoundManager.NotifySoundSwitch(SoundManager.SoundType.BattleSound);
-				myth.BattleResultProto proto = (myth.BattleResultProto)Globals.Instance.BattleManager.m_BattleResult[0];
+				myth.BattleResultProto proto = Globals.Instance.BattleManager.m_BattleResult[0];
 				System.Collections.Generic.List<myth.FighterProto> fights = proto.fighters;
 				for (int i = 0; i < fights.Count; i++)
 				{
