@@ -286,10 +286,10 @@ public class BattleSceneUI : MonoBehaviour
 		if (info != null && info.currentBattleId != 0 && bOwnSandboxShow == true && bHasOwnDie == false)
 		{
 			//to update hp bar
-			for (int a = 0; a < 6; a++)
+			for (int i = 0; i < 6; i++)
 			{
 				//for cards in battle slots
-				UISlider us = bottleSlots[a].GetComponentInChildren<UISlider>();
+				UISlider us = bottleSlots[i].GetComponentInChildren<UISlider>();
 				if (us != null)
 				{
 					us.sliderValue = 1;
@@ -1129,7 +1129,7 @@ public class BattleSceneUI : MonoBehaviour
 			m_OnChangeCardFinish(true);
 	}
 
-	IEnumerator DoChangeCardAnim(GameObject tocard, GameObject fromCard, Actor m_Acor, bool isBoss)
+	IEnumerator DoChangeCardAnim(GameObject tocard, GameObject fromCard, Actor actor, bool isBoss)
 	{
 		Transform blood = fromCard.transform.Find("BloodBar");
 		if( blood )
@@ -1164,7 +1164,7 @@ public class BattleSceneUI : MonoBehaviour
 
 		// Re-initialises the actor after the icon swap, presumably so it picks up the new CardIcon
 		// child.
-		m_Acor.Init();
+		actor.Init();
 	}
 
 	public void ShowRound(int num = -1)
