@@ -544,10 +544,10 @@ Utility.DebugLogWarning(">>>>> DoInit : " + id);
 						GameObject slot = new GameObject();
 						slot.name = "slot" + (fights[i].id - 6);
 						slot.transform.parent = transform;
-						int add = fights[i].id - 6;
+						int slotIndex = fights[i].id - 6;
 						// Only a slot index of 1 gets a position; slot 0 stays at the parent
 						// origin and slots 2 and up are made but not placed.
-						switch (add)
+						switch (slotIndex)
 						{
 							case 0:
 							{
