@@ -8,8 +8,8 @@ using Proto3;
 public class CameraScroll : MonoBehaviour
 {
 	private Transform myTransform;
-	private float t = 0.0f;
-	private float a = 0.0f;
+	private float targetScroll = 0.0f;
+	private float scroll = 0.0f;
 	private bool startFlag = false;
 	private Transform animMover;
 	private Vector3 originPos;
@@ -57,8 +57,8 @@ public class CameraScroll : MonoBehaviour
 
 	// Update is called once per frame
 	void Update () {
-		float a0 = Input.GetAxis("Mouse ScrollWheel");
-		if(Mathf.Abs(a0)>0.001f){
+		float wheel = Input.GetAxis("Mouse ScrollWheel");
+		if(Mathf.Abs(wheel)>0.001f){
 			Ray ray = guiCamera.ScreenPointToRay (Input.mousePosition);
 			RaycastHit hitObject;
 			
@@ -68,28 +68,28 @@ public class CameraScroll : MonoBehaviour
 			{
 				return;
 			}
-			t += Input.GetAxis("Mouse ScrollWheel") * scrollSpeed;
+			targetScroll += Input.GetAxis("Mouse ScrollWheel") * scrollSpeed;
 			//否则确定相机位置变化值
-			if (t < 0.0f) {
-				t = 0.0f;
-			} else if (t > 1.0f) {
-				t = 1.0f;
+			if (targetScroll < 0.0f) {
+				targetScroll = 0.0f;
+			} else if (targetScroll > 1.0f) {
+				targetScroll = 1.0f;
 			}
 		}
 		if(smooth){
-			a +=  (t - a) * Time.deltaTime  * followSpeed;
+			scroll +=  (targetScroll - scroll) * Time.deltaTime  * followSpeed;
 		}
 		else{
-			a = t;
+			scroll = targetScroll;
 		}
 		
 		//改变animMover的position和rotation，使animMover做插值滚动表现
-		if(!smooth || (a != t && Mathf.Abs(a - t) > 0.001f)){
-			animMover.localPosition = new Vector3(animMover.localPosition.x, Mathf.Lerp(0, targetPosY, a), Mathf.Lerp(0, targetPosZ, a));
-			animMover.localEulerAngles = new Vector3(Mathf.Lerp(0, targetRotX, a), animMover.localEulerAngles.y, animMover.localEulerAngles.z);
+		if(!smooth || (scroll != targetScroll && Mathf.Abs(scroll - targetScroll) > 0.001f)){
+			animMover.localPosition = new Vector3(animMover.localPosition.x, Mathf.Lerp(0, targetPosY, scroll), Mathf.Lerp(0, targetPosZ, scroll));
+			animMover.localEulerAngles = new Vector3(Mathf.Lerp(0, targetRotX, scroll), animMover.localEulerAngles.y, animMover.localEulerAngles.z);
 		}
 		else{
-			a = t;
+			scroll = targetScroll;
 		}
 		
 		//animMoverCamera的视角大小同步
