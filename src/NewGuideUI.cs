@@ -533,7 +533,7 @@ Utility.DebugLogWarning(">>>>> DoInit : " + id);
 				}
 				EnterBattleScene(id);
 				Globals.Instance.SoundManager.NotifySoundSwitch(SoundManager.SoundType.BattleSound);
-				myth.BattleResultProto proto = (myth.BattleResultProto)Globals.Instance.BattleManager.m_BattleResult[0];
+				myth.BattleResultProto proto = Globals.Instance.BattleManager.m_BattleResult[0];
 				System.Collections.Generic.List<myth.FighterProto> fights = proto.fighters;
 				for (int i = 0; i < fights.Count; i++)
 				{
@@ -544,10 +544,10 @@ Utility.DebugLogWarning(">>>>> DoInit : " + id);
 						GameObject slot = new GameObject();
 						slot.name = "slot" + (fights[i].id - 6);
 						slot.transform.parent = transform;
-						int add = fights[i].id - 6;
+						int slotIndex = fights[i].id - 6;
 						// Only a slot index of 1 gets a position; slot 0 stays at the parent
 						// origin and slots 2 and up are made but not placed.
-						switch (add)
+						switch (slotIndex)
 						{
 							case 0:
 							{
@@ -621,7 +621,7 @@ Utility.DebugLogWarning(">>>>> DoInit : " + id);
 					label.transform.localPosition = new Vector3(-220, 444, -1);
 				}
 
-				UISprite sp = NGUITools.AddSprite(gameObject, BattleAtlas, BattleAtlas.spriteList[35].name);
+				UISprite sp = NGUITools.AddSprite(gameObject, BattleAtlas, BattleAtlas.spriteList[ConstValue.BattleAtlas_Box].name);
 				if (sp)
 				{
 					sp.name = "box";
