@@ -327,19 +327,19 @@ public class ItemCardLevelup : MonoBehaviour {
 		switch(zhuanVal)
 		{
 		case 1: // SR
-			spriteID = 7;
+			spriteID = ConstValue.MAINPAGETRANSFORM_ONE;
 			break;
 		case 2: // SSR
-			spriteID = 12;
+			spriteID = ConstValue.MAINPAGETRANSFORM_TWO;
 			break;
 		case 3: // UR red
-			spriteID = 10;
+			spriteID = ConstValue.MAINPAGETRANSFORM_THREE;
 			break;
 		case 4: // UR yellow
-			spriteID = 11;
+			spriteID = ConstValue.MAINPAGETRANSFORM_FOUR;
 			break;
 		case 5: // UR yellow max
-			spriteID = 8;
+			spriteID = ConstValue.MAINPAGETRANSFORM_MAX;
 			break;
 		default:
 			break;
@@ -359,7 +359,7 @@ public class ItemCardLevelup : MonoBehaviour {
 		}
 		else
 		{
-			UISprite sp_add = NGUITools.AddSprite(TransformSlot,m_MainPageAtlas,m_MainPageAtlas.spriteList[9].name);
+			UISprite sp_add = NGUITools.AddSprite(TransformSlot,m_MainPageAtlas,m_MainPageAtlas.spriteList[ConstValue.MAINPAGETRANSFORM_ADD].name);
 			if(sp_add)
 			{
 				sp_add.name = "add";

@@ -130,28 +130,28 @@ public class ItemJiangxinCard : MonoBehaviour
     void ShowTransformLevel(int zhuanVal)
     {
         // A value of 0 draws nothing, and the blink is not started for it either. Values above 5
-        // leave id at 0.
+        // leave spriteID at 0.
         if(zhuanVal == 0)
         {
             return;
         }
-        int id = 0;
+        int spriteID = 0;
         switch(zhuanVal)
         {
             case 1:
-                id = 7;
+                spriteID = ConstValue.MAINPAGETRANSFORM_ONE;
                 break;
             case 2:
-                id = 12;
+                spriteID = ConstValue.MAINPAGETRANSFORM_TWO;
                 break;
             case 3:
-                id = 10;
+                spriteID = ConstValue.MAINPAGETRANSFORM_THREE;
                 break;
             case 4:
-                id = 11;
+                spriteID = ConstValue.MAINPAGETRANSFORM_FOUR;
                 break;
             case 5:
-                id = 8;
+                spriteID = ConstValue.MAINPAGETRANSFORM_MAX;
                 break;
         }
 
@@ -159,7 +159,7 @@ public class ItemJiangxinCard : MonoBehaviour
         // 20 units to its right.
         if (zhuanVal == 5) //满级
         {
-            UISprite sprite = NGUITools.AddSprite(TransformSlot, m_MainPageAtlas, m_MainPageAtlas.spriteList[id].name);
+            UISprite sprite = NGUITools.AddSprite(TransformSlot, m_MainPageAtlas, m_MainPageAtlas.spriteList[spriteID].name);
             if (sprite)
             {
 				sprite.name = "max";
@@ -169,14 +169,14 @@ public class ItemJiangxinCard : MonoBehaviour
         }
         else
         {
-            UISprite sprite = NGUITools.AddSprite(TransformSlot, m_MainPageAtlas, m_MainPageAtlas.spriteList[9].name);
+            UISprite sprite = NGUITools.AddSprite(TransformSlot, m_MainPageAtlas, m_MainPageAtlas.spriteList[ConstValue.MAINPAGETRANSFORM_ADD].name);
             if (sprite)
             {
 				sprite.name = "add";
                 sprite.MakePixelPerfect();
                 sprite.transform.localPosition = new Vector3(0f, 0f, 0f);
             }
-            sprite = NGUITools.AddSprite(TransformSlot, m_MainPageAtlas, m_MainPageAtlas.spriteList[id].name);
+            sprite = NGUITools.AddSprite(TransformSlot, m_MainPageAtlas, m_MainPageAtlas.spriteList[spriteID].name);
             if (sprite)
             {
 				sprite.name = "number";
