@@ -44,23 +44,23 @@ public class ItemJiangxinCard : MonoBehaviour
         // Group ids outside 0 to 4 leave FlagResID at -1, so no flag is drawn.
         if(GroupID == 0)        //力量
         {
-            FlagResID = 3;
+            FlagResID = ConstValue.SHUFLAG_ATLAS_INDEX;
         }
         else if(GroupID == 1)   //敏捷
         {
-            FlagResID = 2;
+            FlagResID = ConstValue.WUFLAG_ATLAS_INDEX;
         }
         else if(GroupID == 2)   //智力
         {
-            FlagResID = 4;
+            FlagResID = ConstValue.WEIFLAG_ATLAS_INDEX;
         }
         else if(GroupID == 3)   //游牧
         {
-            FlagResID = 7;
+            FlagResID = ConstValue.QUNFLAG_ATLAS_INDEX;
         }
         else if (GroupID == 4)  //森林
         {
-            FlagResID = 6;
+            FlagResID = ConstValue.HANFLAG_ATLAS_INDEX;
         }
 
 
@@ -106,7 +106,7 @@ public class ItemJiangxinCard : MonoBehaviour
                 starSlots[i].SetActiveRecursively(true);
                 if(i < StarLevel)
                 {
-                    UISprite sprite = NGUITools.AddSprite(starSlots[i], m_Atlas, m_Atlas.spriteList[3].name);
+                    UISprite sprite = NGUITools.AddSprite(starSlots[i], m_Atlas, m_Atlas.spriteList[ConstValue.StarFlag].name);
                     if (sprite)
                     {
                         sprite.MakePixelPerfect();
