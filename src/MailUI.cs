@@ -433,14 +433,14 @@ public class MailUI : CommonUI
 				
 		if(info.status == 2)
 		{
-			BtnSprite.spriteName = MailAtlas.spriteList[6].name;
+			BtnSprite.spriteName = MailAtlas.spriteList[ConstValue.MailHasGetItem].name;
 			UIButton btn = BtnSprite.transform.parent.GetComponent<UIButton>();
 			if(btn)
 				btn.isEnabled = false;
 		}
 		else if(info.status == 1)
 		{
-			BtnSprite.spriteName = MailAtlas.spriteList[9].name;
+			BtnSprite.spriteName = MailAtlas.spriteList[ConstValue.MailGetItem].name;
 			UIButton btn = BtnSprite.transform.parent.GetComponent<UIButton>();
 			if(btn)
 				btn.isEnabled = true;
@@ -459,7 +459,7 @@ public class MailUI : CommonUI
 		if(m_MailID == mailID)
 		{
 			m_Status = 2;
-			BtnSprite.spriteName = MailAtlas.spriteList[6].name;
+			BtnSprite.spriteName = MailAtlas.spriteList[ConstValue.MailHasGetItem].name;
 			UIButton btn = BtnSprite.transform.parent.GetComponent<UIButton>();
 			if(btn)
 				btn.isEnabled = false;
