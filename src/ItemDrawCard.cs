@@ -50,7 +50,7 @@ public class ItemDrawCard : MonoBehaviour
             //DisCountID从0开始
             k = 0.88f - actInfo.discountInfo.discountID * 0.1f;
             //加打折标记
-            UISprite sprite = NGUITools.AddSprite(gameObject, DrawCardBagAtlas, DrawCardBagAtlas.spriteList[14].name);
+            UISprite sprite = NGUITools.AddSprite(gameObject, DrawCardBagAtlas, DrawCardBagAtlas.spriteList[ConstValue.DrawCardDiscount_88].name);
             if(sprite)
             {
                 sprite.MakePixelPerfect();
@@ -120,7 +120,7 @@ public class ItemDrawCard : MonoBehaviour
 	                        UISprite sp = null;
 	                        if(actInfoSub.type == 0)
 	                        {
-	                            sp = NGUITools.AddSprite(IconSlots[i + 1], DrawCardBagAtlas, DrawCardBagAtlas.spriteList[15].name);
+	                            sp = NGUITools.AddSprite(IconSlots[i + 1], DrawCardBagAtlas, DrawCardBagAtlas.spriteList[ConstValue.DrawCardRateDouble].name);
 	                            if(sp)
 	                            {
 	                                sp.MakePixelPerfect();
