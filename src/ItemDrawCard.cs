@@ -16,7 +16,7 @@ public class ItemDrawCard : MonoBehaviour
 
     private CardBagData m_CardBagData;
     private float       m_Discount = 1.0f;
-    private bool        m_bTwinke;
+    private bool        m_bTwinkle;
     public  delegate void OnDrawCard(int id, int type);
     public OnDrawCard m_OnDrawCard;
 	
@@ -41,14 +41,14 @@ public class ItemDrawCard : MonoBehaviour
         NameLabel.text = data.m_Name;
         DescLabel.text = "[00ff00]" + data.m_Desc;
 
-        string[] s = new string[1];
-        float k = 1.0f;
+        string[] args = new string[1];
+        float discount = 1.0f;
         // The discount applies only while the player's current time lies within the inclusive
         // start and end of the window.
         if(actInfo != null && actInfo.discountInfo != null && actInfo.discountInfo.startTime <= playerInfo.CurTimeMillisecond && actInfo.discountInfo.endTime >= playerInfo.CurTimeMillisecond)
         {
             //DisCountID从0开始
-            k = 0.88f - actInfo.discountInfo.discountID * 0.1f;
+            discount = 0.88f - actInfo.discountInfo.discountID * 0.1f;
             //加打折标记
             UISprite sprite = NGUITools.AddSprite(gameObject, DrawCardBagAtlas, DrawCardBagAtlas.spriteList[ConstValue.DrawCardDiscount_88].name);
             if(sprite)
@@ -62,24 +62,24 @@ public class ItemDrawCard : MonoBehaviour
         // text.
         if (data.m_Silver > 0)
         {
-            s[0] = ((int)(data.m_Silver * k)).ToString();
-            CardLabel.text = "[fff900]" + langMgr.GetStringWithArgs(29, s);
+            args[0] = ((int)(data.m_Silver * discount)).ToString();
+            CardLabel.text = "[fff900]" + langMgr.GetStringWithArgs(29, args);
         }
         else if (data.m_Gold > 0)
         {
-            s[0] = ((int)(data.m_Gold * k)).ToString();
-            CardLabel.text = "[fff900]" + langMgr.GetStringWithArgs(31, s);
+            args[0] = ((int)(data.m_Gold * discount)).ToString();
+            CardLabel.text = "[fff900]" + langMgr.GetStringWithArgs(31, args);
         }
 
         if (data.m_SixContSilver > 0)
         {
-            s[0] = ((int)(data.m_SixContSilver * k)).ToString();
-            ContCardLabel.text = "[fff900]" + langMgr.GetStringWithArgs(30, s);
+            args[0] = ((int)(data.m_SixContSilver * discount)).ToString();
+            ContCardLabel.text = "[fff900]" + langMgr.GetStringWithArgs(30, args);
         }
         else if (data.m_SixContGold > 0)
         {           
-            s[0] = ((int)(data.m_SixContGold * k)).ToString();
-            ContCardLabel.text = "[fff900]" + langMgr.GetStringWithArgs(32, s);
+            args[0] = ((int)(data.m_SixContGold * discount)).ToString();
+            ContCardLabel.text = "[fff900]" + langMgr.GetStringWithArgs(32, args);
         }
 
         GameObject go = Globals.Instance.IconManager.GetCardBagIcon(data.m_Icon);
@@ -109,13 +109,13 @@ public class ItemDrawCard : MonoBehaviour
 	                CardData cd = Globals.Instance.CardManager.GetCardData(actInfoSub.cardID);
 	                if(cd != null)
 	                {
-	                    GameObject cgo = (GameObject)GameObject.Instantiate(Resources.Load(path+cd.m_CardIcon));
-	                    if (cgo != null)
+	                    GameObject cardIcon = (GameObject)GameObject.Instantiate(Resources.Load(path+cd.m_CardIcon));
+	                    if (cardIcon != null)
 	                    {
-	                        cgo.name = "card" + i;
-	                        cgo.transform.parent = IconSlots[i + 1].transform;
-	                        cgo.transform.localPosition = new Vector3(0, 0, 0);
-	                        cgo.transform.localScale = cgo.transform.localScale * 0.7f;
+	                        cardIcon.name = "card" + i;
+	                        cardIcon.transform.parent = IconSlots[i + 1].transform;
+	                        cardIcon.transform.localPosition = new Vector3(0, 0, 0);
+	                        cardIcon.transform.localScale = cardIcon.transform.localScale * 0.7f;
 							Globals.Instance.GUIListener.InstantiateCardFresh(cd.m_CardIcon,IconSlots[i + 1].transform,Vector3.zero,new Vector3(0.7f,0.7f,1.0f));
 	                        UISprite sp = null;
 	                        if(actInfoSub.type == 0)
@@ -131,7 +131,7 @@ public class ItemDrawCard : MonoBehaviour
 	                            }        
 	                        }
 
-	                        sp = cgo.GetComponentInChildren<UISprite>();
+	                        sp = cardIcon.GetComponentInChildren<UISprite>();
 	                        if(sp)
 	                        {
 	                            sp.alpha = 0f;
@@ -146,19 +146,19 @@ public class ItemDrawCard : MonoBehaviour
             // them.
             if(cardNum > 0)
             {
-                m_bTwinke = true;
+                m_bTwinkle = true;
                 StartCoroutine(DoTwinkle());
             }
         }
 
 
         m_CardBagData = data;
-        m_Discount = k;
+        m_Discount = discount;
     }
 
 
     /// <summary>
-    /// Endless loop while m_bTwinke is true: the pack icon fades from 1 down to 0.4, then slots 1
+    /// Endless loop while m_bTwinkle is true: the pack icon fades from 1 down to 0.4, then slots 1
     /// to 4 cross-fade in turn, each taking about one second to show and holding for two.
     /// </summary>
     IEnumerator DoTwinkle()
@@ -167,7 +167,7 @@ public class ItemDrawCard : MonoBehaviour
         float alpha = 1f;
         bool bFlag = true;
         int index = 0;
-        while (m_bTwinke)
+        while (m_bTwinkle)
         {
             while (true)
             {
@@ -257,8 +257,8 @@ public class ItemDrawCard : MonoBehaviour
                         }
                     }
 
-                    int count1 = IconSlots[j-1].transform.GetChildCount();
-                    for (int i = 0; i < count1; i++)
+                    int prevCount = IconSlots[j-1].transform.GetChildCount();
+                    for (int i = 0; i < prevCount; i++)
                     {
                         UISprite sp = IconSlots[j-1].transform.GetChild(i).GetComponentInChildren<UISprite>();
                         if (sp)
