@@ -49,12 +49,12 @@ public class ItemCardLevelup : MonoBehaviour {
 			// Cards with ids above 100000 are greyed out and cannot be picked in either mode.
 			if(cd.m_CardID > 100000)
 			{
-				DisableBackground(false);
+				EnableBackground(false);
 				TipLabel.text = "[ff0000]" + lang.GetString(61);
 			}
 			else
 			{
-				DisableBackground(true);
+				EnableBackground(true);
 				if(level < cd.m_MaxLevel)
 				{
 					TipLabel.text = "[00ff00]" + lang.GetString(64);
@@ -78,12 +78,12 @@ public class ItemCardLevelup : MonoBehaviour {
 		{
 			if(cd.m_CardID > 100000)
 			{
-				DisableBackground(false);
+				EnableBackground(false);
 				TipLabel.text = "[ff0000]" + lang.GetString(62);
 			}
 			else
 			{
-				DisableBackground(true);
+				EnableBackground(true);
 				if(cd.m_ZhuanTargetID == -1)			// can not transform
 				{
 					TipLabel.text = "[fff900]" + lang.GetString(56);
@@ -159,7 +159,7 @@ public class ItemCardLevelup : MonoBehaviour {
 	/// 激活或不激活背景
 	/// </summary>
 	/// <param name="bEnable">If set to <c>true</c> b enable.</param>
-	public void DisableBackground(bool bEnable)
+	public void EnableBackground(bool bEnable)
 	{
 		m_IsEnable = bEnable;
 		if(bEnable)

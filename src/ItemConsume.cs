@@ -68,11 +68,11 @@ public class ItemConsume : MonoBehaviour
         m_State = state;
         if(state == 1)
         {
-          	DisableBackground(false);
+          	EnableBackground(false);
         }
         else 
         {
-             DisableBackground(true);
+             EnableBackground(true);
         }
     }
 
@@ -80,7 +80,7 @@ public class ItemConsume : MonoBehaviour
     /// The parameter means "enable": true restores full colour and the collider, false dims to half
     /// brightness and blocks clicks.
     /// </summary>
-    public void DisableBackground(bool bEnable)
+    public void EnableBackground(bool bEnable)
     {
         m_IsEnable = bEnable;
         if(bEnable)
