@@ -386,10 +386,10 @@ public class ItemCardLevelup : MonoBehaviour {
 		yield return new WaitForSeconds(2);
 		
 		float alpha = 1;
-		bool bFlag = true;
+		bool bFadeOut = true;
 		while(true)
 		{
-			if(bFlag)
+			if(bFadeOut)
 				alpha -= Time.deltaTime;
 			else
 				alpha += Time.deltaTime;
@@ -402,18 +402,18 @@ public class ItemCardLevelup : MonoBehaviour {
 					sp.alpha = alpha;
 			}
 			
-			if(bFlag)
+			if(bFadeOut)
 			{
 				if(alpha <= 0)
 				{
-					bFlag = false;
+					bFadeOut = false;
 				}
 			}
 			else
 			{
 				if(alpha >= 1)
 				{
-					bFlag = true;
+					bFadeOut = true;
 					yield return new WaitForSeconds(0.5f);
 				}
 			}

@@ -194,10 +194,10 @@ public class ItemJiangxinCard : MonoBehaviour
     {
         yield return new WaitForSeconds(2);
         float alpha = 1f;
-        bool bFlag = true;
+        bool bFadeOut = true;
         while (true)
         {
-            if (bFlag)
+            if (bFadeOut)
             {
                 alpha -= Time.deltaTime;
             }
@@ -216,11 +216,11 @@ public class ItemJiangxinCard : MonoBehaviour
                 }
             }
 
-            if (!bFlag)
+            if (!bFadeOut)
             {
                 if (alpha >= 1f)
                 {
-                    bFlag = true;
+                    bFadeOut = true;
                     yield return new WaitForSeconds(0.5f);
                 }
             }
@@ -228,7 +228,7 @@ public class ItemJiangxinCard : MonoBehaviour
             {
                 if (alpha <= 0f)
                 {
-                    bFlag = false;
+                    bFadeOut = false;
                 }
             }
 

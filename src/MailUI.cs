@@ -166,12 +166,12 @@ public class MailUI : CommonUI
 		yield return new WaitForSeconds(0.3f);
 		
 		float alpha = 1.0f;
-		bool bFlag = true;
+		bool bFadeOut = true;
 		UISprite sp = LeftArrow.GetComponent<UISprite>();
 		
 		while(m_bLeftArrowTwinkle)
 		{
-			if(bFlag)
+			if(bFadeOut)
 			{
 				alpha -= Time.deltaTime;
 			}
@@ -182,16 +182,16 @@ public class MailUI : CommonUI
 			if(sp)
 				sp.alpha = alpha;
 			
-			if(bFlag == false)
+			if(bFadeOut == false)
 			{
 				if(alpha >= 1.0f)
-					bFlag = true;
+					bFadeOut = true;
 			}
 			else
 			{
 				if(alpha <= 0.0f)
 				{
-					bFlag = false;
+					bFadeOut = false;
 				}
 			}
 			
@@ -206,12 +206,12 @@ public class MailUI : CommonUI
 		yield return new WaitForSeconds(0.3f);
 		
 		float alpha = 1.0f;
-		bool bFlag = true;
+		bool bFadeOut = true;
 		UISprite sp = RightArrow.GetComponent<UISprite>();
 		
 		while(m_bRightArrowTwinkle)
 		{
-			if(bFlag)
+			if(bFadeOut)
 			{
 				alpha -= Time.deltaTime;
 			}
@@ -222,16 +222,16 @@ public class MailUI : CommonUI
 			if(sp)
 				sp.alpha = alpha;
 			
-			if(bFlag == false)
+			if(bFadeOut == false)
 			{
 				if(alpha >= 1.0f)
-					bFlag = true;
+					bFadeOut = true;
 			}
 			else
 			{
 				if(alpha <= 0.0f)
 				{
-					bFlag = false;
+					bFadeOut = false;
 				}
 			}
 			
