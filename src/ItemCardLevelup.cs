@@ -204,7 +204,7 @@ public class ItemCardLevelup : MonoBehaviour {
 		bool bEnough = true;
 
 		Actor player = Globals.Instance.PlayerManager.GetMainPlayer();
-		PlayerPropertyCard playerPro = player.m_property.m_CardPro;
+		PlayerPropertyCard cardPro = player.m_property.m_CardPro;
 		PlayerPropertyMain mainPro = player.m_property.m_mainPro;
 
 		if(cd.m_NeedCards.Count > 0)
@@ -214,7 +214,7 @@ public class ItemCardLevelup : MonoBehaviour {
 			{
 				// m_InstID is passed so the count can treat the card being promoted apart from the
 				// others.
-				int hasNum = playerPro.GetCardNum(kvp.Key,m_InstID,out slotNum);
+				int hasNum = cardPro.GetCardNum(kvp.Key,m_InstID,out slotNum);
 
 				if(kvp.Key == cd.m_CardID)
 				{
@@ -286,13 +286,13 @@ public class ItemCardLevelup : MonoBehaviour {
 				
 				// The tip's confirm callback is set after the tip is shown and opens promotion for
 				// this card.
-				TipsUI.OnConfirmClick deletaClick = new TipsUI.OnConfirmClick(() => 
+				TipsUI.OnConfirmClick confirmClick = new TipsUI.OnConfirmClick(() => 
 		    	{
 					Globals.Instance.GUIListener.OnCardZhuanUIShow(m_InstID);
 					Globals.Instance.GUIListener.isFromLevelup2Transfrom = true;
 		    	});
 				
-				Globals.Instance.GUIListener.tipsUI.m_OnConfirmClick = deletaClick;
+				Globals.Instance.GUIListener.tipsUI.m_OnConfirmClick = confirmClick;
 			}
 			else 
 			{
