@@ -353,10 +353,10 @@ public class MailUI : CommonUI
 				}
 				else if(ri.type == 1)
 				{
-					ItemData id = Globals.Instance.ItemManager.GetItemData(ri.id);
-					if(id != null)
+					ItemData itemData = Globals.Instance.ItemManager.GetItemData(ri.id);
+					if(itemData != null)
 					{
-						sIcon = id.m_ItemIcon;
+						sIcon = itemData.m_ItemIcon;
 						rewards[0] += ri.id + ":1_";
 					}
 				}
