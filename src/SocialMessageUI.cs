@@ -109,9 +109,7 @@ public class SocialMessageUI : CommonUI, IObserver
 			{
 			case (int)ENUM_NoteType.NoteType_BeAddFriend:
 				{
-					IExtensible instance = m_MySerializer.Deserialize(new MemoryStream(info.data, false), null, typeof(BeAddFriendNoteProto)) as BeAddFriendNoteProto;
-											
-					BeAddFriendNoteProto proto = instance as BeAddFriendNoteProto;
+					BeAddFriendNoteProto proto = m_MySerializer.Deserialize(new MemoryStream(info.data, false), null, typeof(BeAddFriendNoteProto)) as BeAddFriendNoteProto;
 					name = proto.name;
 					desc = lMgr.GetString(12);
 					instID = proto.id;
