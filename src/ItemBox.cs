@@ -158,16 +158,16 @@ public class ItemBox : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// id is the position in m_needItems iteration, matching the slot index used in ShowMaterial.
+	/// slot is the position in m_needItems iteration, matching the slot index used in ShowMaterial.
 	/// </summary>
-	private void SetCrackData(int id)
+	private void SetCrackData(int slot)
 	{
 		ItemManager im = Globals.Instance.ItemManager;
 
 		int n = 0;
 		foreach(KeyValuePair<int,int> kvp in m_Data.m_needItems)
 		{
-			if(n == id)
+			if(n == slot)
 			{
 				ItemData matData = im.GetItemData(kvp.Key);
 				
@@ -186,7 +186,7 @@ public class ItemBox : MonoBehaviour {
 
 	public void OnSlot0Click()
 	{
-		// The sub window is shown before its data is set; an id past the end of m_needItems leaves
+		// The sub window is shown before its data is set; a slot past the end of m_needItems leaves
 		// it showing old data.
 		subWnd.gameObject.SetActiveRecursively(true);
 		SetCrackData(0);
