@@ -130,7 +130,6 @@ public class AccumulateLoginUI : MonoBehaviour {
 		PlayerPropertyMain prop = actor.m_property.m_mainPro;
 		
 		int CumulateNum = prop.m_ContSign.m_CumulateNum;
-		int CumulateRewardNum = prop.m_ContSign.m_CumulateRewardNum;
 		
 		// Maps the count to a zero-based page of five, keeping an exact multiple on its own page:
 		// 5 gives page 0, 6 gives page 1, 10 gives page 1. A count of 0 gives page -1.
@@ -324,7 +323,7 @@ public class AccumulateLoginUI : MonoBehaviour {
 		// still pending.
 		if(CumulateRewardNum > 0)
 		{
-			StartCoroutine(DoGetAccumulateLoginReward());;
+			StartCoroutine(DoGetAccumulateLoginReward());
 		}
 	}
 	
