@@ -392,19 +392,19 @@ public class ItemConsume : MonoBehaviour
     /// Every child sprite except the one named "Background" takes the button's default or disabled
     /// colour, so the frame keeps its own tint.
     /// </summary>
-    void SetBtnEnable(UIButton btn, bool flag)
+    void SetBtnEnable(UIButton btn, bool bEnable)
     {
         Color normal = btn.defaultColor;
         Color disable = btn.disabledColor;
         UISprite[] sprites = btn.GetComponentsInChildren<UISprite>();
        
-        btn.isEnabled = flag;
+        btn.isEnabled = bEnable;
 
         foreach(UISprite sp in sprites)
         {
             if(sp.name != "Background")
             {
-                if (flag)
+                if (bEnable)
                 {
                     sp.color = normal;
                 }
