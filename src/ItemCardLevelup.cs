@@ -49,12 +49,12 @@ public class ItemCardLevelup : MonoBehaviour {
 			// Cards with ids above 100000 are greyed out and cannot be picked in either mode.
 			if(cd.m_CardID > 100000)
 			{
-				DisableBackground(false);
+				EnableBackground(false);
 				TipLabel.text = "[ff0000]" + lang.GetString(61);
 			}
 			else
 			{
-				DisableBackground(true);
+				EnableBackground(true);
 				if(level < cd.m_MaxLevel)
 				{
 					TipLabel.text = "[00ff00]" + lang.GetString(64);
@@ -78,12 +78,12 @@ public class ItemCardLevelup : MonoBehaviour {
 		{
 			if(cd.m_CardID > 100000)
 			{
-				DisableBackground(false);
+				EnableBackground(false);
 				TipLabel.text = "[ff0000]" + lang.GetString(62);
 			}
 			else
 			{
-				DisableBackground(true);
+				EnableBackground(true);
 				if(cd.m_ZhuanTargetID == -1)			// can not transform
 				{
 					TipLabel.text = "[fff900]" + lang.GetString(56);
@@ -159,7 +159,7 @@ public class ItemCardLevelup : MonoBehaviour {
 	/// 激活或不激活背景
 	/// </summary>
 	/// <param name="bEnable">If set to <c>true</c> b enable.</param>
-	public void DisableBackground(bool bEnable)
+	public void EnableBackground(bool bEnable)
 	{
 		m_IsEnable = bEnable;
 		if(bEnable)
@@ -204,7 +204,7 @@ public class ItemCardLevelup : MonoBehaviour {
 		bool bEnough = true;
 
 		Actor player = Globals.Instance.PlayerManager.GetMainPlayer();
-		PlayerPropertyCard playerPro = player.m_property.m_CardPro;
+		PlayerPropertyCard cardPro = player.m_property.m_CardPro;
 		PlayerPropertyMain mainPro = player.m_property.m_mainPro;
 
 		if(cd.m_NeedCards.Count > 0)
@@ -214,7 +214,7 @@ public class ItemCardLevelup : MonoBehaviour {
 			{
 				// m_InstID is passed so the count can treat the card being promoted apart from the
 				// others.
-				int hasNum = playerPro.GetCardNum(kvp.Key,m_InstID,out slotNum);
+				int hasNum = cardPro.GetCardNum(kvp.Key,m_InstID,out slotNum);
 
 				if(kvp.Key == cd.m_CardID)
 				{
@@ -286,13 +286,13 @@ public class ItemCardLevelup : MonoBehaviour {
 				
 				// The tip's confirm callback is set after the tip is shown and opens promotion for
 				// this card.
-				TipsUI.OnConfirmClick deletaClick = new TipsUI.OnConfirmClick(() => 
+				TipsUI.OnConfirmClick confirmClick = new TipsUI.OnConfirmClick(() => 
 		    	{
 					Globals.Instance.GUIListener.OnCardZhuanUIShow(m_InstID);
 					Globals.Instance.GUIListener.isFromLevelup2Transfrom = true;
 		    	});
 				
-				Globals.Instance.GUIListener.tipsUI.m_OnConfirmClick = deletaClick;
+				Globals.Instance.GUIListener.tipsUI.m_OnConfirmClick = confirmClick;
 			}
 			else 
 			{
@@ -327,19 +327,19 @@ public class ItemCardLevelup : MonoBehaviour {
 		switch(zhuanVal)
 		{
 		case 1: // SR
-			spriteID = 7;
+			spriteID = ConstValue.MAINPAGETRANSFORM_ONE;
 			break;
 		case 2: // SSR
-			spriteID = 12;
+			spriteID = ConstValue.MAINPAGETRANSFORM_TWO;
 			break;
 		case 3: // UR red
-			spriteID = 10;
+			spriteID = ConstValue.MAINPAGETRANSFORM_THREE;
 			break;
 		case 4: // UR yellow
-			spriteID = 11;
+			spriteID = ConstValue.MAINPAGETRANSFORM_FOUR;
 			break;
 		case 5: // UR yellow max
-			spriteID = 8;
+			spriteID = ConstValue.MAINPAGETRANSFORM_MAX;
 			break;
 		default:
 			break;
@@ -359,7 +359,7 @@ public class ItemCardLevelup : MonoBehaviour {
 		}
 		else
 		{
-			UISprite sp_add = NGUITools.AddSprite(TransformSlot,m_MainPageAtlas,m_MainPageAtlas.spriteList[9].name);
+			UISprite sp_add = NGUITools.AddSprite(TransformSlot,m_MainPageAtlas,m_MainPageAtlas.spriteList[ConstValue.MAINPAGETRANSFORM_ADD].name);
 			if(sp_add)
 			{
 				sp_add.name = "add";
@@ -386,10 +386,10 @@ public class ItemCardLevelup : MonoBehaviour {
 		yield return new WaitForSeconds(2);
 		
 		float alpha = 1;
-		bool bFlag = true;
+		bool bFadeOut = true;
 		while(true)
 		{
-			if(bFlag)
+			if(bFadeOut)
 				alpha -= Time.deltaTime;
 			else
 				alpha += Time.deltaTime;
@@ -402,18 +402,18 @@ public class ItemCardLevelup : MonoBehaviour {
 					sp.alpha = alpha;
 			}
 			
-			if(bFlag)
+			if(bFadeOut)
 			{
 				if(alpha <= 0)
 				{
-					bFlag = false;
+					bFadeOut = false;
 				}
 			}
 			else
 			{
 				if(alpha >= 1)
 				{
-					bFlag = true;
+					bFadeOut = true;
 					yield return new WaitForSeconds(0.5f);
 				}
 			}

@@ -68,11 +68,11 @@ public class ItemConsume : MonoBehaviour
         m_State = state;
         if(state == 1)
         {
-          	DisableBackground(false);
+          	EnableBackground(false);
         }
         else 
         {
-             DisableBackground(true);
+             EnableBackground(true);
         }
     }
 
@@ -80,7 +80,7 @@ public class ItemConsume : MonoBehaviour
     /// The parameter means "enable": true restores full colour and the collider, false dims to half
     /// brightness and blocks clicks.
     /// </summary>
-    public void DisableBackground(bool bEnable)
+    public void EnableBackground(bool bEnable)
     {
         m_IsEnable = bEnable;
         if(bEnable)
@@ -392,19 +392,19 @@ public class ItemConsume : MonoBehaviour
     /// Every child sprite except the one named "Background" takes the button's default or disabled
     /// colour, so the frame keeps its own tint.
     /// </summary>
-    void SetBtnEnable(UIButton btn, bool flag)
+    void SetBtnEnable(UIButton btn, bool bEnable)
     {
         Color normal = btn.defaultColor;
         Color disable = btn.disabledColor;
         UISprite[] sprites = btn.GetComponentsInChildren<UISprite>();
        
-        btn.isEnabled = flag;
+        btn.isEnabled = bEnable;
 
         foreach(UISprite sp in sprites)
         {
             if(sp.name != "Background")
             {
-                if (flag)
+                if (bEnable)
                 {
                     sp.color = normal;
                 }

@@ -44,23 +44,23 @@ public class ItemJiangxinCard : MonoBehaviour
         // Group ids outside 0 to 4 leave FlagResID at -1, so no flag is drawn.
         if(GroupID == 0)        //力量
         {
-            FlagResID = 3;
+            FlagResID = ConstValue.SHUFLAG_ATLAS_INDEX;
         }
         else if(GroupID == 1)   //敏捷
         {
-            FlagResID = 2;
+            FlagResID = ConstValue.WUFLAG_ATLAS_INDEX;
         }
         else if(GroupID == 2)   //智力
         {
-            FlagResID = 4;
+            FlagResID = ConstValue.WEIFLAG_ATLAS_INDEX;
         }
         else if(GroupID == 3)   //游牧
         {
-            FlagResID = 7;
+            FlagResID = ConstValue.QUNFLAG_ATLAS_INDEX;
         }
         else if (GroupID == 4)  //森林
         {
-            FlagResID = 6;
+            FlagResID = ConstValue.HANFLAG_ATLAS_INDEX;
         }
 
 
@@ -106,7 +106,7 @@ public class ItemJiangxinCard : MonoBehaviour
                 starSlots[i].SetActiveRecursively(true);
                 if(i < StarLevel)
                 {
-                    UISprite sprite = NGUITools.AddSprite(starSlots[i], m_Atlas, m_Atlas.spriteList[3].name);
+                    UISprite sprite = NGUITools.AddSprite(starSlots[i], m_Atlas, m_Atlas.spriteList[ConstValue.StarFlag].name);
                     if (sprite)
                     {
                         sprite.MakePixelPerfect();
@@ -130,28 +130,28 @@ public class ItemJiangxinCard : MonoBehaviour
     void ShowTransformLevel(int zhuanVal)
     {
         // A value of 0 draws nothing, and the blink is not started for it either. Values above 5
-        // leave id at 0.
+        // leave spriteID at 0.
         if(zhuanVal == 0)
         {
             return;
         }
-        int id = 0;
+        int spriteID = 0;
         switch(zhuanVal)
         {
             case 1:
-                id = 7;
+                spriteID = ConstValue.MAINPAGETRANSFORM_ONE;
                 break;
             case 2:
-                id = 12;
+                spriteID = ConstValue.MAINPAGETRANSFORM_TWO;
                 break;
             case 3:
-                id = 10;
+                spriteID = ConstValue.MAINPAGETRANSFORM_THREE;
                 break;
             case 4:
-                id = 11;
+                spriteID = ConstValue.MAINPAGETRANSFORM_FOUR;
                 break;
             case 5:
-                id = 8;
+                spriteID = ConstValue.MAINPAGETRANSFORM_MAX;
                 break;
         }
 
@@ -159,7 +159,7 @@ public class ItemJiangxinCard : MonoBehaviour
         // 20 units to its right.
         if (zhuanVal == 5) //满级
         {
-            UISprite sprite = NGUITools.AddSprite(TransformSlot, m_MainPageAtlas, m_MainPageAtlas.spriteList[id].name);
+            UISprite sprite = NGUITools.AddSprite(TransformSlot, m_MainPageAtlas, m_MainPageAtlas.spriteList[spriteID].name);
             if (sprite)
             {
 				sprite.name = "max";
@@ -169,14 +169,14 @@ public class ItemJiangxinCard : MonoBehaviour
         }
         else
         {
-            UISprite sprite = NGUITools.AddSprite(TransformSlot, m_MainPageAtlas, m_MainPageAtlas.spriteList[9].name);
+            UISprite sprite = NGUITools.AddSprite(TransformSlot, m_MainPageAtlas, m_MainPageAtlas.spriteList[ConstValue.MAINPAGETRANSFORM_ADD].name);
             if (sprite)
             {
 				sprite.name = "add";
                 sprite.MakePixelPerfect();
                 sprite.transform.localPosition = new Vector3(0f, 0f, 0f);
             }
-            sprite = NGUITools.AddSprite(TransformSlot, m_MainPageAtlas, m_MainPageAtlas.spriteList[id].name);
+            sprite = NGUITools.AddSprite(TransformSlot, m_MainPageAtlas, m_MainPageAtlas.spriteList[spriteID].name);
             if (sprite)
             {
 				sprite.name = "number";
@@ -194,10 +194,10 @@ public class ItemJiangxinCard : MonoBehaviour
     {
         yield return new WaitForSeconds(2);
         float alpha = 1f;
-        bool bFlag = true;
+        bool bFadeOut = true;
         while (true)
         {
-            if (bFlag)
+            if (bFadeOut)
             {
                 alpha -= Time.deltaTime;
             }
@@ -216,11 +216,11 @@ public class ItemJiangxinCard : MonoBehaviour
                 }
             }
 
-            if (!bFlag)
+            if (!bFadeOut)
             {
                 if (alpha >= 1f)
                 {
-                    bFlag = true;
+                    bFadeOut = true;
                     yield return new WaitForSeconds(0.5f);
                 }
             }
@@ -228,7 +228,7 @@ public class ItemJiangxinCard : MonoBehaviour
             {
                 if (alpha <= 0f)
                 {
-                    bFlag = false;
+                    bFadeOut = false;
                 }
             }
 

@@ -166,12 +166,12 @@ public class MailUI : CommonUI
 		yield return new WaitForSeconds(0.3f);
 		
 		float alpha = 1.0f;
-		bool bFlag = true;
+		bool bFadeOut = true;
 		UISprite sp = LeftArrow.GetComponent<UISprite>();
 		
 		while(m_bLeftArrowTwinkle)
 		{
-			if(bFlag)
+			if(bFadeOut)
 			{
 				alpha -= Time.deltaTime;
 			}
@@ -182,16 +182,16 @@ public class MailUI : CommonUI
 			if(sp)
 				sp.alpha = alpha;
 			
-			if(bFlag == false)
+			if(bFadeOut == false)
 			{
 				if(alpha >= 1.0f)
-					bFlag = true;
+					bFadeOut = true;
 			}
 			else
 			{
 				if(alpha <= 0.0f)
 				{
-					bFlag = false;
+					bFadeOut = false;
 				}
 			}
 			
@@ -206,12 +206,12 @@ public class MailUI : CommonUI
 		yield return new WaitForSeconds(0.3f);
 		
 		float alpha = 1.0f;
-		bool bFlag = true;
+		bool bFadeOut = true;
 		UISprite sp = RightArrow.GetComponent<UISprite>();
 		
 		while(m_bRightArrowTwinkle)
 		{
-			if(bFlag)
+			if(bFadeOut)
 			{
 				alpha -= Time.deltaTime;
 			}
@@ -222,16 +222,16 @@ public class MailUI : CommonUI
 			if(sp)
 				sp.alpha = alpha;
 			
-			if(bFlag == false)
+			if(bFadeOut == false)
 			{
 				if(alpha >= 1.0f)
-					bFlag = true;
+					bFadeOut = true;
 			}
 			else
 			{
 				if(alpha <= 0.0f)
 				{
-					bFlag = false;
+					bFadeOut = false;
 				}
 			}
 			
@@ -353,10 +353,10 @@ public class MailUI : CommonUI
 				}
 				else if(ri.type == 1)
 				{
-					ItemData id = Globals.Instance.ItemManager.GetItemData(ri.id);
-					if(id != null)
+					ItemData itemData = Globals.Instance.ItemManager.GetItemData(ri.id);
+					if(itemData != null)
 					{
-						sIcon = id.m_ItemIcon;
+						sIcon = itemData.m_ItemIcon;
 						rewards[0] += ri.id + ":1_";
 					}
 				}
@@ -433,14 +433,14 @@ public class MailUI : CommonUI
 				
 		if(info.status == 2)
 		{
-			BtnSprite.spriteName = MailAtlas.spriteList[6].name;
+			BtnSprite.spriteName = MailAtlas.spriteList[ConstValue.MailHasGetItem].name;
 			UIButton btn = BtnSprite.transform.parent.GetComponent<UIButton>();
 			if(btn)
 				btn.isEnabled = false;
 		}
 		else if(info.status == 1)
 		{
-			BtnSprite.spriteName = MailAtlas.spriteList[9].name;
+			BtnSprite.spriteName = MailAtlas.spriteList[ConstValue.MailGetItem].name;
 			UIButton btn = BtnSprite.transform.parent.GetComponent<UIButton>();
 			if(btn)
 				btn.isEnabled = true;
@@ -459,7 +459,7 @@ public class MailUI : CommonUI
 		if(m_MailID == mailID)
 		{
 			m_Status = 2;
-			BtnSprite.spriteName = MailAtlas.spriteList[6].name;
+			BtnSprite.spriteName = MailAtlas.spriteList[ConstValue.MailHasGetItem].name;
 			UIButton btn = BtnSprite.transform.parent.GetComponent<UIButton>();
 			if(btn)
 				btn.isEnabled = false;
