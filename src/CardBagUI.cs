@@ -558,12 +558,12 @@ public class CardBagUI : CommonUI, IObserver
 				{
 					if(cards[i].instId == mainInstID)
 					{
-						slot.EnabelBackground(false);
+						slot.EnableBackground(false);
 						slot.SetData(cards[i].instId, cards[i].level, cd, true, true, false);
 					}
 					else
 					{
-						slot.EnabelBackground(true);
+						slot.EnableBackground(true);
 						slot.SetData(cards[i].instId, cards[i].level, cd, false, false, false);
 					}
 				}
@@ -572,13 +572,13 @@ public class CardBagUI : CommonUI, IObserver
 					bool bLeader = false;
 					if(cards[i].instId == mainInstID)
 					{
-						slot.EnabelBackground(false);
+						slot.EnableBackground(false);
 						slot.isLeader = true;
 						bLeader = true;
 					}
 					else
 					{
-						slot.EnabelBackground(true);
+						slot.EnableBackground(true);
 					}
 
                     // The guide marks every card as chosen. Otherwise, after the first page the
@@ -712,11 +712,11 @@ public class CardBagUI : CommonUI, IObserver
 				{
 					if(slot.m_LeaderShip + curLeadship > totalLeaderShip)
 					{
-						slot.EnabelBackground(false);
+						slot.EnableBackground(false);
 					}
 					else
 					{
-						slot.EnabelBackground(bEnable);
+						slot.EnableBackground(bEnable);
 					}
 				}
 			}

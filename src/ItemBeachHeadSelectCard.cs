@@ -87,22 +87,22 @@ public class ItemBeachHeadSelectCard: MonoBehaviour {
 
 		if(state == -1)
 		{
-			EnabelBackground(false);
+			EnableBackground(false);
 			TipsLabel.text = string.Empty;
 		}
 		else if(state == 2)
 		{
 			TipsLabel.text = lang.GetString(85);
-			EnabelBackground(false);
+			EnableBackground(false);
 		}
 		else if(state == 3)
 		{
 			TipsLabel.text = lang.GetString(86);
-			EnabelBackground(false);
+			EnableBackground(false);
 		}
 		else
 		{
-			EnabelBackground(true);
+			EnableBackground(true);
 			TipsLabel.text = string.Empty;
 			if(state == 0)
 			{
@@ -141,13 +141,13 @@ public class ItemBeachHeadSelectCard: MonoBehaviour {
 			
 		}
 		
-		// State is stored last, after EnabelBackground has already set m_IsEnable from it.
+		// State is stored last, after EnableBackground has already set m_IsEnable from it.
 		m_ItemState = state;
 
 		m_CardInstID = instID;
 	}
 
-	public void EnabelBackground(bool isEnable)
+	public void EnableBackground(bool isEnable)
 	{
 		m_IsEnable = isEnable;
 		if(isEnable)

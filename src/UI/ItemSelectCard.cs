@@ -44,7 +44,7 @@ public class ItemSelectCard : MonoBehaviour
 		}
 	}
 
-	public void EnabelBackground(bool isEnable)
+	public void EnableBackground(bool isEnable)
 	{
 		m_IsEnable = isEnable;
 		Background.color = isEnable ? new Color(1.0f, 1.0f, 1.0f, 1.0f) : new Color(0.5f, 0.5f, 0.5f, 1.0f);
