@@ -4,7 +4,6 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 using myth;
-using ProtoBuf;
 
 public class SocialMessageUI : CommonUI, IObserver
 {
