@@ -68,7 +68,7 @@ public class CameraScroll : MonoBehaviour
 			{
 				return;
 			}
-			targetScroll += Input.GetAxis("Mouse ScrollWheel") * scrollSpeed;
+			targetScroll += wheel * scrollSpeed;
 			//否则确定相机位置变化值
 			if (targetScroll < 0.0f) {
 				targetScroll = 0.0f;
