@@ -17,7 +17,7 @@ public class LoginServer
 	private HttpListener m_Listener = new HttpListener();
 	private TcpListener m_Front;
 	private int m_InnerPort;
-	private static readonly X509Certificate2 s_Certificate = CreateCertificate();
+	private static X509Certificate2 s_Certificate = CreateCertificate();
 	private GameState m_State;
 	private int m_SocketPort;
 
@@ -35,7 +35,7 @@ public class LoginServer
 		m_Listener.Prefixes.Add("http://*:" + m_InnerPort + "/");
 	}
 
-	// One certificate a process, for this machine and the fixed host names.
+	// A new certificate for this machine and the fixed host names.
 	private static X509Certificate2 CreateCertificate()
 	{
 		using(RSA rsa = RSA.Create(2048))
@@ -49,6 +49,16 @@ public class LoginServer
 			request.CertificateExtensions.Add(names.Build());
 			return request.CreateSelfSigned(DateTimeOffset.UtcNow.AddDays(-1), DateTimeOffset.UtcNow.AddYears(1));
 		}
+	}
+
+	// Serves the certificate and key an earlier start kept in this file, so a running game still trusts the server
+	// after a restart; with no such file, keeps this process's certificate and key there.
+	public void KeepCertificate(string path)
+	{
+		if(File.Exists(path))
+			s_Certificate = X509CertificateLoader.LoadPkcs12FromFile(path, null);
+		else
+			File.WriteAllBytes(path, s_Certificate.Export(X509ContentType.Pfx));
 	}
 
 	// The game trusts this certificate when SSL_CERT_FILE names the file.

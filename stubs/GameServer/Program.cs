@@ -13,6 +13,7 @@ public class Program
 		new SocketServer(state, socketPort).Start();
 		LoginServer login = new LoginServer(state, httpPort, socketPort);
 		string certificate = Path.Combine(Path.GetTempPath(), "game-server-" + httpPort + ".pem");
+		login.KeepCertificate(Path.ChangeExtension(certificate, ".pfx"));
 		login.WriteCertificate(certificate);
 		login.Start();
 		Console.WriteLine("GameServer ready: https://127.0.0.1:" + httpPort + "/ (certificate " + certificate + ") socket 127.0.0.1:" + socketPort);
