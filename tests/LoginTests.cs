@@ -60,6 +60,17 @@ public class LoginTests
 		Assert.True(GameHost.RunUntil(delegate { return globals.ServerIsConnect == 2 && globals.GUIListener.reconnectUI == null; }));
 		Assert.NotEqual(session, info.m_SessionID);
 		Assert.False(globals.GUIListener.loginUI.gameObject.active);
+
+		// a session the server doesn't know is refused: the disconnect window stays, and the next try logs in with the saved account
+		info.m_SessionID = "unknown";
+		Drop(globals).gameObject.SendMessage("OnReconnectBtnClick", null);
+		Assert.True(GameHost.RunUntil(delegate { return globals.ServerIsConnect == -1; }));
+		GameHost.Step(4);
+		Assert.False(globals.GUIListener.reconnectUI == null);
+		Assert.True(globals.GUIListener.reconnectUI.DisconnectWnd.active);
+		globals.GUIListener.reconnectUI.gameObject.SendMessage("OnReconnectBtnClick", null);
+		Assert.True(GameHost.RunUntil(delegate { return globals.ServerIsConnect == 2 && globals.GUIListener.reconnectUI == null; }));
+		Assert.NotEqual("unknown", info.m_SessionID);
 		Assert.Empty(Player.Errors);
 	}
 

@@ -166,6 +166,7 @@ public class NetReceiver
 		{
 			NetSender.Instance.Close();
 			globals.ServerIsConnect = -1;
+			gl.reconnectUI = null;
 			gl.OnReconnectUIShow(true);
 			gl.reconnectUI.ServerDisconnect();
 			return;
